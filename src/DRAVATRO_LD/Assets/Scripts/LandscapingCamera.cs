@@ -1,0 +1,663 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using RenneVan;
+using DRAVATRO_StateMachine;
+ 
+public class LandscapingCamera : Singleton<LandscapingCamera>
+{
+    public enum CameraType
+    {
+        Ortographic,
+        Perspective
+    }
+
+	public LandscapingCamera.CameraType m_CameraType;
+
+	[Header("Camera Interface Movements")]
+	public float m_UIMoveSpeed = 5f;
+
+	public float m_UIZoomSpeed = 5f;
+
+	[Header("Movement")]
+	public float m_ZoomSpeed = 0.5f;
+
+	public float m_ZoomMin = 10f;
+
+	public float m_ZoomMax = 50f;
+
+	public float m_InitialZoom = 25f;
+
+	public float m_ImpulseForce = 0.95f;
+
+	public int m_ImpulseSpeed = 4;
+
+	[Header("Zoom Perspective")]
+	public float m_ZoomMinPerspective = 10f;
+
+	public float m_ZoomMaxPerspective = 50f;
+
+	public float m_InitialZoomPerspective = 25f;
+
+	[HideInInspector]
+	public float m_CurrentZoom = 10f;
+
+	[Header("Follow")]
+	public Transform m_Target;
+
+	public Vector3 m_Offset;
+
+	public float m_SmoothTime = 0.3f;
+
+	public GameObject m_DummyRaycastY;
+
+	public Vector3 m_OrientationRaycast;
+
+	public LayerMask m_MaskRaycast;
+
+	public float m_Zoom = 4f;
+
+	public float m_Height;
+
+	private Vector3 m_Velocity = Vector3.zero;
+
+	private float m_SizeVelocity;
+
+	[Header("Cameras")]
+	public float m_OutsideVisible = 10f;
+
+	public float m_OutsideVisiblePerspective = 20f;
+
+	public Vector2 m_OffsetVisible;
+
+	public Vector2 m_OffsetVisiblePerspective;
+
+	public List<Camera> m_Cameras;
+
+	public LayerMask m_DefaultRaycastMask;
+
+	[Header("Input")]
+	public FingerInput m_Input;
+
+	[FollowEnum(typeof(InteractionState), 0)]
+	public LayerMask[] m_Modes;
+
+	public const float m_MagnitudeMax = 2500f;
+
+	public float m_ImpulseMultiplier = 0.05f;
+
+	private bool m_UseTouchInput;
+
+	private List<PointerEventData> m_Pointers = new List<PointerEventData>();
+
+	private List<RaycastResult> m_RaycastResults = new List<RaycastResult>();
+
+	private bool m_Moving;
+
+	private bool m_Zooming;
+
+	private float m_PreviousDistance;
+
+	private Vector3 m_PreviousPoint;
+
+	private Bounds m_CurrentBounds;
+
+	private Bounds m_MinBounds;
+
+	private Bounds m_MaxBounds;
+
+	private PhysicsRaycaster m_PhysicsRaycaster;
+
+	private StateMachine m_SM = new StateMachine();
+
+	private Transform m_Transform;
+
+	private bool m_DoImpulse;
+
+	private Vector3 m_TotalImpulse;
+
+	private Vector3 m_ImpulseDirection;
+
+	private Vector3 m_LastMovementDeltas = Vector3.zero;
+
+	private float m_TimerMagnitude = 0.7f;
+
+	public Camera MainCam
+	{
+		get
+		{
+			if (this.m_Cameras.Count > 0)
+			{
+				return this.m_Cameras[0];
+			}
+			return null;
+		}
+	}
+
+	public override void Awake()
+	{
+		base.Awake();
+		this.m_Transform = base.transform;
+		this.m_PhysicsRaycaster = base.GetComponent<PhysicsRaycaster>();
+		this.m_Input.BeginDrag_Evt += new Action<PointerEventData>(this.DragStart);
+		this.m_Input.EndDrag_Evt += new Action<PointerEventData>(this.DragEnd);
+		if (this.m_CameraType == LandscapingCamera.CameraType.Perspective)
+		{
+			this.m_CurrentZoom = this.m_InitialZoomPerspective;
+			foreach (Camera current in this.m_Cameras)
+			{
+				current.transform.position = new Vector3(-20f, this.m_CurrentZoom, -20f);
+				current.orthographic = false;
+				current.fieldOfView = 40f;
+				current.nearClipPlane = 5f;
+				current.farClipPlane = 100f;
+				current.transparencySortMode = TransparencySortMode.Orthographic;
+			}
+		}
+		else
+		{
+			this.m_CurrentZoom = this.m_InitialZoom;
+			foreach (Camera current2 in this.m_Cameras)
+			{
+				current2.orthographicSize = this.m_CurrentZoom;
+			}
+		}
+		this.InitiateStateMachine();
+	}
+
+	public void SetInput(FingerInput i_Input)
+	{
+		i_Input.BeginDrag_Evt += new Action<PointerEventData>(this.DragStart);
+		i_Input.EndDrag_Evt += new Action<PointerEventData>(this.DragEnd);
+		i_Input.Down_Evt += new Action<PointerEventData>(this.PointerDown);
+	}
+
+	public void RemoveInput(FingerInput i_Input)
+	{
+		i_Input.BeginDrag_Evt -= new Action<PointerEventData>(this.DragStart);
+		i_Input.EndDrag_Evt -= new Action<PointerEventData>(this.DragEnd);
+		i_Input.Down_Evt -= new Action<PointerEventData>(this.PointerDown);
+	}
+
+	public enum States
+	{
+		Normal,
+		FollowHorse,
+		Transition
+	}
+
+	private void InitiateStateMachine()
+	{
+		this.m_SM.AddState(0);
+		this.m_SM.AddState(1);
+		this.m_SM.AddState(2);
+		this.m_SM.AddCallback(0, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateNormal));
+		this.m_SM.AddCallback(1, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateFollow));
+		this.m_SM.AddCallback(2, StateMachine.CallbackType.FIXED_UPDATE, new StateMachine.StateMachineCallback(this.FixedUpdateTransition));
+		this.m_SM.SetState(0);
+	}
+
+	private void Start()
+	{
+		float num = (float)GridController.m_TileSize * (float)GridController.m_GridWidth;
+		float d = (float)GridController.m_TileSize * (float)GridController.m_GridHeight;
+		float x;
+		float z;
+		float x2;
+		float z2;
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			x = num + this.m_OutsideVisible - this.m_ZoomMin;
+			z = d + (this.m_OutsideVisible - this.m_ZoomMin) * ((float)Screen.width / (float)Screen.height);
+			x2 = num + this.m_OutsideVisible - this.m_ZoomMax;
+			z2 = d + (this.m_OutsideVisible - this.m_ZoomMax) * ((float)Screen.width / (float)Screen.height);
+			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisible.x, this.m_Transform.position.y, this.m_OffsetVisible.y), new Vector3(x, 0f, z));
+			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisible.x / 50f, this.m_Transform.position.y, this.m_OffsetVisible.y / 50f), new Vector3(x2, 0f, z2));
+		}
+		else
+		{
+			x = num + this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f;
+			z = d + (this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f) * ((float)Screen.width / (float)Screen.height);
+			x2 = num + this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f;
+			z2 = d + (this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f) * ((float)Screen.width / (float)Screen.height);
+			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x / 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y / 2f), new Vector3(x, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, z));
+			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x * 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y * 2f), new Vector3(x2 * 0.62f, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, z2 * 0.62f));
+		}
+		this.m_CurrentBounds = new Bounds(this.m_MinBounds.center, this.m_MinBounds.size);
+		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
+		this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
+		this.m_Input.Down_Evt += new Action<PointerEventData>(this.PointerDown);
+		LandscapingManager.Instance.m_OnStateChanged += new Action<InteractionState, DrawState>(this.StateChanged);
+	}
+
+	public void SetCurrentZoomToRaceHeight()
+	{
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			this.m_CurrentZoom = this.m_Zoom;
+		}
+		else
+		{
+			this.m_CurrentZoom = this.m_Height;
+		}
+	}
+
+	public void ChangeState(LandscapingCamera.States i_State)
+	{
+		if (i_State == LandscapingCamera.States.Transition && this.m_SM.CurrentState == 0)
+		{
+			return;
+		}
+		this.m_SM.SetState((int)i_State);
+		this.m_Velocity = Vector3.zero;
+		this.m_SizeVelocity = 0f;
+	}
+
+	public override void OnDestroy()
+	{
+		if (LandscapingManager.Exists())
+		{
+			LandscapingManager.Instance.m_OnStateChanged -= new Action<InteractionState, DrawState>(this.StateChanged);
+		}
+		base.OnDestroy();
+	}
+
+	private void StateChanged(InteractionState i_Interaction, DrawState i_Draw)
+	{
+		this.m_UseTouchInput = (i_Interaction != InteractionState.TrackCreator);
+		this.m_PhysicsRaycaster.eventMask = this.m_Modes[(int)i_Interaction];
+	}
+
+	public void ReleaseInputs()
+	{
+		this.m_Pointers.Clear();
+	}
+
+	public void Move(Vector2 i_Move)
+	{
+		Vector3 b = Quaternion.Euler(0f, 45f, 0f) * new Vector3(i_Move.x, 0f, i_Move.y) * this.m_UIMoveSpeed;
+		Vector3 i_Position = this.m_Transform.position + b;
+		i_Position = this.ClosestPoint(i_Position);
+		this.m_Transform.position = i_Position;
+	}
+
+	public void SetZoom(float i_Percentage)
+	{
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			this.m_CurrentZoom = Mathf.Lerp(this.m_ZoomMin, this.m_ZoomMax, i_Percentage);
+			foreach (Camera current in this.m_Cameras)
+			{
+				current.orthographicSize = this.m_CurrentZoom;
+			}
+		}
+		else
+		{
+			this.m_CurrentZoom = Mathf.Lerp(this.m_ZoomMinPerspective, this.m_ZoomMaxPerspective, i_Percentage);
+			Vector3 vector = this.m_Transform.position;
+			vector.y = this.m_CurrentZoom;
+			vector += (Vector3.right * (vector.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector.y - this.m_Transform.position.y) * -0.5f);
+			if (this.m_Transform.position.y > vector.y)
+			{
+				this.HandleZoomSound(true);
+			}
+			else if (this.m_Transform.position.y < vector.y)
+			{
+				this.HandleZoomSound(false);
+			}
+			this.m_Transform.position = vector;
+		}
+		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, i_Percentage);
+		this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, i_Percentage);
+		this.m_Transform.position = this.ClosestPoint(this.m_Transform.position);
+	}
+
+	public void HandleZoomSound(bool i_ZoomIn)
+	{
+		if (i_ZoomIn)
+		{
+			if (!AudioManager.Instance.IsPlaying(AudioID_Global.ui_zoom_in))
+			{
+				AudioManager.Instance.Play(AudioID_Global.ui_zoom_in, null);
+			}
+			if (AudioManager.Instance.IsPlaying(AudioID_Global.ui_zoom_out))
+			{
+				AudioManager.Instance.Stop(AudioID_Global.ui_zoom_out);
+			}
+		}
+		else
+		{
+			if (!AudioManager.Instance.IsPlaying(AudioID_Global.ui_zoom_out))
+			{
+				AudioManager.Instance.Play(AudioID_Global.ui_zoom_out, null);
+			}
+			if (AudioManager.Instance.IsPlaying(AudioID_Global.ui_zoom_in))
+			{
+				AudioManager.Instance.Stop(AudioID_Global.ui_zoom_in);
+			}
+		}
+	}
+
+	public float GetZoom()
+	{
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			return (this.m_CurrentZoom - this.m_ZoomMin) / (this.m_ZoomMax - this.m_ZoomMin);
+		}
+		return (this.m_Transform.position.y - this.m_ZoomMinPerspective) / (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective);
+	}
+
+	private Vector3 ClosestPoint(Vector3 i_Position)
+	{
+		Vector3 vector = i_Position;
+		vector -= this.m_CurrentBounds.center;
+		vector = Quaternion.AngleAxis(45f, Vector3.up) * vector;
+		vector += this.m_CurrentBounds.center;
+		if (!this.m_CurrentBounds.Contains(vector))
+		{
+			vector = this.m_CurrentBounds.ClosestPoint(vector);
+			vector -= this.m_CurrentBounds.center;
+			vector = Quaternion.AngleAxis(-45f, Vector3.up) * vector;
+			vector += this.m_CurrentBounds.center;
+			return vector;
+		}
+		return i_Position;
+	}
+
+	private void PointerDown(PointerEventData i_Data)
+	{
+		this.m_DoImpulse = false;
+		if (this.m_SM.CurrentState == 1)
+		{
+			this.m_PreviousPoint = this.GetWorldPos(i_Data);
+			this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
+			this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
+			this.SetCurrentZoomToRaceHeight();
+			this.ChangeState(LandscapingCamera.States.Normal);
+		}
+	}
+
+	public void DragStart(PointerEventData i_Data)
+	{
+		if (!this.m_UseTouchInput)
+		{
+			return;
+		}
+		this.m_TimerMagnitude = 0f;
+		if (this.m_Pointers.Count == 0)
+		{
+			this.m_Pointers.Add(i_Data);
+		}
+		else
+		{
+			this.m_Pointers.Add(i_Data);
+			this.m_Moving = false;
+		}
+		if (this.m_SM.CurrentState == 1)
+		{
+			this.m_PreviousPoint = this.GetWorldPos(this.m_Pointers[0]);
+			this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
+			this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
+			this.SetCurrentZoomToRaceHeight();
+			this.ChangeState(LandscapingCamera.States.Normal);
+		}
+	}
+
+	public void DragEnd(PointerEventData i_Data)
+	{
+		if (LandscapingManager.Instance.GetInteractionState() == InteractionState.TrackCreator)
+		{
+			return;
+		}
+		int count = this.m_Pointers.Count;
+		if (this.m_Pointers.Contains(i_Data))
+		{
+			this.m_Pointers.Remove(i_Data);
+		}
+		this.m_TotalImpulse = this.m_LastMovementDeltas;
+		this.m_TotalImpulse *= this.m_ImpulseMultiplier;
+		if ((double)this.m_TotalImpulse.sqrMagnitude >= 2500.0)
+		{
+			this.m_TotalImpulse = this.m_TotalImpulse.normalized * Mathf.Sqrt(2500f);
+		}
+		this.m_LastMovementDeltas = Vector3.zero;
+		this.m_DoImpulse = true;
+		this.m_TimerMagnitude = 0f;
+		int count2 = this.m_Pointers.Count;
+		this.m_Moving = (count2 == 1 && count == 1);
+		this.m_Zooming = (count2 >= 2 && count >= 2);
+	}
+
+	private void LateUpdateFollow()
+	{
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			Vector3 position = this.m_Target.position;
+			position.y = base.transform.position.y;
+			using (List<Camera>.Enumerator enumerator = this.m_Cameras.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					Camera current = enumerator.Current;
+					current.orthographicSize = Mathf.SmoothDamp(current.orthographicSize, this.m_Zoom, ref this.m_SizeVelocity, this.m_SmoothTime);
+					base.transform.position = Vector3.SmoothDamp(base.transform.position, position, ref this.m_Velocity, this.m_SmoothTime);
+				}
+				return;
+			}
+		}
+		Vector3 zero = Vector3.zero;
+		zero.y = this.m_Height;
+		this.m_DummyRaycastY.transform.position = zero;
+		RaycastHit raycastHit;
+		if (Physics.Raycast(this.m_Target.position, this.m_OrientationRaycast, out raycastHit, 1000f, this.m_MaskRaycast))
+		{
+			using (List<Camera>.Enumerator enumerator2 = this.m_Cameras.GetEnumerator())
+			{
+				while (enumerator2.MoveNext())
+				{
+					Camera current2 = enumerator2.Current;
+					current2.transform.position = Vector3.Lerp(current2.transform.position, raycastHit.point, Time.deltaTime * 5f);
+				}
+			}
+		}
+	}
+
+	private void FixedUpdateTransition()
+	{
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			foreach (Camera current in this.m_Cameras)
+			{
+				current.orthographicSize = Mathf.SmoothDamp(current.orthographicSize, this.m_CurrentZoom, ref this.m_SizeVelocity, this.m_SmoothTime * 1.5f);
+			}
+		}
+		else
+		{
+			Vector3 vector = this.m_Transform.position;
+			vector.y = this.m_CurrentZoom;
+			vector += (Vector3.right * (vector.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector.y - this.m_Transform.position.y) * -0.5f);
+			foreach (Camera current2 in this.m_Cameras)
+			{
+				current2.transform.position = Vector3.Lerp(current2.transform.position, vector, Time.deltaTime * 3f);
+			}
+		}
+		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
+		this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
+		this.m_Transform.position = Vector3.MoveTowards(this.m_Transform.position, this.ClosestPoint(this.m_Transform.position), Time.deltaTime * 3f);
+		if (Vector3.Distance(this.m_Transform.position, this.ClosestPoint(this.m_Transform.position)) > 0.1f)
+		{
+			return;
+		}
+		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+		{
+			if (Mathf.Abs(this.m_Cameras[0].orthographicSize - this.m_CurrentZoom) < 0.08f)
+			{
+				this.ChangeState(LandscapingCamera.States.Normal);
+			}
+		}
+		else if (Mathf.Abs(this.m_Transform.position.y - this.m_CurrentZoom) < 0.08f)
+		{
+			this.ChangeState(LandscapingCamera.States.Normal);
+		}
+		if (this.m_Pointers.Count > 0)
+		{
+			if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+			{
+				this.m_CurrentZoom = this.m_Transform.GetComponent<Camera>().orthographicSize;
+			}
+			else
+			{
+				this.m_CurrentZoom = this.m_Transform.position.y;
+			}
+		}
+	}
+
+	private void LateUpdateNormal()
+	{
+		if (!this.m_UseTouchInput && this.m_Pointers.Count > 0)
+		{
+			this.m_Pointers.Clear();
+		}
+		if (this.m_DoImpulse && this.m_TotalImpulse != Vector3.zero)
+		{
+			if (this.m_TimerMagnitude <= 0f)
+			{
+				this.m_TotalImpulse *= 0.92f;
+				this.m_TimerMagnitude = 0.08f + this.m_TimerMagnitude;
+			}
+			this.m_TimerMagnitude -= Time.deltaTime;
+			this.m_Transform.position = Vector3.Lerp(this.m_Transform.position, this.m_Transform.position + this.m_TotalImpulse, Time.deltaTime);
+		}
+		this.m_LastMovementDeltas *= 0.8f;
+		this.m_TimerMagnitude -= Time.deltaTime;
+		if (this.m_Pointers.Count == 1)
+		{
+			Vector3 worldPos = this.GetWorldPos(this.m_Pointers[0]);
+			if (this.m_Moving)
+			{
+				Vector3 position = this.m_Transform.position;
+				Vector3 vector = worldPos;
+				Vector3 vector2 = position + (this.m_PreviousPoint - vector);
+				vector2 = this.ClosestPoint(vector2);
+				vector2.y = this.m_Transform.position.y;
+				this.m_LastMovementDeltas += vector2 - position;
+				this.m_Transform.position = vector2;
+				this.m_PreviousPoint = vector + (vector2 - position);
+			}
+			else
+			{
+				this.m_Moving = true;
+				this.m_PreviousPoint = worldPos;
+			}
+		}
+		else if (this.m_Pointers.Count >= 2)
+		{
+			this.m_DoImpulse = false;
+			this.m_TotalImpulse = Vector3.zero;
+			if (this.m_Zooming)
+			{
+				float num = Vector3.Distance(this.m_Pointers[0].pointerCurrentRaycast.screenPosition, this.m_Pointers[1].pointerCurrentRaycast.screenPosition);
+				float num2 = (this.m_PreviousDistance - num) * this.m_ZoomSpeed;
+				if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
+				{
+					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + num2, this.m_ZoomMin, this.m_ZoomMax);
+					foreach (Camera current in this.m_Cameras)
+					{
+						current.orthographicSize = this.m_CurrentZoom;
+					}
+				}
+				else
+				{
+					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + num2, this.m_ZoomMinPerspective, this.m_ZoomMaxPerspective);
+					Vector3 vector3 = this.m_Transform.position;
+					vector3.y = this.m_CurrentZoom;
+					vector3 += (Vector3.right * (vector3.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector3.y - this.m_Transform.position.y) * -0.5f);
+					if (this.m_Transform.position.y > vector3.y)
+					{
+						this.HandleZoomSound(true);
+					}
+					else if (this.m_Transform.position.y < vector3.y)
+					{
+						this.HandleZoomSound(false);
+					}
+					this.m_Transform.position = vector3;
+				}
+				this.m_PreviousDistance = num;
+				this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
+				this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
+				this.m_Transform.position = this.ClosestPoint(this.m_Transform.position);
+			}
+			else
+			{
+				this.m_Zooming = true;
+				this.m_PreviousDistance = Vector3.Distance(this.m_Pointers[0].pointerCurrentRaycast.screenPosition, this.m_Pointers[1].pointerCurrentRaycast.screenPosition);
+			}
+		}
+		this.m_Transform.position = this.ClosestPoint(this.m_Transform.position);
+	}
+
+	private void FixedUpdate()
+	{
+		this.m_SM.OnFixedUpdate();
+	}
+
+	private void LateUpdate()
+	{
+		this.m_SM.OnLateUpdate();
+	}
+
+	private Vector3 GetWorldPos(PointerEventData i_EventData)
+	{
+		Vector3 vector = Vector3.zero;
+		GameObject gameObject = i_EventData.pointerCurrentRaycast.gameObject;
+		if (i_EventData.pointerCurrentRaycast.module != this.m_PhysicsRaycaster)
+		{
+			this.m_RaycastResults.Clear();
+			this.m_PhysicsRaycaster.Raycast(i_EventData, this.m_RaycastResults);
+			if (this.m_RaycastResults.Count > 0)
+			{
+				gameObject = this.m_RaycastResults[0].gameObject;
+				vector = this.m_RaycastResults[0].worldPosition;
+			}
+			else
+			{
+				vector = i_EventData.pointerCurrentRaycast.worldPosition;
+			}
+		}
+		else
+		{
+			vector = i_EventData.pointerCurrentRaycast.worldPosition;
+		}
+		if (gameObject.layer == LayerMask.NameToLayer("Horse") || gameObject.layer == LayerMask.NameToLayer("Decoration"))
+		{
+			return this.CheckWorldPositionFromHorse(vector);
+		}
+		return vector;
+	}
+
+	private Vector3 CheckWorldPositionFromHorse(Vector3 i_WorldPosition)
+	{
+		RaycastHit raycastHit = default(RaycastHit);
+		if (Physics.Raycast(base.transform.position, (i_WorldPosition - base.transform.position).normalized, out raycastHit, 1000f, this.m_DefaultRaycastMask))
+		{
+			return raycastHit.point;
+		}
+		return i_WorldPosition;
+	}
+
+	private void OnDrawGizmos()
+	{
+		Gizmos.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(45f, Vector3.up), Vector3.one);
+		Gizmos.color = Color.gray;
+		Gizmos.DrawWireCube(this.m_CurrentBounds.center, this.m_CurrentBounds.size);
+		Gizmos.color = Color.white;
+		Gizmos.DrawWireCube(this.m_MinBounds.center, this.m_MinBounds.size);
+		Gizmos.color = Color.black;
+		Gizmos.DrawWireCube(this.m_MaxBounds.center, this.m_MaxBounds.size);
+		if (this.m_Target != null)
+		{
+			Gizmos.DrawRay(this.m_Target.position, this.m_OrientationRaycast);
+		}
+	}
+}
