@@ -198,7 +198,7 @@ public class FashionPanel : BasePanel
         FashionCharacter character = NurtureManager.Instance.CurrentHorse.GetComponent<FashionCharacter>();
 
         // If clothing item, tap to equip
-        if (m_Data.m_Type != FashionDatas.Type.DRESS)
+        if (m_Data.m_Type != FashionDatas.ItemType.Skin)
         {
             character.TryEquipItem(m_Data, m_Fashion as FashionItemSkinned, false, false);
             m_3DObject = null;
@@ -270,7 +270,7 @@ public class FashionPanel : BasePanel
 
         m_Fashion.OnStopDrag(i_Data);
 
-        if (m_Data.m_Type == FashionDatas.Type.DRESS && m_Fashion.m_DraggedItem != null)
+        if (m_Data.m_Type == FashionDatas.ItemType.Skin && m_Fashion.m_DraggedItem != null)
         {
             Destroy(m_Fashion.m_DraggedItem);
         }

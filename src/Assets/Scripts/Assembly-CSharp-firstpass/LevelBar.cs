@@ -2,6 +2,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using System.Collections;
+using RenneVan;
 
 public class LevelBar : MonoBehaviour
 {

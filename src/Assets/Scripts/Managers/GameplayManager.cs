@@ -129,7 +129,7 @@ public class GameplayManager : Singleton < GameplayManager >
 		{
 			material.color = m_ListOfMaterialsToRestore[material];
 		}
-		Singleton<SaveGameManager>.Instance.SaveAllSaveGame();
+		Singleton<SaveGameManager>.Instance.SaveAllData();
 	}
 	public Material[] m_SharedMaterials;
 	public override void Awake()

@@ -112,7 +112,7 @@ public class LandscapingGrid : Singleton<LandscapingGrid>
     {
         ClearCells(true);
 
-        if (i_Interaction == InteractionState.Place)
+        if (i_Interaction == InteractionState.PlacingDecorations || i_Interaction == InteractionState.PlacingObstacles)
         {
             m_Floor.sharedMaterial.SetFloat("_DecalToggle", 0);
         }

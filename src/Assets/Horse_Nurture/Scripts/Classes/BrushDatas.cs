@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DravatroSerialization;
+using RenneVan;
 
 [CreateAssetMenu( fileName = "BrushData", menuName = "Datas/Create Brush Data" )]
 public class BrushDatas : ScriptableObject

@@ -569,7 +569,7 @@ public class NurturingWindow : Window {
 
         foreach (FashionDatas.Data fashionData in Singleton<GameplayManager>.Instance.FashionDatas.m_Items) {
 
-            if(fashionData.m_Type != FashionDatas.ItemType.COLOUR) { 
+            if(fashionData.m_Type != FashionDatas.ItemType.Skin) { 
                 FashionPanel fashionPanel = Instantiate(m_FashionPanelPrefab);
                 Transform t_TransformPanel = fashionPanel.transform;
                 
@@ -609,7 +609,7 @@ public class NurturingWindow : Window {
 
         foreach (FashionDatas.Data skinData in Singleton<GameplayManager>.Instance.FashionDatas.m_Items) {
 
-            if (skinData.m_Type == FashionDatas.ItemType.COLOUR) { 
+            if (skinData.m_Type == FashionDatas.ItemType.Skin) { 
                 SkinPanel skinPanel = Instantiate(m_SkinPanelPrefab);
                 Transform t_TransformPanel = skinPanel.transform;
                 

@@ -31,7 +31,7 @@ public class LandscapingManager : Singleton<LandscapingManager>
 
 	public int m_CurrentHorseFocus = 0;
 
-	private DrawState m_DrawState = DrawState.Draw;
+	private DrawState m_DrawState = DrawState.Drawing;
 	private InteractionState m_InteractionState = InteractionState.TrackCreator;
 
 	public List<LandscapingHorse> m_HorseList = new List<LandscapingHorse>();

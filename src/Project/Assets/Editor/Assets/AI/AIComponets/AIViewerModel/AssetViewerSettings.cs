@@ -6,6 +6,14 @@ using UnityEngine;
 
 public class AssetViewerSettings : ScriptableObject {
 
+	// How the asset viewer orders its models; m_SelectOrder holds one of these.
+	public enum SelectOrder
+	{
+		NONE,
+		NAME,
+		INVERSE_NAME,
+	}
+
 	public int m_SelectOrder;
 
     public bool m_IsBuild;

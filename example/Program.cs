@@ -1,0 +1,141 @@
+// The start: plays Unity's part for the game's scripts. It registers a builder for each scene, loads the first scene,
+// then runs frames and reads typed commands, one a line, from standard input or from the file given as argument.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+	public const float c_FrameTime = 1f / 30f;
+
+	public static int Main(string[] i_Args)
+	{
+		TextReader l_Input = i_Args.Length > 0 ? new StreamReader(i_Args[0]) : Console.In;
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.c_FirstScene);
+		RunFrames(2);
+		string l_Line;
+		while ((l_Line = l_Input.ReadLine()) != null)
+		{
+			l_Line = l_Line.Trim();
+			if (l_Line.Length == 0 || l_Line.StartsWith("#"))
+			{
+				continue;
+			}
+			Console.WriteLine("> " + l_Line);
+			try
+			{
+				if (!Run(l_Line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+				{
+					break;
+				}
+			}
+			catch (Exception l_Exception)
+			{
+				Console.WriteLine("error: " + l_Exception.Message);
+			}
+		}
+		Host.Quit();
+		return 0;
+	}
+
+	private static bool Run(string[] i_Words)
+	{
+		string l_Rest = i_Words.Length > 1 ? string.Join(" ", i_Words, 1, i_Words.Length - 1) : "";
+		switch (i_Words[0])
+		{
+			case "frames":
+				RunFrames(int.Parse(i_Words[1]));
+				break;
+			case "wait":
+				RunFrames(Mathf.CeilToInt(Number(i_Words[1]) / c_FrameTime));
+				break;
+			case "click":
+				EventSystem.Click(Find(l_Rest));
+				RunFrames(1);
+				break;
+			case "down":
+				Down(i_Words);
+				break;
+			case "move":
+				Move(new Vector3(Number(i_Words[1]), Number(i_Words[2])), i_Words.Length > 3 ? int.Parse(i_Words[3]) : 1);
+				break;
+			case "up":
+				Input.SetMouseButton(0, false);
+				RunFrames(1);
+				break;
+			case "key":
+				KeyCode l_Key = (KeyCode)Enum.Parse(typeof(KeyCode), i_Words[1], true);
+				Input.SetKey(l_Key, true);
+				RunFrames(1);
+				Input.SetKey(l_Key, false);
+				RunFrames(1);
+				break;
+			case "scene":
+				SceneManager.LoadScene(i_Words[1]);
+				RunFrames(2);
+				break;
+			case "tree":
+				Tree.Print(l_Rest.Length > 0 ? Find(l_Rest) : null);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("unknown command: " + i_Words[0]);
+				break;
+		}
+		return true;
+	}
+
+	private static void Down(string[] i_Words)
+	{
+		float l_X;
+		if (i_Words.Length == 3 && float.TryParse(i_Words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out l_X))
+		{
+			Input.SetMousePosition(new Vector3(l_X, Number(i_Words[2])));
+		}
+		else
+		{
+			GameObject l_Target = Find(string.Join(" ", i_Words, 1, i_Words.Length - 1));
+			EventSystem.SetUITarget(l_Target);
+		}
+		Input.SetMouseButton(0, true);
+		RunFrames(1);
+	}
+
+	private static void Move(Vector3 i_To, int i_Steps)
+	{
+		Vector3 l_From = Input.mousePosition;
+		for (int i = 1; i <= i_Steps; ++i)
+		{
+			Input.SetMousePosition(Vector3.Lerp(l_From, i_To, (float)i / i_Steps));
+			RunFrames(1);
+		}
+	}
+
+	private static GameObject Find(string i_Path)
+	{
+		GameObject l_Object = GameObject.Find(i_Path);
+		if (l_Object == null)
+		{
+			throw new ArgumentException("no object at " + i_Path);
+		}
+		return l_Object;
+	}
+
+	private static float Number(string i_Text)
+	{
+		return float.Parse(i_Text, CultureInfo.InvariantCulture);
+	}
+
+	public static void RunFrames(int i_Count)
+	{
+		for (int i = 0; i < i_Count; ++i)
+		{
+			Host.RunFrame(c_FrameTime);
+		}
+	}
+}

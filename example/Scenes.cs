@@ -1,0 +1,27 @@
+// The scenes: Unity's scene files are not written; each builder creates the scene's root objects and sets their
+// inspector fields, as the scene would.
+using UnityEngine;
+
+public static class Scenes
+{
+	public const string c_FirstScene = "Nurture";
+
+	public static void Register()
+	{
+		Host.RegisterScene("Nurture", BuildNurture);
+		Host.RegisterScene("Landscaping", BuildLandscaping);
+		Host.RegisterScene("AssetViewer", BuildAssetViewer);
+	}
+
+	private static void BuildNurture()
+	{
+	}
+
+	private static void BuildLandscaping()
+	{
+	}
+
+	private static void BuildAssetViewer()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+// What the finger does to the track in TrackCreator mode.
+public enum DrawState
+{
+	Drawing,
+	Erasing,
+}

@@ -1,0 +1,167 @@
+// Stand-in for Unity's AudioMixer, AudioMixerGroup and AudioMixerSnapshot: the mixer keeps the exposed parameters its JSON
+// lists ("parameters":{"volume":0}), knows its snapshots ("snapshots":["Main"]) and groups ("groups":["Master","Music"]).
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		public string parameters;
+		public List<string> snapshots = new List<string> { "Snapshot" };
+		public List<string> groups = new List<string> { "Master" };
+
+		private Dictionary<string, float> m_Initial;
+		private Dictionary<string, float> m_Values;
+		private readonly Dictionary<string, AudioMixerSnapshot> m_Snapshots = new Dictionary<string, AudioMixerSnapshot>();
+		private readonly Dictionary<string, AudioMixerGroup> m_Groups = new Dictionary<string, AudioMixerGroup>();
+		internal AudioMixerSnapshot CurrentSnapshot;
+
+		// The exposed parameters, read from the JSON object the asset gives as "parameters" (the loader hands it over as text).
+		private Dictionary<string, float> Initial
+		{
+			get
+			{
+				if (m_Initial == null)
+				{
+					m_Initial = new Dictionary<string, float>();
+					if (!string.IsNullOrEmpty(parameters))
+					{
+						using (JsonDocument document = JsonDocument.Parse(parameters))
+						{
+							foreach (JsonProperty property in document.RootElement.EnumerateObject())
+							{
+								m_Initial[property.Name] = property.Value.GetSingle();
+							}
+						}
+					}
+				}
+				return m_Initial;
+			}
+		}
+
+		private Dictionary<string, float> Values
+		{
+			get
+			{
+				if (m_Values == null)
+				{
+					m_Values = new Dictionary<string, float>(Initial);
+				}
+				return m_Values;
+			}
+		}
+
+		public bool SetFloat(string name, float value)
+		{
+			if (name == null || !Values.ContainsKey(name))
+			{
+				return false;
+			}
+			Values[name] = value;
+			return true;
+		}
+
+		public bool GetFloat(string name, out float value)
+		{
+			value = 0f;
+			return name != null && Values.TryGetValue(name, out value);
+		}
+
+		public bool ClearFloat(string name)
+		{
+			if (name == null || !Initial.TryGetValue(name, out float initial))
+			{
+				return false;
+			}
+			Values[name] = initial;
+			return true;
+		}
+
+		public AudioMixerSnapshot FindSnapshot(string name)
+		{
+			if (snapshots == null || !snapshots.Contains(name))
+			{
+				return null;
+			}
+			if (!m_Snapshots.TryGetValue(name, out AudioMixerSnapshot snapshot))
+			{
+				snapshot = new AudioMixerSnapshot();
+				snapshot.name = name;
+				snapshot.Mixer = this;
+				m_Snapshots[name] = snapshot;
+			}
+			return snapshot;
+		}
+
+		public AudioMixerGroup[] FindMatchingGroups(string subPath)
+		{
+			List<AudioMixerGroup> result = new List<AudioMixerGroup>();
+			if (groups != null)
+			{
+				foreach (string groupName in groups)
+				{
+					if (string.IsNullOrEmpty(subPath) || groupName.Contains(subPath))
+					{
+						if (!m_Groups.TryGetValue(groupName, out AudioMixerGroup group))
+						{
+							group = new AudioMixerGroup();
+							group.name = groupName;
+							group.audioMixer = this;
+							m_Groups[groupName] = group;
+						}
+						result.Add(group);
+					}
+				}
+			}
+			return result.ToArray();
+		}
+
+		public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
+		{
+			int strongest = -1;
+			for (int i = 0; snapshots != null && i < snapshots.Length; i++)
+			{
+				if (strongest < 0 || (weights != null && i < weights.Length && weights[i] > weights[strongest]))
+				{
+					strongest = i;
+				}
+			}
+			if (strongest >= 0)
+			{
+				CurrentSnapshot = snapshots[strongest];
+			}
+		}
+	}
+
+	// A group asset's JSON names its mixer: {"m_AudioMixer": "Audio/Master"}.
+	public class AudioMixerGroup : Object
+	{
+		[SerializeField]
+		private AudioMixer m_AudioMixer;
+
+		public AudioMixer audioMixer
+		{
+			get { return m_AudioMixer; }
+			internal set { m_AudioMixer = value; }
+		}
+	}
+
+	public class AudioMixerSnapshot : Object
+	{
+		internal AudioMixer Mixer;
+
+		public AudioMixer audioMixer
+		{
+			get { return Mixer; }
+		}
+
+		public void TransitionTo(float timeToReach)
+		{
+			if (Mixer != null)
+			{
+				Mixer.CurrentSnapshot = this;
+			}
+		}
+	}
+}

@@ -1,0 +1,108 @@
+// Stand-in for Unity's MonoBehaviour: coroutines and Invoke, scheduled by Host's player loop.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> Coroutines = new List<Coroutine>();
+		internal readonly List<Host.Invocation> Invocations = new List<Host.Invocation>();
+
+		public bool useGUILayout { get; set; } = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return Host.StartCoroutine(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			object result = Host.CallMethod(this, methodName, value, out bool found);
+			if (!found)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			return Host.StartCoroutine(this, result as IEnumerator, methodName);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+			{
+				routine.Stop();
+			}
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine coroutine in Coroutines.ToArray())
+			{
+				if (coroutine.Routine == routine)
+				{
+					coroutine.Stop();
+				}
+			}
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine coroutine in Coroutines.ToArray())
+			{
+				if (coroutine.MethodName == methodName)
+				{
+					coroutine.Stop();
+				}
+			}
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine coroutine in Coroutines.ToArray())
+			{
+				coroutine.Stop();
+			}
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			Host.AddInvoke(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Host.AddInvoke(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			Invocations.Clear();
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Invocations.RemoveAll(i => i.Method == methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return Invocations.Count > 0;
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Invocations.Exists(i => i.Method == methodName);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}
