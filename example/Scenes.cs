@@ -1,8 +1,8 @@
 // The scenes: Unity's scene files are not written; each builder creates the scene's root objects and sets their
-// inspector fields, as the scene would.
+// inspector fields, as the scene would. One file a scene: NurtureScene.cs, LandscapingScene.cs, AssetViewerScene.cs.
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public const string c_FirstScene = "Nurture";
 
@@ -11,17 +11,5 @@ public static class Scenes
 		Host.RegisterScene("Nurture", BuildNurture);
 		Host.RegisterScene("Landscaping", BuildLandscaping);
 		Host.RegisterScene("AssetViewer", BuildAssetViewer);
-	}
-
-	private static void BuildNurture()
-	{
-	}
-
-	private static void BuildLandscaping()
-	{
-	}
-
-	private static void BuildAssetViewer()
-	{
 	}
 }
