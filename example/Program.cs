@@ -63,9 +63,19 @@ public static class Program
 			case "move":
 				Move(new Vector3(Number(i_Words[1]), Number(i_Words[2])), i_Words.Length > 3 ? int.Parse(i_Words[3]) : 1);
 				break;
+			case "over":
+				EventSystem.SetUITarget(l_Rest.Length > 0 ? Find(l_Rest) : null);
+				RunFrames(1);
+				break;
 			case "up":
 				Input.SetMouseButton(0, false);
 				RunFrames(1);
+				break;
+			case "touch":
+				SetFingers(i_Words);
+				break;
+			case "release":
+				SetFingers(null);
 				break;
 			case "key":
 				KeyCode l_Key = (KeyCode)Enum.Parse(typeof(KeyCode), i_Words[1], true);
@@ -77,6 +87,14 @@ public static class Program
 			case "scene":
 				SceneManager.LoadScene(i_Words[1]);
 				RunFrames(2);
+				break;
+			case "window":
+				ZenviTro.WindowManager.Instance.AddWindow((DaltaZo.WindowID.ID)Enum.Parse(typeof(DaltaZo.WindowID.ID), i_Words[1]));
+				RunFrames(1);
+				break;
+			case "sound":
+				Scenes.Sound(i_Words[1], i_Words[2], i_Words.Length > 3 ? string.Join(" ", i_Words, 3, i_Words.Length - 3) : "");
+				RunFrames(1);
 				break;
 			case "tree":
 				Tree.Print(l_Rest.Length > 0 ? Find(l_Rest) : null);
@@ -114,6 +132,44 @@ public static class Program
 			Input.SetMousePosition(Vector3.Lerp(l_From, i_To, (float)i / i_Steps));
 			RunFrames(1);
 		}
+	}
+
+	private static float s_LastRelease = -1f;
+	private static int s_Taps;
+
+	// Fingers at the given screen points, one frame: a new finger begins (a tap soon after the last release counts as the
+	// next tap), a held one moves. Null: every finger is lifted.
+	private static void SetFingers(string[] i_Words)
+	{
+		Touch[] l_Held = Input.touches;
+		Touch[] l_Touches = new Touch[i_Words == null ? l_Held.Length : (i_Words.Length - 1) / 2];
+		for (int i = 0; i < l_Touches.Length; ++i)
+		{
+			Touch l_Touch = i < l_Held.Length ? l_Held[i] : new Touch { fingerId = i, phase = TouchPhase.Began };
+			if (i_Words == null)
+			{
+				l_Touch.phase = TouchPhase.Ended;
+				s_LastRelease = Time.time;
+			}
+			else
+			{
+				Vector2 l_Position = new Vector2(Number(i_Words[2 * i + 1]), Number(i_Words[2 * i + 2]));
+				if (i < l_Held.Length)
+				{
+					l_Touch.phase = TouchPhase.Moved;
+					l_Touch.deltaPosition = l_Position - l_Touch.position;
+				}
+				else if (i == 0)
+				{
+					s_Taps = s_LastRelease >= 0f && Time.time - s_LastRelease < 0.3f ? s_Taps + 1 : 1;
+					l_Touch.tapCount = s_Taps;
+				}
+				l_Touch.position = l_Position;
+			}
+			l_Touches[i] = l_Touch;
+		}
+		Input.SetTouches(l_Touches);
+		RunFrames(1);
 	}
 
 	private static GameObject Find(string i_Path)

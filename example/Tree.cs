@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 public static class Tree
@@ -56,7 +57,12 @@ public static class Tree
 			case EventToggle l_Toggle:
 				return "toggle " + (l_Toggle.toggled ? "on" : "off");
 			case Image l_Image:
-				return l_Image.sprite != null ? "sprite " + l_Image.sprite.name : null;
+				string l_Alpha = l_Image.color.a < 1f ? string.Format(CultureInfo.InvariantCulture, "alpha {0:0.##}", l_Image.color.a) : null;
+				return l_Image.sprite != null ? "sprite " + l_Image.sprite.name + (l_Alpha != null ? " " + l_Alpha : "") : l_Alpha;
+			case GridController l_Grid:
+				return Scenes.LandscapingMap(l_Grid);
+			case Renderer l_Renderer:
+				return l_Renderer.enabled ? null : "hidden";
 			case Slider l_Slider:
 				return "slider " + l_Slider.value.ToString("0.##", CultureInfo.InvariantCulture);
 			case AudioSource l_Source:
@@ -64,8 +70,10 @@ public static class Tree
 				{
 					return null;
 				}
-				return string.Format(CultureInfo.InvariantCulture, "playing {0} vol {1:0.##} pitch {2:0.##} at {3:0.##}s",
-					l_Source.clip.name, l_Source.volume, l_Source.pitch, l_Source.time);
+				AudioMixerGroup l_Group = l_Source.outputAudioMixerGroup;
+				return string.Format(CultureInfo.InvariantCulture, "playing {0} vol {1:0.##} pitch {2:0.##} at {3:0.##}s{4}{5}",
+					l_Source.clip.name, l_Source.volume, l_Source.pitch, l_Source.time, l_Group != null ? " to " + l_Group.name : "",
+					l_Group != null && l_Group.volumeDecibels <= -80f ? " (muted)" : "");
 			default:
 				return null;
 		}

@@ -25,7 +25,7 @@ public class AssetbundleForScene : ScriptableObject
 
 		public List<string> GetAssetbundleNames()
 		{
-			Type type = typeof(AssetbundleForScene).Assembly.GetType(m_TypeName);
+			Type type = Type.GetType(m_TypeName);
 			MethodInfo method = type.GetMethod(m_Method);
 			object target = type.BaseType.GetMethod("get_Instance").Invoke(null, null);
 			return (List<string>)method.Invoke(target, null);

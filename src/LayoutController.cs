@@ -282,19 +282,28 @@ public class GridController : Singleton<GridController>
 		if(LandscapingManager.Instance.GetInteractionState() == InteractionState.TrackCreator)
 		{
 			m_Generator.ClearAll();
+			List<Cell> added = new List<Cell>();
+			List<Cell> removed = new List<Cell>();
 			for(int i = 0; i < m_GridWidth; i++)
 			{
 				for(int j = 0; j < m_GridHeight; j++)
 				{
 					if(m_SerializedCell_Revert[m_GridWidth * i + j])
 					{
+						added.Add(new Cell(i, j));
 						m_AllNodes[i, j].m_Type = GridType.Track;
 					}
 					else if(m_AllNodes[i, j].m_Type == GridType.Track)
 					{
+						removed.Add(new Cell(i, j));
 						m_AllNodes[i, j].m_Type = GridType.None;
 					}
 				}
+			}
+			if(LandscapingManager.Instance.m_OnTrackOrDecorationPlaced != null)
+			{
+				LandscapingManager.Instance.m_OnTrackOrDecorationPlaced(added, true);
+				LandscapingManager.Instance.m_OnTrackOrDecorationPlaced(removed, false);
 			}
 			ReloadPaths();
 			m_Finder.UpdatePaths(m_AllNodes);

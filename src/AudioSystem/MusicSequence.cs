@@ -41,6 +41,13 @@ namespace RenneVan
             MusicSequenceHandler.RegisterSequence(this);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            MusicSequenceHandler.UnregisterSequence(this);
+        }
+
         public override void Play(Transform i_Transform = null)
         {
             if (Paused)
@@ -226,6 +233,24 @@ namespace RenneVan
         public static void RegisterSequence(MusicSequence i_Sequance)
         {
             m_RegisteredSequences.Add(i_Sequance);
+        }
+
+        public static void UnregisterSequence(MusicSequence i_Sequance)
+        {
+            int index = m_RegisteredSequences.IndexOf(i_Sequance);
+            if (index == m_CurrentPlayingSequence || index == m_NextPlayingSequence)
+            {
+                Reset();
+            }
+            if (index < m_CurrentPlayingSequence)
+            {
+                --m_CurrentPlayingSequence;
+            }
+            if (index < m_NextPlayingSequence)
+            {
+                --m_NextPlayingSequence;
+            }
+            m_RegisteredSequences.RemoveAt(index);
         }
 
         public static void PlaySequence(MusicSequence i_Sequance)

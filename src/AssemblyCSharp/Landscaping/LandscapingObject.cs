@@ -40,6 +40,10 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
         component.Down_Evt += this.PointerDown;
         component.Up_Evt += this.PointerUp;
         component.Drag_Evt += this.Drag;
+        if (LandscapingObject<T>.m_PhysicsRaycaster == null)
+        {
+            LandscapingObject<T>.m_PhysicsRaycaster = UnityEngine.Object.FindObjectOfType<PhysicsRaycaster>();
+        }
     }
 
     protected virtual void Start()
@@ -50,10 +54,6 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
             return;
         }
         Singleton<LandscapingManager>.Instance.m_OnStateChanged += this.StateChanged;
-        if (LandscapingObject<T>.m_PhysicsRaycaster == null)
-        {
-            LandscapingObject<T>.m_PhysicsRaycaster = UnityEngine.Object.FindObjectOfType<PhysicsRaycaster>();
-        }
 
         this.RegisterObject();
     }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's AudioMixer, AudioMixerGroup and AudioMixerSnapshot: the mixer keeps the exposed parameters its JSON
-// lists ("parameters":{"volume":0}), knows its snapshots ("snapshots":["Main"]) and groups ("groups":["Master","Music"]).
+// lists ("parameters":{"volume":0}), knows its snapshots ("snapshots":["Main"]) and groups ("groups":["Master","Music"]), and which
+// exposed parameter is a group's volume ("groupVolumes":{"Music":"MusicVolume"}).
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -8,10 +9,12 @@ namespace UnityEngine.Audio
 	public class AudioMixer : Object
 	{
 		public string parameters;
+		public string groupVolumes;
 		public List<string> snapshots = new List<string> { "Snapshot" };
 		public List<string> groups = new List<string> { "Master" };
 
 		private Dictionary<string, float> m_Initial;
+		private Dictionary<string, string> m_GroupVolumes;
 		private Dictionary<string, float> m_Values;
 		private readonly Dictionary<string, AudioMixerSnapshot> m_Snapshots = new Dictionary<string, AudioMixerSnapshot>();
 		private readonly Dictionary<string, AudioMixerGroup> m_Groups = new Dictionary<string, AudioMixerGroup>();
@@ -50,6 +53,26 @@ namespace UnityEngine.Audio
 				}
 				return m_Values;
 			}
+		}
+
+		// The level in dB of the group's volume parameter; 0 when the group has none.
+		internal float GroupVolume(string i_Group)
+		{
+			if (m_GroupVolumes == null)
+			{
+				m_GroupVolumes = new Dictionary<string, string>();
+				if (!string.IsNullOrEmpty(groupVolumes))
+				{
+					using (JsonDocument document = JsonDocument.Parse(groupVolumes))
+					{
+						foreach (JsonProperty property in document.RootElement.EnumerateObject())
+						{
+							m_GroupVolumes[property.Name] = property.Value.GetString();
+						}
+					}
+				}
+			}
+			return m_GroupVolumes.TryGetValue(i_Group, out string parameter) && Values.TryGetValue(parameter, out float value) ? value : 0f;
 		}
 
 		public bool SetFloat(string name, float value)
@@ -144,6 +167,12 @@ namespace UnityEngine.Audio
 		{
 			get { return m_AudioMixer; }
 			internal set { m_AudioMixer = value; }
+		}
+
+		// Stand-in only (for the host's view): the group's volume in dB, as its mixer's volume parameter for it holds.
+		public float volumeDecibels
+		{
+			get { return m_AudioMixer != null ? m_AudioMixer.GroupVolume(name) : 0f; }
 		}
 	}
 

@@ -148,9 +148,13 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject root in RootObjects())
+			// Objects made by OnDestroy while everything goes (a singleton asked for again) go too.
+			for (int pass = 0; pass < 3; ++pass)
 			{
-				DestroyNow(root);
+				foreach (GameObject root in RootObjects())
+				{
+					DestroyNow(root);
+				}
 			}
 			foreach (Coroutine coroutine in s_Coroutines)
 			{

@@ -502,10 +502,18 @@ public class GameplayManager : Singleton < GameplayManager >
 		if (i_Data is FashionDatas.Data)
 		{
 			m_FashionUnlockLevel[i_Data.m_ID] = 0;
+			if (m_OnUnlockFashion != null)
+			{
+				m_OnUnlockFashion(false);
+			}
 		}
 		else if (i_Data is BrushDatas.Data)
 		{
 			m_BrushUnlockLevel[i_Data.m_ID] = 0;
+			if (m_OnUnlockGroomingTools != null)
+			{
+				m_OnUnlockGroomingTools(false);
+			}
 		}
 		else if (i_Data is FoodDatas.Data)
 		{
@@ -812,7 +820,7 @@ public class GameplayManager : Singleton < GameplayManager >
 		public void AddExperience(int i_Experience)
 		{
 			this.m_Experience += i_Experience;
-			int num = Singleton<LandscapingManager>.Exists()? GameplayManager.Instance.m_DataLandscaping.m_Items.Count - 1 :GameplayManager.Instance.m_DataNurturing.m_Items.Count - 1;
+			int num = Singleton<LandscapingManager>.Exists()? GameplayManager.Instance.m_DataLandscaping.m_Items.Count + 1 :GameplayManager.Instance.m_DataNurturing.m_Items.Count + 1;
 			int num2 =GameplayManager.Instance.GetThresholdForLevel(Mathf.Clamp(this.m_Level + 1, 0, num));
 			while (this.m_Experience >= num2)
 			{

@@ -45,6 +45,7 @@ namespace ZenviTro
 
 		public override void Awake()
 		{
+			m_DontDestroyOnLoad = true;
 			base.Awake();
 			
 			GameObject temp = Resources.Load<GameObject>("Windows");
@@ -145,7 +146,7 @@ namespace ZenviTro
 
 		public void CloseAllWindows()
 		{
-			for(int i = 0; i < m_WindowsList.Count; ++i)
+			for(int i = m_WindowsList.Count - 1; i >= 0; --i)
 			{
 				RemoveWindow(m_WindowsList[i].m_ID);
 			}
@@ -339,7 +340,7 @@ namespace ZenviTro
 				return dif; //sort lists by window type
 			}
 
-			return (int)Mathf.Sign(i_A.m_TimeCreated - i_B.m_TimeCreated); // sort lists based on time it was created, (so the latest opened window is on top)
+			return i_A.m_TimeCreated.CompareTo(i_B.m_TimeCreated); // sort lists based on time it was created, (so the latest opened window is on top)
 		}
 
 		public void SetLayerRecursive( Transform i_GO, int i_Layer )

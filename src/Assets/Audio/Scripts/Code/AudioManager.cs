@@ -237,13 +237,14 @@ namespace RenneVan
             return false;
         }
 
-        public void IsPlaying(string i_SoundEvent, Transform i_Transform = null)
+        public bool IsPlaying(string i_SoundEvent, Transform i_Transform = null)
         {
             AudioID_Global soundId = GetSoundID(i_SoundEvent);
             if (m_UnifyAudioID.ContainsKey(soundId))
             {
-                m_AudioHandler[m_UnifyAudioID[soundId]].IsPlaying(soundId);
+                return m_AudioHandler[m_UnifyAudioID[soundId]].IsPlaying(soundId);
             }
+            return false;
         }
 
         public bool IsLooping(AudioBankID i_BankName, string i_SoundEvent)
@@ -273,13 +274,14 @@ namespace RenneVan
             return false;
         }
 
-        public void IsLooping(string i_SoundEvent, Transform i_Transform = null)
+        public bool IsLooping(string i_SoundEvent, Transform i_Transform = null)
         {
             AudioID_Global soundId = GetSoundID(i_SoundEvent);
             if (m_UnifyAudioID.ContainsKey(soundId))
             {
-                m_AudioHandler[m_UnifyAudioID[soundId]].IsLooping(soundId);
+                return m_AudioHandler[m_UnifyAudioID[soundId]].IsLooping(soundId);
             }
+            return false;
         }
 
         public void MuteAll(bool i_Mute)

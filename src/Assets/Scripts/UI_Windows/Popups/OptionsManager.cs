@@ -7,8 +7,6 @@ public class OptionsManager : Singleton<OptionsManager>
 {
     private const string MUSIC_KEY = "Options_MusicActive";
     private const string SOUNDS_KEY = "Options_SoundsActive";
-    private const string DEFAULT_MUSIC_PARAMETER = "MusicVolume";
-    private const string DEFAULT_SFX_PARAMETER = "SFXVolume";
     private const float VOLUME_ON = 0f;
     private const float VOLUME_OFF = -80f;
 
@@ -59,11 +57,9 @@ public class OptionsManager : Singleton<OptionsManager>
             Debug.LogWarning("OptionsManager: no master mixer to apply the audio options to");
             return;
         }
-        string l_Music = string.IsNullOrEmpty(l_Audio.m_MusicVolumeParameter) ? DEFAULT_MUSIC_PARAMETER : l_Audio.m_MusicVolumeParameter;
-        string l_SFX = string.IsNullOrEmpty(l_Audio.m_SFXVolumeParameter) ? DEFAULT_SFX_PARAMETER : l_Audio.m_SFXVolumeParameter;
-        if (!l_Audio.MainMixer.SetFloat(l_Music, MusicActive ? VOLUME_ON : VOLUME_OFF) || !l_Audio.MainMixer.SetFloat(l_SFX, SoundsActive ? VOLUME_ON : VOLUME_OFF))
+        if (!l_Audio.MainMixer.SetFloat(l_Audio.m_MusicVolumeParameter, MusicActive ? VOLUME_ON : VOLUME_OFF) || !l_Audio.MainMixer.SetFloat(l_Audio.m_SFXVolumeParameter, SoundsActive ? VOLUME_ON : VOLUME_OFF))
         {
-            Debug.LogWarning("OptionsManager: the master mixer does not expose " + l_Music + " and " + l_SFX);
+            Debug.LogWarning("OptionsManager: the master mixer does not expose " + l_Audio.m_MusicVolumeParameter + " and " + l_Audio.m_SFXVolumeParameter);
         }
     }
 }

@@ -231,6 +231,7 @@ public class NurturingWindow : Window {
 
     #region Callbacks-OnClick
     private void OnClickLandscaping () {
+        if (m_OnClose != null) m_OnClose();
         Close(false);
         Singleton<SaveGameManager>.Instance.SaveAllData();
         LoadingWindow.m_NextScene = SceneID.ID.Landscaping;

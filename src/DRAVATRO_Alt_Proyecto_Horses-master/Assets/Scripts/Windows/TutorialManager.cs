@@ -7,7 +7,7 @@ using ZenviTro;
 using DaltaZo;
 
 // Keeps which tutorials are complete (in the save) and shows a tutorial's help pages in a TutorialPopup.
-// A tutorial is completed by the action it teaches (CompleteTutorial), not by closing its popup.
+// Closing its popup completes a tutorial, as does the action it teaches (CompleteTutorial).
 public class TutorialManager : Singleton<TutorialManager>
 {
     private const string SAVE_KEY = "TutorialManager";
@@ -203,6 +203,7 @@ public class TutorialManager : Singleton<TutorialManager>
         Request l_Request = m_Showing;
         m_Showing = null;
         m_ShowingPopup = null;
+        CompleteTutorial(i_ID);
 
         if (l_Request != null && l_Request.m_Callback != null)
         {

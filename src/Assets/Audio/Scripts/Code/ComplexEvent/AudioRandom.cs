@@ -228,7 +228,6 @@ namespace RenneVan
         {
             SendAudioEnded();
             i_Event.m_AudioEnded -= CallbackAudioEnded;
-            m_CurrentPlayedAudio = null;
             if (m_Loop && !m_Stop)
             {
                 m_Timer = UnityEngine.Random.Range(m_TimerMin, m_TimerMax);

@@ -197,6 +197,7 @@ public class LandscapingWindow : Window
         foreach (DecorationDatas.Data l_Data in Singleton<GameplayManager>.Instance.DecorDatas.m_Items)
         {
             DecorPanel l_Panel = Instantiate(m_DecorPanelPrefab);
+            l_Panel.name = l_Data.m_ID;
             AddPanel(l_Panel);
             l_Panel.InitPanel(l_Data, m_ScrollRect);
         }
@@ -211,6 +212,7 @@ public class LandscapingWindow : Window
         foreach (ObstacleDatas.Data l_Data in Singleton<GameplayManager>.Instance.ObstacleDatas.m_Items)
         {
             ObstaclePanel l_Panel = Instantiate(m_ObstaclePanelPrefab);
+            l_Panel.name = l_Data.m_ID;
             AddPanel(l_Panel);
             l_Panel.InitPanel(l_Data, m_ScrollRect);
         }

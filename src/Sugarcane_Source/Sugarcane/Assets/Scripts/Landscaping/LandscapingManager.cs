@@ -232,6 +232,7 @@ public class LandscapingManager : Singleton<LandscapingManager>
 
 		switch (m_InteractionState)
 		{
+			case InteractionState.TrackCreator:
 			case InteractionState.PlacingDecorations:
 			case InteractionState.PlacingObstacles:
 				{
