@@ -2,6 +2,7 @@
 // The camera looks straight down on the 16x16 grid (cells of 3.585 m centred on the origin) with an orthographic size
 // that makes a cell 60 px on the 1920x1080 screen: cell (x, y) has its centre at screen (510 + 60x, 90 + 60y).
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using DaltaZo;
 using UnityEngine;
@@ -51,7 +52,14 @@ public static partial class Scenes
 		l_Collider.size = new Vector3(l_Size, 1f, l_Size);
 		l_Collider.center = new Vector3(0f, -0.5f, 0f);
 		FingerInput l_GroundInput = l_GroundObject.AddComponent<FingerInput>();
+		l_GroundInput.m_IsMultiTouch = true;
 		l_GroundObject.AddComponent<GridController>().m_TrackInput = l_GroundInput;
+		// The floor around the grid, where Paula stands: the camera pans on it too (not in the track mode).
+		GameObject l_Extension = new GameObject("FloorExtension");
+		l_Extension.transform.SetParent(l_GroundObject.transform);
+		BoxCollider l_ExtensionCollider = l_Extension.AddComponent<BoxCollider>();
+		l_ExtensionCollider.size = new Vector3(l_Size * 4f, 1f, l_Size * 4f);
+		l_ExtensionCollider.center = new Vector3(0f, -0.51f, 0f);
 		MeshRenderer l_Floor = l_GroundObject.AddComponent<MeshRenderer>();
 		l_Floor.sharedMaterial = new Material(Shader.Find("Landscaping/Floor")) { name = "Floor" };
 		LandscapingGrid l_Grid = l_GroundObject.AddComponent<LandscapingGrid>();
@@ -73,6 +81,8 @@ public static partial class Scenes
 		l_Rig.m_ZoomMin = 10f;
 		l_Rig.m_ZoomMax = 40f;
 		l_Rig.m_Zoom = 15f;
+		l_Rig.m_ZoomSpeed = 0.05f;
+		l_Rig.m_ImpulseMultiplier = 1f;
 		l_Rig.m_Cameras = new List<Camera> { l_Camera };
 		l_Rig.m_Input = l_GroundInput;
 		l_Rig.m_DefaultRaycastMask = l_Ground;
@@ -118,6 +128,36 @@ public static partial class Scenes
 		{
 			WindowManager.Instance.AddWindow(WindowID.ID.LandscapingWindow);
 		}
+	}
+
+	// The `tree` state of the living part: the animation of a horse or Paula, where it is (cell and screen point), the camera's
+	// centre and zoom, where a bubble is on the screen.
+	public static string LandscapingState(Component i_Component)
+	{
+		Camera l_Camera = LandscapingCamera.Exists() ? LandscapingCamera.Instance.MainCam : null;
+		switch (i_Component)
+		{
+			case Animator l_Animator when l_Camera != null && (l_Animator == PaulaSpawner.m_Paula || l_Animator.GetComponent<LandscapingHorse>() != null):
+				string l_State = "";
+				foreach (AnimatorStateDescription l_Description in l_Animator.runtimeAnimatorController.states)
+				{
+					l_State = l_Animator.GetCurrentAnimatorStateInfo(0).IsName(l_Description.name) ? l_Description.name : l_State;
+				}
+				Cell l_Cell = GridController.Instance.WorldPosToCell(l_Animator.transform.position);
+				return l_State + " at cell (" + l_Cell.x + ", " + l_Cell.y + ") " + ScreenAt(l_Camera, l_Animator.transform.position);
+			case LandscapingCamera l_Rig:
+				return string.Format(CultureInfo.InvariantCulture, "centre ({0:0.#}, {1:0.#}) zoom {2:0.#}", l_Rig.transform.position.x, l_Rig.transform.position.z, l_Rig.MainCam.orthographicSize);
+			case HUDNotification l_Bubble:
+				return ScreenAt(WindowManager.Instance.UICamera, l_Bubble.transform.position);
+			default:
+				return null;
+		}
+	}
+
+	private static string ScreenAt(Camera i_Camera, Vector3 i_Position)
+	{
+		Vector3 l_Screen = i_Camera.WorldToScreenPoint(i_Position);
+		return "screen (" + Mathf.RoundToInt(l_Screen.x) + ", " + Mathf.RoundToInt(l_Screen.y) + ")";
 	}
 
 	// The `tree` state of the grid: its counts, then its rows from y = 15 (top of the screen) to y = 0: '.' free, '#' track,

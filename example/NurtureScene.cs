@@ -1,9 +1,10 @@
 // The Nurture scene's root objects, as the scene file would hold them.
 // The stable: four stalls 3 m apart along x (stall i at x = 3i), the horses facing +x, the camera looking along +z from
 // 6 m (choosing a horse) or 3 m (caring for it) in front. On the 1920x1080 screen, in the stable the horse in front is
-// around (960, 500) and the sky above the stalls around y = 950; in front of a horse its basket is at (1342, 285)
-// and its body at (800, 600).
+// around (960, 500) and the sky above the stalls around y = 950; in front of a horse its body is at (960, 480) and its
+// basket at (1335, 290).
 using System.Collections.Generic;
+using System.Globalization;
 using DaltaZo;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,5 +46,28 @@ public static partial class Scenes
 			LoadingWindow.m_NextWindow = WindowID.ID.NurturingWindow;
 			WindowManager.Instance.AddWindow(WindowID.ID.LoadingWindow);
 		}
+	}
+
+	// What the tree shows of a skinned mesh: the bones it is bound to, and the colours of its materials (a horse's coat with
+	// its decal, its mane).
+	public static string Look(SkinnedMeshRenderer i_Skin)
+	{
+		string Colour(Color i_Colour)
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", i_Colour.r, i_Colour.g, i_Colour.b);
+		}
+		List<string> l_Parts = new List<string>();
+		if (i_Skin.bones.Length > 0)
+		{
+			l_Parts.Add("on " + string.Join(" ", System.Array.ConvertAll(i_Skin.bones, b => b.name)));
+		}
+		foreach (Material l_Material in i_Skin.sharedMaterials)
+		{
+			if (l_Material.HasProperty("_Color"))
+			{
+				l_Parts.Add(l_Material.name + " " + Colour(l_Material.GetColor("_Color")) + (l_Material.HasProperty("_DecalColor") ? " decal " + Colour(l_Material.GetColor("_DecalColor")) : ""));
+			}
+		}
+		return l_Parts.Count > 0 ? string.Join(", ", l_Parts) : null;
 	}
 }

@@ -61,6 +61,8 @@ public static class Tree
 				return l_Image.sprite != null ? "sprite " + l_Image.sprite.name + (l_Alpha != null ? " " + l_Alpha : "") : l_Alpha;
 			case GridController l_Grid:
 				return Scenes.LandscapingMap(l_Grid);
+			case SkinnedMeshRenderer l_Skin when l_Skin.enabled:
+				return Scenes.Look(l_Skin);
 			case Renderer l_Renderer:
 				return l_Renderer.enabled ? null : "hidden";
 			case Slider l_Slider:
@@ -75,7 +77,7 @@ public static class Tree
 					l_Source.clip.name, l_Source.volume, l_Source.pitch, l_Source.time, l_Group != null ? " to " + l_Group.name : "",
 					l_Group != null && l_Group.volumeDecibels <= -80f ? " (muted)" : "");
 			default:
-				return null;
+				return Scenes.LandscapingState(i_Component);
 		}
 	}
 }

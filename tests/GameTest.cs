@@ -12,6 +12,7 @@ public abstract class GameTest : IDisposable
 		Host.Reset();
 		Host.DataFolder = m_DataFolder;
 		Scenes.Register();
+		UnityEngine.Random.InitState(1);
 	}
 
 	// Runs frames for the given seconds of game time.

@@ -222,10 +222,13 @@ public class NurtureTests : GameTest
 		Assert.False(Window.m_NurturingGroup.activeSelf || Window.m_ScrollListGroup.activeSelf);
 		Assert.Equal(NurtureManager.InteractionType.None, Manager.m_Interaction);
 
-		// Tapping the horse itself chooses it again, on the tab it was left on.
+		// Tapping the horse itself chooses it again, on the tab it was left on; the Back button leaves it too.
 		ChooseHorse();
 		Assert.Equal(NurtureManager.InteractionType.Food, Manager.m_Interaction);
 		Assert.Equal(5, Panels<FoodPanel>().Length);
+		Click(c_Window + "/NurturingGroup/Back");
+		Wait(3f);
+		Assert.False(Manager.m_InNurture || Window.m_NurturingGroup.activeSelf);
 	}
 
 	[Fact]

@@ -1,8 +1,9 @@
 using System.IO;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using RenneVan;
 using DaltaZo;
 using ZenviTro;
 
@@ -11,24 +12,21 @@ public class ProgressionTests : GameTest
 {
 	private GameplayManager m_Gameplay;
 
-	// The nurture scene's manager and, in its window, the level bar as the window prefab holds it.
+	// The game from the start (the nurture scene and its window), the first tutorial read and closed.
 	private LevelBar StartNurture()
 	{
-		Scenes.AddGameplay();
-		new GameObject("NurtureManager").AddComponent<NurtureManager>();
-		Wait(0.1f);
+		SceneManager.LoadScene("Nurture");
+		Wait(1f);
+		EventSystem.Click(GameObject.Find("Windows/TutorialPopup/Close"));
+		Wait(0.5f);
 		m_Gameplay = GameplayManager.Instance;
-		GameObject l_Object = new GameObject("LevelBar");
-		l_Object.SetActive(false);
-		LevelBar l_Bar = l_Object.AddComponent<LevelBar>();
-		l_Bar.m_Level = new GameObject("Level").AddComponent<TextMeshProUGUI>();
-		l_Bar.m_Bar = new GameObject("Bar").AddComponent<Image>();
-		l_Bar.m_AnimatorFX = l_Object.AddComponent<Animator>();
-		l_Bar.m_FXTip = new GameObject("Tip");
-		l_Bar.m_LevelUpTrigger = "LevelUp";
-		l_Bar.m_ExpGainTrigger = "Gain";
-		l_Object.SetActive(true);
-		return l_Bar;
+		return GameObject.Find("Windows/NurturingWindow/LevelInfo").GetComponent<LevelBar>();
+	}
+
+	private static void Click(GameObject i_Object)
+	{
+		EventSystem.Click(i_Object);
+		Wait(1f);
 	}
 
 	private CollectibleData Item(string i_ID)
@@ -42,6 +40,31 @@ public class ProgressionTests : GameTest
 		return (LevelUpPopup)WindowManager.Instance.GetWindow(WindowID.ID.LevelUpPopup);
 	}
 
+	// The button that goes to the other mode, through the loading window.
+	private static void SwitchMode(string i_Button)
+	{
+		EventSystem.Click(GameObject.Find(i_Button));
+		Wait(3f);
+	}
+
+	private static LevelUpPopup WaitPopup()
+	{
+		Wait(4f);
+		return Popup();
+	}
+
+	// Collects the level-up popups as they come; the levels they showed.
+	private static string CollectAll()
+	{
+		string l_Levels = "";
+		for (LevelUpPopup l_Popup = WaitPopup(); l_Popup != null && l_Popup.m_LevelUpGroup.activeSelf; l_Popup = WaitPopup())
+		{
+			l_Levels += (l_Popup.m_LandscapingLevel.activeSelf ? l_Popup.m_LandscapingLevelText : l_Popup.m_NurturingLevelText).text + " ";
+			Click(l_Popup.m_Collect);
+		}
+		return l_Levels.Trim();
+	}
+
 	[Fact]
 	public void ExperienceFillsTheBarAndReachesTheNextLevel()
 	{
@@ -49,6 +72,7 @@ public class ProgressionTests : GameTest
 		Assert.Equal("1", l_Bar.m_Level.text);
 		Assert.Equal(245f, l_Bar.m_Bar.rectTransform.sizeDelta.x);
 		m_Gameplay.GainExperience(30);
+		Assert.True(AudioManager.Instance.IsPlaying(AudioID_Global.ui_xp_nurture_increase));
 		Wait(2f);
 		Assert.Equal(245f + 0.6f * (512f - 245f), l_Bar.m_Bar.rectTransform.sizeDelta.x, 1);
 		Assert.Null(Popup());
@@ -62,7 +86,7 @@ public class ProgressionTests : GameTest
 	[Fact]
 	public void LevelUpPopupShowsAndGivesTheLevelsRewards()
 	{
-		LevelBar l_Bar = StartNurture();
+		StartNurture();
 		m_Gameplay.GainExperience(50);
 		Wait(3f);
 		LevelUpPopup l_Popup = Popup();
@@ -73,8 +97,9 @@ public class ProgressionTests : GameTest
 		Assert.Equal(7, m_Gameplay.GetItemCount(Item("Flowers")));
 		Assert.True(m_Gameplay.IsItemUnlocked(Item("Jump_Water")));
 		Assert.True(m_Gameplay.HasNotificationOfType("Obstacle"));
-		UnityEngine.EventSystems.EventSystem.Click(l_Popup.m_Collect);
-		Wait(1f);
+		Assert.Null(GameObject.Find("Windows/NurturingWindow/Landscaping/New/IcoNew(Clone)"));
+		Click(l_Popup.m_Collect);
+		Assert.NotNull(GameObject.Find("Windows/NurturingWindow/Landscaping/New/IcoNew(Clone)"));
 		Assert.Null(Popup());
 		Assert.True(TutorialManager.Instance.IsTutorialComplete(TutorialId.LEVEL_UP));
 	}
@@ -83,12 +108,7 @@ public class ProgressionTests : GameTest
 	public void ClickingTheLevelShowsTheNextLevelWithoutGivingIt()
 	{
 		LevelBar l_Bar = StartNurture();
-		GameObject l_Icon = new GameObject("Icon");
-		l_Icon.transform.SetParent(l_Bar.transform);
-		EventButton l_Button = l_Icon.AddComponent<EventButton>();
-		l_Button.m_Target = l_Bar.gameObject;
-		l_Button.m_Method = "OnClickLevelIcon";
-		UnityEngine.EventSystems.EventSystem.Click(l_Icon);
+		Click(l_Bar.m_Icon.gameObject);
 		LevelUpPopup l_Popup = Popup();
 		Assert.Equal("Horse level", l_Popup.m_TitleText.text);
 		Assert.True(l_Popup.m_Back.activeSelf);
@@ -96,8 +116,7 @@ public class ProgressionTests : GameTest
 		Assert.Equal("x2", l_Popup.m_Panels[0].m_Count.text);
 		Assert.Equal(5, m_Gameplay.GetItemCount(Item("Flowers")));
 		Assert.False(m_Gameplay.IsItemUnlocked(Item("Jump_Water")));
-		UnityEngine.EventSystems.EventSystem.Click(l_Popup.m_Back);
-		Wait(1f);
+		Click(l_Popup.m_Back);
 		Assert.Null(Popup());
 		Assert.False(TutorialManager.Instance.IsTutorialComplete(TutorialId.LEVEL_UP));
 	}
@@ -150,24 +169,69 @@ public class ProgressionTests : GameTest
 		Assert.Equal(7, m_Gameplay.m_HorseUnlockLevel[(int)HorseType.Lucy]);
 		m_Gameplay.GainExperience(60);
 		Wait(3f);
-		UnityEngine.EventSystems.EventSystem.Click(Popup().m_Collect);
-		Wait(1f);
+		Click(Popup().m_Collect);
 		m_Gameplay.ChangeItemCount(Item("Apple"), -2);
 		m_Gameplay.m_Fashion[1].m_Head.m_DataID = "Head_Flower";
 		m_Gameplay.m_RatedApp = true;
+		string l_Save = Path.Combine(m_DataFolder, "SaveGame.dat");
+		Assert.False(File.Exists(l_Save));
+		SwitchMode("Windows/NurturingWindow/Landscaping");
+		Assert.True(File.Exists(l_Save));
+		m_Gameplay.ChangeItemCount(Item("Apple"), -1);
 		Restart();
-		Assert.True(File.Exists(Path.Combine(m_DataFolder, "SaveGame.dat")));
 		l_Bar = StartNurture();
 		Assert.Equal(2, m_Gameplay.GetCurrentLevelNurturing());
 		Assert.Equal("2", l_Bar.m_Level.text);
 		Assert.Equal(245f + 10f / 75f * (512f - 245f), l_Bar.m_Bar.rectTransform.sizeDelta.x, 1);
-		Assert.Equal(3, m_Gameplay.GetItemCount(Item("Apple")));
+		Assert.Equal(2, m_Gameplay.GetItemCount(Item("Apple")));
 		Assert.Equal(7, m_Gameplay.GetItemCount(Item("Flowers")));
 		Assert.True(m_Gameplay.IsItemUnlocked(Item("Jump_Water")));
 		Assert.Equal("Head_Flower", m_Gameplay.m_Fashion[1].m_Head.m_DataID);
 		Assert.Equal("Obstacle", m_Gameplay.m_Notifications["Jump_Water"]);
+		Assert.NotNull(GameObject.Find("Windows/NurturingWindow/Landscaping/New/IcoNew(Clone)"));
 		Assert.True(m_Gameplay.m_RatedApp);
 		Assert.False(m_Gameplay.m_ShowCurrentLevelNurturingPopup);
+		Assert.Null(Popup());
+	}
+
+	[Fact]
+	public void MaxLevelCongratulatesOnceThenAlternatesFoodsAndAsksForARating()
+	{
+		StartNurture();
+		SwitchMode("Windows/NurturingWindow/Landscaping");
+		Click(GameObject.Find("Windows/TutorialPopup/Close"));
+		m_Gameplay.GainExperience(1270);
+		Assert.Equal("2 3 4 5 6 7 8 MAX", CollectAll());
+		Assert.Equal(9, m_Gameplay.GetCurrentLevelLandscaping());
+		Assert.Equal(0, m_Gameplay.m_HorseUnlockLevel[(int)HorseType.Sparky] + m_Gameplay.m_HorseUnlockLevel[(int)HorseType.Lucy]);
+		Assert.Equal(4, LandscapingManager.Instance.m_HorseList.Count);
+		Assert.True(m_Gameplay.IsItemUnlocked(Item("Hooves_Ribbons")) && m_Gameplay.IsItemUnlocked(Item("Comb")));
+		Assert.Null(Popup());
+		SwitchMode("Windows/LandscapingWindow/Modes/Nurture");
+		Assert.False(GameObject.Find("Stall3/Padlock").GetComponent<SpriteRenderer>().enabled);
+		m_Gameplay.GainExperience(1125);
+		Assert.Equal("2 3 4 5 6 7 8 MAX", CollectAll());
+		LevelUpPopup l_Popup = Popup();
+		Assert.True(l_Popup.m_LevelMaxGroup.activeSelf);
+		Assert.Equal("Congratulations!", l_Popup.m_TitleMaxText.text);
+		Click(l_Popup.m_LevelMaxGroup.transform.Find("Ok").gameObject);
+		Assert.Null(Popup());
+		int l_Hay = m_Gameplay.GetItemCount(Item("Hay")), l_Oats = m_Gameplay.GetItemCount(Item("Oats"));
+		m_Gameplay.GainExperience(250);
+		Assert.Equal("MAX", CollectAll());
+		Assert.Equal(l_Hay + 5, m_Gameplay.GetItemCount(Item("Hay")));
+		Assert.False(m_Gameplay.m_RatedApp);
+		CoreFunctionalities.RateDialogAnswer = true;
+		m_Gameplay.GainExperience(250);
+		Assert.Equal("MAX", CollectAll());
+		Assert.Equal(l_Oats + 5, m_Gameplay.GetItemCount(Item("Oats")));
+		Assert.Equal(l_Hay + 5, m_Gameplay.GetItemCount(Item("Hay")));
+		Assert.False(m_Gameplay.m_RatedApp);
+		m_Gameplay.GainExperience(250);
+		Assert.Equal("MAX", CollectAll());
+		Assert.Equal(12, m_Gameplay.GetCurrentLevelNurturing());
+		Assert.Equal(l_Hay + 10, m_Gameplay.GetItemCount(Item("Hay")));
+		Assert.True(m_Gameplay.m_RatedApp);
 		Assert.Null(Popup());
 	}
 }

@@ -452,7 +452,7 @@ public class LandscapingHorse : MonoBehaviour
 
 	public void OnTutorialComplete(TutorialId i_ID)
 	{
-		if (i_ID == TutorialId.RACE_READY)
+		if (i_ID == TutorialId.MOVE_CAMERA)
 		{
 			m_TutorialFinished = true;
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the native device plugin CoreFunctionalities (Android permissions, photo album, rate-this-app dialog):
-// a plain stand-in that answers at once through the game's callbacks. Permissions are granted, an image is copied to
-// persistentDataPath/Album/, and the rate dialog answers RateDialogAnswer (cancel unless a test sets it).
+// a plain stand-in that answers at once through the game's callbacks. Permissions answer PermissionAnswer (granted unless
+// a test sets it), an image is copied to persistentDataPath/Album/, and the rate dialog answers RateDialogAnswer (cancel
+// unless a test sets it).
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,6 +11,8 @@ public class CoreFunctionalities
 	private static CoreFunctionalities s_Instance;
 
 	public static bool RateDialogAnswer { get; set; }
+
+	public static bool PermissionAnswer { get; set; } = true;
 
 	public static CoreFunctionalities Instance
 	{
@@ -32,7 +35,7 @@ public class CoreFunctionalities
 	{
 		if (i_Callback != null)
 		{
-			i_Callback(i_Permission, true);
+			i_Callback(i_Permission, PermissionAnswer);
 		}
 		return true;
 	}
@@ -82,5 +85,6 @@ public class CoreFunctionalities
 	{
 		s_Instance = null;
 		RateDialogAnswer = false;
+		PermissionAnswer = true;
 	}
 }

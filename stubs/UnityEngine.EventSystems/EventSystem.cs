@@ -1,4 +1,4 @@
-// Stand-in for Unity's EventSystem and input module: each frame, pointer events from Input to the host-named UI object or the PhysicsRaycaster's hit.
+// Stand-in for Unity's EventSystem and input module: each frame, pointer events from Input (the mouse, or each touch) to the host-named UI object or the PhysicsRaycaster's hit.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -284,10 +284,12 @@ namespace UnityEngine.EventSystems
 			}
 			if (Input.touchCount > 0)
 			{
-				Touch l_Touch = Input.GetTouch(0);
-				bool l_Pressed = l_Touch.phase == TouchPhase.Began;
-				bool l_Released = l_Touch.phase == TouchPhase.Ended || l_Touch.phase == TouchPhase.Canceled;
-				ProcessPointer(l_Touch.fingerId, l_Touch.position, l_Pressed, l_Released, true);
+				foreach (Touch l_Touch in Input.touches)
+				{
+					bool l_Pressed = l_Touch.phase == TouchPhase.Began;
+					bool l_Released = l_Touch.phase == TouchPhase.Ended || l_Touch.phase == TouchPhase.Canceled;
+					ProcessPointer(l_Touch.fingerId, l_Touch.position, l_Pressed, l_Released, true);
+				}
 				return;
 			}
 			Vector3 l_Mouse = Input.mousePosition;

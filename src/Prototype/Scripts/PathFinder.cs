@@ -307,7 +307,7 @@ public class PathFinder {
                     followedPath[neighbour] = current;
                     followedPathLength[neighbour] = followedPathLength[current] + 1;
                     if (neighbour.m_Neighbours.Count == 1) {
-                        if (followedPathLength[current] > longestLength || neighbour.m_Neighbours[0] == current) {
+                        if (followedPathLength[current] > longestLength || longest == null) {
                             longestLength = followedPathLength[current];
                             longest = neighbour;
                         }

@@ -76,23 +76,23 @@ public class FashionCharacter : MonoBehaviour
 		if (m_SkinColor.m_DataID != string.Empty && m_SkinColor.m_DataID != "default")
 		{
 			FashionDatas.Data l_ColorData = (FashionDatas.Data)GameplayManager.Instance.FashionDatas.GetData(m_SkinColor.m_DataID);
+			l_ColorData.m_FromHorseData = false;
 			EquipSkin(l_ColorData);
 		}
 		else
 		{
 			FashionDatas.Data l_ColorData = (FashionDatas.Data)GameplayManager.Instance.FashionDatas.GetData(GameplayManager.Instance.HorseDatas.GetData(m_Type).m_SkinDataID);
+			l_ColorData.m_FromHorseData = true;
 			EquipSkin(l_ColorData);
 		}
 		if (m_HairColor.m_DataID != string.Empty)
 		{
 			FashionDatas.Data l_ColorData = (FashionDatas.Data)GameplayManager.Instance.FashionDatas.GetData(m_HairColor.m_DataID);
-			l_ColorData.m_FromHorseData = false;
 			EquipHair(l_ColorData);
 		}
 		else
 		{
 			FashionDatas.Data l_ColorData = (FashionDatas.Data)GameplayManager.Instance.FashionDatas.GetData(GameplayManager.Instance.HorseDatas.GetData(m_Type).m_HairDataID);
-			l_ColorData.m_FromHorseData = true;
 			EquipHair(l_ColorData);
 		}
 	}
@@ -266,6 +266,10 @@ public class FashionCharacter : MonoBehaviour
 
 				case HorseType.Lucy:
 					m_Material.SetColor("_DecalColor", data.m_ColorDecalLucy);
+					break;
+
+				case HorseType.Bella:
+					m_Material.SetColor("_DecalColor", data.m_Color);
 					break;
 			}
 		}

@@ -49,8 +49,7 @@ public class FashionItemSkinned : FashionItemBase
 		m_GameItem.transform.SetParent(i_Root);
 
 		m_SkinnedRenderer = m_GameItem.GetComponentInChildren<SkinnedMeshRenderer>();
-		m_SkinnedRenderer.bones = new Transform[0];
-		m_SkinnedRenderer.rootBone = i_Root;
+		m_SkinnedRenderer.GetComponent<SkinnedItemData>().AddInRoot(i_Root, new System.Collections.Generic.List<Transform>(i_Root.GetComponentsInChildren<Transform>()));
 
 		m_GameItem.gameObject.SetActive(true);
 		m_Equipped = true;
