@@ -51,7 +51,7 @@ public class LandscapingLifeTests : GameTest
 		return l_Total + Mathf.RoundToInt(m_Bar * GameplayManager.Instance.GetThresholdForLevel(m_Level + 1));
 	}
 
-	private static void Click(string i_Path)
+	private static new void Click(string i_Path)
 	{
 		EventSystem.Click(GameObject.Find(i_Path));
 		Program.RunFrames(2);
@@ -64,11 +64,6 @@ public class LandscapingLifeTests : GameTest
 		{
 			Click("Windows/TutorialPopup/Close");
 		}
-	}
-
-	private static void Frames(int i_Count)
-	{
-		Program.RunFrames(i_Count);
 	}
 
 	// Runs frames until the condition holds (false if it did not within the given seconds).
@@ -89,16 +84,6 @@ public class LandscapingLifeTests : GameTest
 	private static Vector3 OnScreen(float i_X, float i_Y)
 	{
 		return View.WorldToScreenPoint(Grid.CellToWorldPos(new Cell(0, 0)) + new Vector3(i_X, 0f, i_Y) * GridController.m_TileSize);
-	}
-
-	private static void MoveTo(Vector3 i_To, int i_Steps)
-	{
-		Vector3 l_From = Input.mousePosition;
-		for (int i = 1; i <= i_Steps; ++i)
-		{
-			Input.SetMousePosition(Vector3.Lerp(l_From, i_To, (float)i / i_Steps));
-			Frames(1);
-		}
 	}
 
 	// A finger down at a screen point, along the others, then up.

@@ -18,11 +18,6 @@ public class LandscapingTests : GameTest
 		get { return GridController.Instance; }
 	}
 
-	private static void Frames(int i_Count)
-	{
-		Program.RunFrames(i_Count);
-	}
-
 	// The scene from the start; the camera tutorial that greets the player is read and closed.
 	private static void Open(bool i_CloseTutorial = true)
 	{
@@ -35,7 +30,7 @@ public class LandscapingTests : GameTest
 		}
 	}
 
-	private static void Click(string i_Path)
+	private static new void Click(string i_Path)
 	{
 		EventSystem.Click(GameObject.Find("Windows/LandscapingWindow/" + i_Path));
 		Frames(2);
@@ -46,16 +41,6 @@ public class LandscapingTests : GameTest
 	{
 		Vector3 l_World = Grid.CellToWorldPos(new Cell(0, 0)) + new Vector3(i_X, 0f, i_Y) * GridController.m_TileSize;
 		return Camera.main.WorldToScreenPoint(l_World);
-	}
-
-	private static void MoveTo(Vector3 i_To, int i_Steps)
-	{
-		Vector3 l_From = Input.mousePosition;
-		for (int i = 1; i <= i_Steps; ++i)
-		{
-			Input.SetMousePosition(Vector3.Lerp(l_From, i_To, (float)i / i_Steps));
-			Frames(1);
-		}
 	}
 
 	// A finger down on the ground at the first point, along the others, then up: pairs of cell coordinates.

@@ -45,37 +45,6 @@ public class NurtureTests : GameTest
 		}
 	}
 
-	private static void Click(string i_Path)
-	{
-		EventSystem.Click(GameObject.Find(i_Path));
-		Program.RunFrames(1);
-	}
-
-	private static void Press(Vector3 i_At, GameObject i_UI = null)
-	{
-		Input.SetMousePosition(i_At);
-		Program.RunFrames(1);
-		EventSystem.SetUITarget(i_UI);
-		Input.SetMouseButton(0, true);
-		Program.RunFrames(1);
-	}
-
-	private static void MoveTo(Vector3 i_To, int i_Steps)
-	{
-		Vector3 l_From = Input.mousePosition;
-		for (int i = 1; i <= i_Steps; ++i)
-		{
-			Input.SetMousePosition(Vector3.Lerp(l_From, i_To, (float)i / i_Steps));
-			Program.RunFrames(1);
-		}
-	}
-
-	private static void Release()
-	{
-		Input.SetMouseButton(0, false);
-		Program.RunFrames(1);
-	}
-
 	private static void Tap(Vector3 i_At)
 	{
 		Press(i_At);

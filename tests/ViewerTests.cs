@@ -10,11 +10,6 @@ using Xunit;
 // The asset viewer, the mesh tools, asset bundles, iCloud, language visuals and the small components.
 public class ViewerTests : GameTest
 {
-	private static void Click(string i_Path)
-	{
-		EventSystem.Click(GameObject.Find(i_Path));
-		Program.RunFrames(1);
-	}
 
 	private static string Text(string i_Path)
 	{

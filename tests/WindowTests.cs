@@ -21,12 +21,6 @@ public class WindowTests : GameTest
 		Program.RunFrames(1);
 	}
 
-	private static void Click(string i_Path)
-	{
-		EventSystem.Click(GameObject.Find(i_Path));
-		Program.RunFrames(1);
-	}
-
 	private static void Escape()
 	{
 		Input.SetKey(KeyCode.Escape, true);
