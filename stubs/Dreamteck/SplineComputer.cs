@@ -74,22 +74,6 @@ namespace Dreamteck.Splines
 			set { m_Type = value; }
 		}
 
-		public int sampleRate
-		{
-			get { return m_SampleRate; }
-			set { m_SampleRate = value < 2 ? 2 : value; }
-		}
-
-		public int pointCount
-		{
-			get { return m_Points.Length; }
-		}
-
-		public bool isClosed
-		{
-			get { return m_Closed; }
-		}
-
 		public SplinePoint[] GetPoints(Space space = Space.World)
 		{
 			SplinePoint[] result = new SplinePoint[m_Points.Length];

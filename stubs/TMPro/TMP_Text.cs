@@ -4,20 +4,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-	public enum TextAlignmentOptions
-	{
-		TopLeft = 257,
-		Top = 258,
-		TopRight = 260,
-		Left = 513,
-		Center = 514,
-		Right = 516,
-		BottomLeft = 1025,
-		Bottom = 1026,
-		BottomRight = 1028,
-		Midline = 4610,
-		Justified = 520
-	}
 
 	public abstract class TMP_Text : MaskableGraphic
 	{
@@ -31,12 +17,6 @@ namespace TMPro
 		protected float m_FontSize = 36f;
 		[SerializeField]
 		protected float m_LineSpacing;
-		[SerializeField]
-		protected TextAlignmentOptions m_TextAlignment = TextAlignmentOptions.TopLeft;
-		[SerializeField]
-		protected bool m_EnableAutoSizing;
-		[SerializeField]
-		protected bool m_IsRichText = true;
 
 		public virtual string text
 		{
@@ -78,28 +58,6 @@ namespace TMPro
 		{
 			get { return m_LineSpacing; }
 			set { m_LineSpacing = value; }
-		}
-
-		public TextAlignmentOptions alignment
-		{
-			get { return m_TextAlignment; }
-			set { m_TextAlignment = value; }
-		}
-
-		public bool enableAutoSizing
-		{
-			get { return m_EnableAutoSizing; }
-			set { m_EnableAutoSizing = value; }
-		}
-
-		public bool richText
-		{
-			get { return m_IsRichText; }
-			set { m_IsRichText = value; }
-		}
-
-		public void ForceMeshUpdate()
-		{
 		}
 	}
 

@@ -1,24 +1,6 @@
-// Stand-in for Unity's NavMeshAgent and NavMesh: the agent moves straight towards its destination at its speed, no mesh.
+// Stand-in for Unity's NavMeshAgent: the agent moves straight towards its destination at its speed, no mesh.
 namespace UnityEngine.AI
 {
-	public struct NavMeshHit
-	{
-		public Vector3 position;
-		public Vector3 normal;
-		public float distance;
-		public bool hit;
-	}
-
-	public static class NavMesh
-	{
-		public const int AllAreas = -1;
-
-		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
-		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, hit = true };
-			return true;
-		}
-	}
 
 	public class NavMeshAgent : Behaviour
 	{
@@ -41,15 +23,9 @@ namespace UnityEngine.AI
 		private bool m_NextPositionSet;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
-		public float angularSpeed { get { return m_AngularSpeed; } set { m_AngularSpeed = value; } }
 		public float acceleration { get { return m_Acceleration; } set { m_Acceleration = value; } }
-		public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
-		public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
-		public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
 		public bool isStopped { get; set; }
-		public bool hasPath { get { return m_HasPath; } }
 		public bool pathPending { get { return false; } }
-		public bool isOnNavMesh { get { return true; } }
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public Vector3 steeringTarget { get { return m_HasPath ? m_Destination : Position; } }
 
@@ -64,16 +40,6 @@ namespace UnityEngine.AI
 			get { return m_HasPath ? Vector3.Distance(Position, m_Destination) : 0f; }
 		}
 
-		public Vector3 nextPosition
-		{
-			get { return Position; }
-			set
-			{
-				m_NextPosition = value;
-				m_NextPositionSet = true;
-			}
-		}
-
 		public bool SetDestination(Vector3 target)
 		{
 			m_Destination = target;
@@ -85,14 +51,6 @@ namespace UnityEngine.AI
 		{
 			m_HasPath = false;
 			m_Velocity = Vector3.zero;
-		}
-
-		public bool Warp(Vector3 newPosition)
-		{
-			m_NextPositionSet = false;
-			transform.position = newPosition;
-			ResetPath();
-			return true;
 		}
 
 		private Vector3 Position

@@ -29,31 +29,9 @@ namespace UnityEngine.EventSystems
 			m_EventSystem = eventSystem;
 		}
 
-		public bool used
-		{
-			get { return m_Used; }
-		}
-
-		public void Use()
-		{
-			m_Used = true;
-		}
-
 		public void Reset()
 		{
 			m_Used = false;
-		}
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-			set
-			{
-				if (m_EventSystem != null)
-				{
-					m_EventSystem.SetSelectedGameObject(value);
-				}
-			}
 		}
 	}
 
@@ -62,8 +40,6 @@ namespace UnityEngine.EventSystems
 		public enum InputButton
 		{
 			Left = 0,
-			Right = 1,
-			Middle = 2
 		}
 
 		public List<GameObject> hovered = new List<GameObject>();
@@ -113,11 +89,6 @@ namespace UnityEngine.EventSystems
 				lastPress = m_PointerPress;
 				m_PointerPress = value;
 			}
-		}
-
-		public Camera enterEventCamera
-		{
-			get { return pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera; }
 		}
 
 		public Camera pressEventCamera

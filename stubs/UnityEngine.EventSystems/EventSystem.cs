@@ -13,12 +13,7 @@ namespace UnityEngine.EventSystems
 
 		[SerializeField]
 		private int m_DragThreshold = 10;
-		[SerializeField]
-		private GameObject m_FirstSelected;
-
-		private GameObject m_CurrentSelected;
 		private Dictionary<int, PointerEventData> m_Pointers = new Dictionary<int, PointerEventData>();
-		private PointerEventData m_TouchPointer;
 
 		public static EventSystem current
 		{
@@ -31,33 +26,6 @@ namespace UnityEngine.EventSystems
 				return s_Current;
 			}
 			set { s_Current = value; }
-		}
-
-		public int pixelDragThreshold
-		{
-			get { return m_DragThreshold; }
-			set { m_DragThreshold = value; }
-		}
-
-		public GameObject firstSelectedGameObject
-		{
-			get { return m_FirstSelected; }
-			set { m_FirstSelected = value; }
-		}
-
-		public GameObject currentSelectedGameObject
-		{
-			get { return m_CurrentSelected; }
-		}
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			m_CurrentSelected = selected;
-		}
-
-		public bool IsPointerOverGameObject()
-		{
-			return ResolveUITarget(s_UITarget) != null;
 		}
 
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)

@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
 	public enum LoadSceneMode
 	{
 		Single = 0,
-		Additive = 1,
 	}
 
 	public struct Scene
@@ -24,39 +23,6 @@ namespace UnityEngine.SceneManagement
 		public string name
 		{
 			get { return m_Name; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_BuildIndex; }
-		}
-
-		public bool isLoaded
-		{
-			get { return m_Name != null && SceneManager.IsLoaded(m_Name); }
-		}
-
-		public int handle
-		{
-			get { return m_BuildIndex + 1; }
-		}
-
-		public bool IsValid()
-		{
-			return m_Name != null;
-		}
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			foreach (GameObject go in Host.RootObjects())
-			{
-				if (go.SceneOf.m_Name == m_Name)
-				{
-					roots.Add(go);
-				}
-			}
-			return roots.ToArray();
 		}
 
 		public static bool operator ==(Scene i_A, Scene i_B)
@@ -101,16 +67,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene> sceneUnloaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount
-		{
-			get { return Math.Max(1, s_Loaded.Count); }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return s_Names.Count; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return s_Active;
@@ -120,11 +76,6 @@ namespace UnityEngine.SceneManagement
 		{
 			int index = s_Names.IndexOf(name);
 			return index < 0 ? default(Scene) : new Scene(name, index);
-		}
-
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			return buildIndex >= 0 && buildIndex < s_Names.Count ? new Scene(s_Names[buildIndex], buildIndex) : default(Scene);
 		}
 
 		public static void LoadScene(string sceneName)
@@ -158,54 +109,6 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-		{
-			if (!CanLoad(sceneName))
-			{
-				return null;
-			}
-			AsyncOperation operation = new AsyncOperation();
-			s_Pending.Add(new PendingLoad { Name = sceneName, Mode = mode, Operation = operation });
-			return operation;
-		}
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			foreach (GameObject root in Host.RootObjects())
-			{
-				if (root.SceneOf.name == sceneName)
-				{
-					Host.DestroyNow(root);
-				}
-			}
-			s_Loaded.Remove(sceneName);
-			AsyncOperation operation = new AsyncOperation();
-			Host.CompleteNextFrame(operation);
-			return operation;
-		}
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.isLoaded)
-			{
-				return false;
-			}
-			Scene previous = s_Active;
-			s_Active = scene;
-			activeSceneChanged?.Invoke(previous, scene);
-			return true;
-		}
-
 		internal static void Register(string i_Name, Action i_Builder)
 		{
 			if (!s_Names.Contains(i_Name))
@@ -213,11 +116,6 @@ namespace UnityEngine.SceneManagement
 				s_Names.Add(i_Name);
 			}
 			s_Builders[i_Name] = i_Builder;
-		}
-
-		internal static bool IsLoaded(string i_Name)
-		{
-			return s_Loaded.Contains(i_Name);
 		}
 
 		private static string NameOf(int i_BuildIndex)

@@ -106,22 +106,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public void AddOptions(List<string> options)
-		{
-			foreach (string l_Option in options)
-			{
-				m_Options.Add(new OptionData(l_Option));
-			}
-			RefreshShownValue();
-		}
-
-		public void ClearOptions()
-		{
-			m_Options.Clear();
-			m_Value = 0;
-			RefreshShownValue();
-		}
-
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable() || m_Options.Count == 0)

@@ -64,36 +64,19 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		[SerializeField]
-		private bool m_Maskable = true;
-
-		public bool maskable
-		{
-			get { return m_Maskable; }
-			set { m_Maskable = value; }
-		}
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type
 		{
-			Simple,
-			Sliced,
-			Tiled,
-			Filled
+			Simple
 		}
 
 		[SerializeField]
 		private Sprite m_Sprite;
 		[SerializeField]
 		private Type m_Type = Type.Simple;
-		[SerializeField]
-		private bool m_PreserveAspect;
-		[SerializeField]
-		private float m_FillAmount = 1f;
-
-		private Sprite m_OverrideSprite;
 
 		public Sprite sprite
 		{
@@ -101,28 +84,10 @@ namespace UnityEngine.UI
 			set { m_Sprite = value; }
 		}
 
-		public Sprite overrideSprite
-		{
-			get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
-			set { m_OverrideSprite = value; }
-		}
-
 		public Type type
 		{
 			get { return m_Type; }
 			set { m_Type = value; }
-		}
-
-		public bool preserveAspect
-		{
-			get { return m_PreserveAspect; }
-			set { m_PreserveAspect = value; }
-		}
-
-		public float fillAmount
-		{
-			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp01(value); }
 		}
 	}
 

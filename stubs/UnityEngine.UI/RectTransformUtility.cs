@@ -44,16 +44,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			Vector2 l_Local;
-			if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out l_Local))
-			{
-				return false;
-			}
-			return rect.rect.Contains(l_Local);
-		}
-
 		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
 		{
 			if (cam == null)

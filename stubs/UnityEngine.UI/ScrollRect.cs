@@ -82,22 +82,10 @@ namespace UnityEngine.UI
 			set { m_MovementType = value; }
 		}
 
-		public float elasticity
-		{
-			get { return m_Elasticity; }
-			set { m_Elasticity = value; }
-		}
-
 		public bool inertia
 		{
 			get { return m_Inertia; }
 			set { m_Inertia = value; }
-		}
-
-		public float decelerationRate
-		{
-			get { return m_DecelerationRate; }
-			set { m_DecelerationRate = value; }
 		}
 
 		public ScrollRectEvent onValueChanged
@@ -137,11 +125,6 @@ namespace UnityEngine.UI
 		{
 			get { return GetNormalizedPosition(1); }
 			set { SetNormalizedPosition(value, 1); }
-		}
-
-		public void StopMovement()
-		{
-			m_Velocity = Vector2.zero;
 		}
 
 		private static float Axis(Vector2 i_Vector, int i_Axis)

@@ -9,19 +9,11 @@ namespace UnityEngine.UI
 	{
 		[SerializeField]
 		private bool m_Interactable = true;
-		[SerializeField]
-		private Graphic m_TargetGraphic;
 
 		public bool interactable
 		{
 			get { return m_Interactable; }
 			set { m_Interactable = value; }
-		}
-
-		public Graphic targetGraphic
-		{
-			get { return m_TargetGraphic; }
-			set { m_TargetGraphic = value; }
 		}
 
 		public virtual bool IsInteractable()
@@ -85,20 +77,12 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private bool m_IsOn;
 		[SerializeField]
-		private Graphic m_Graphic;
-		[SerializeField]
 		private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
 		public ToggleEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
 			set { m_OnValueChanged = value; }
-		}
-
-		public Graphic graphic
-		{
-			get { return m_Graphic; }
-			set { m_Graphic = value; }
 		}
 
 		public bool isOn

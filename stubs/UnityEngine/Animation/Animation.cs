@@ -112,12 +112,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetClipCount()
-		{
-			Build();
-			return m_States.Count;
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			Build();

@@ -31,11 +31,7 @@ namespace UnityEngine
 		[SerializeField]
 		private float m_Length = 1f;
 		[SerializeField]
-		private float m_FrameRate = 60f;
-		[SerializeField]
 		private WrapMode m_WrapMode;
-		[SerializeField]
-		private bool m_Legacy = true;
 		private readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
 		// Settable here (read-only in Unity) so a clip's JSON or the "clips" of an Animation can give its length.
@@ -45,27 +41,10 @@ namespace UnityEngine
 			set { m_Length = value; }
 		}
 
-		public float frameRate
-		{
-			get { return m_FrameRate; }
-			set { m_FrameRate = value; }
-		}
-
 		public WrapMode wrapMode
 		{
 			get { return m_WrapMode; }
 			set { m_WrapMode = value; }
-		}
-
-		public bool legacy
-		{
-			get { return m_Legacy; }
-			set { m_Legacy = value; }
-		}
-
-		public bool isLooping
-		{
-			get { return m_WrapMode == WrapMode.Loop || m_WrapMode == WrapMode.PingPong; }
 		}
 
 		public AnimationEvent[] events
@@ -79,15 +58,6 @@ namespace UnityEngine
 					m_Events.AddRange(value);
 				}
 			}
-		}
-
-		public void AddEvent(AnimationEvent evt)
-		{
-			m_Events.Add(evt);
-		}
-
-		public void SampleAnimation(GameObject go, float time)
-		{
 		}
 	}
 }

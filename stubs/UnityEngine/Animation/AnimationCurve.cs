@@ -92,26 +92,6 @@ namespace UnityEngine
 			get { return m_Keys[index]; }
 		}
 
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			int index = 0;
-			while (index < m_Keys.Count && m_Keys[index].time < key.time)
-			{
-				index++;
-			}
-			if (index < m_Keys.Count && m_Keys[index].time == key.time)
-			{
-				return -1;
-			}
-			m_Keys.Insert(index, key);
-			return index;
-		}
-
 		public float Evaluate(float time)
 		{
 			int count = m_Keys.Count;
@@ -153,16 +133,6 @@ namespace UnityEngine
 		{
 			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
 		}
 	}
 }

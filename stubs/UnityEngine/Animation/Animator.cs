@@ -38,10 +38,6 @@ namespace UnityEngine
 		[SerializeField]
 		private float m_Speed = 1f;
 		[SerializeField]
-		private bool m_ApplyRootMotion;
-		[SerializeField]
-		private AnimatorCullingMode m_CullingMode;
-		[SerializeField]
 		private bool m_KeepAnimatorControllerStateOnDisable;
 
 		private RuntimeAnimatorController m_Built;
@@ -69,24 +65,6 @@ namespace UnityEngine
 			set { m_Speed = value; }
 		}
 
-		public bool applyRootMotion
-		{
-			get { return m_ApplyRootMotion; }
-			set { m_ApplyRootMotion = value; }
-		}
-
-		public AnimatorCullingMode cullingMode
-		{
-			get { return m_CullingMode; }
-			set { m_CullingMode = value; }
-		}
-
-		public bool keepAnimatorControllerStateOnDisable
-		{
-			get { return m_KeepAnimatorControllerStateOnDisable; }
-			set { m_KeepAnimatorControllerStateOnDisable = value; }
-		}
-
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
 			get { return m_Controller; }
@@ -94,20 +72,6 @@ namespace UnityEngine
 			{
 				m_Controller = value;
 				Build();
-			}
-		}
-
-		public int layerCount
-		{
-			get { return 1; }
-		}
-
-		public int parameterCount
-		{
-			get
-			{
-				Build();
-				return m_Parameters.Count;
 			}
 		}
 
@@ -294,11 +258,6 @@ namespace UnityEngine
 			return layerIndex == 0 ? Info(m_Next, m_NextTime) : default(AnimatorStateInfo);
 		}
 
-		public bool IsInTransition(int layerIndex)
-		{
-			return layerIndex == 0 && m_Next != null;
-		}
-
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			Play(StringToHash(stateName), layer, normalizedTime);
@@ -319,45 +278,6 @@ namespace UnityEngine
 			Build();
 			float length = m_Current != null ? m_Current.Length : 0f;
 			RequestPlay(stateHashName, normalizedTimeOffset, false, normalizedTransitionDuration * length);
-		}
-
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-		{
-			CrossFadeInFixedTime(StringToHash(stateName), fixedTransitionDuration, layer, fixedTimeOffset);
-		}
-
-		public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-		{
-			RequestPlay(stateHashName, fixedTimeOffset, true, fixedTransitionDuration);
-		}
-
-		public void Rebind()
-		{
-			m_IsBuilt = false;
-			Build();
-		}
-
-		public T GetBehaviour<T>() where T : StateMachineBehaviour
-		{
-			T[] all = GetBehaviours<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-		{
-			Build();
-			List<T> result = new List<T>();
-			foreach (State state in m_States)
-			{
-				foreach (StateMachineBehaviour behaviour in state.Behaviours)
-				{
-					if (behaviour is T typed)
-					{
-						result.Add(typed);
-					}
-				}
-			}
-			return result.ToArray();
 		}
 
 		private void RequestPlay(int i_Hash, float i_Time, bool i_FixedTime, float i_Duration)

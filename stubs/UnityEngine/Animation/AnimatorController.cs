@@ -13,13 +13,6 @@ namespace UnityEngine
 		Trigger = 9
 	}
 
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate = 0,
-		CullUpdateTransforms = 1,
-		CullCompletely = 2
-	}
-
 	public enum AnimatorConditionMode
 	{
 		If,
@@ -37,11 +30,6 @@ namespace UnityEngine
 		public float defaultFloat;
 		public int defaultInt;
 		public bool defaultBool;
-
-		public int nameHash
-		{
-			get { return Animator.StringToHash(name); }
-		}
 	}
 
 	// The JSON form, inline in the Animator's "runtimeAnimatorController" or a Resources asset of its own:

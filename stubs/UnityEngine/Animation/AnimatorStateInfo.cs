@@ -29,21 +29,6 @@ namespace UnityEngine
 			get { return m_FullPathHash; }
 		}
 
-		public int shortNameHash
-		{
-			get { return m_ShortNameHash; }
-		}
-
-		public int nameHash
-		{
-			get { return m_FullPathHash; }
-		}
-
-		public int tagHash
-		{
-			get { return m_TagHash; }
-		}
-
 		public float normalizedTime
 		{
 			get { return m_NormalizedTime; }
@@ -59,11 +44,6 @@ namespace UnityEngine
 			get { return m_Speed; }
 		}
 
-		public float speedMultiplier
-		{
-			get { return m_SpeedMultiplier; }
-		}
-
 		public bool loop
 		{
 			get { return m_Loop; }
@@ -73,11 +53,6 @@ namespace UnityEngine
 		{
 			int hash = Animator.StringToHash(name);
 			return m_FullPathHash != 0 && (hash == m_FullPathHash || hash == m_ShortNameHash);
-		}
-
-		public bool IsTag(string tag)
-		{
-			return m_FullPathHash != 0 && Animator.StringToHash(tag) == m_TagHash;
 		}
 	}
 }

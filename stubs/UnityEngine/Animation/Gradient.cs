@@ -45,28 +45,10 @@ namespace UnityEngine
 		[SerializeField]
 		private GradientMode m_Mode;
 
-		public GradientColorKey[] colorKeys
-		{
-			get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-			set { m_ColorKeys = Sorted(value ?? new GradientColorKey[0]); }
-		}
-
-		public GradientAlphaKey[] alphaKeys
-		{
-			get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-			set { m_AlphaKeys = Sorted(value ?? new GradientAlphaKey[0]); }
-		}
-
 		public GradientMode mode
 		{
 			get { return m_Mode; }
 			set { m_Mode = value; }
-		}
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
 		}
 
 		public Color Evaluate(float time)
@@ -120,20 +102,6 @@ namespace UnityEngine
 		private static float Fraction(float i_From, float i_To, float i_Time)
 		{
 			return i_To > i_From ? (i_Time - i_From) / (i_To - i_From) : 1f;
-		}
-
-		private static GradientColorKey[] Sorted(GradientColorKey[] i_Keys)
-		{
-			GradientColorKey[] keys = (GradientColorKey[])i_Keys.Clone();
-			Array.Sort(keys, (i_A, i_B) => i_A.time.CompareTo(i_B.time));
-			return keys;
-		}
-
-		private static GradientAlphaKey[] Sorted(GradientAlphaKey[] i_Keys)
-		{
-			GradientAlphaKey[] keys = (GradientAlphaKey[])i_Keys.Clone();
-			Array.Sort(keys, (i_A, i_B) => i_A.time.CompareTo(i_B.time));
-			return keys;
 		}
 	}
 }

@@ -28,13 +28,6 @@ namespace UnityEngine
 			return bundle;
 		}
 
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			AssetBundleCreateRequest request = new AssetBundleCreateRequest(LoadFromFile(path));
-			Host.CompleteNextFrame(request);
-			return request;
-		}
-
 		public T LoadAsset<T>(string name) where T : Object
 		{
 			return (T)LoadAsset(name, typeof(T));
@@ -54,33 +47,6 @@ namespace UnityEngine
 				asset = AssetReader.Read(file, assetName, type, o => m_Loaded[relative] = o);
 			}
 			return asset == null ? null : Resources.AsType(asset, type);
-		}
-
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-		{
-			AssetBundleRequest request = new AssetBundleRequest(LoadAsset(name, typeof(T)));
-			Host.CompleteNextFrame(request);
-			return request;
-		}
-
-		public Object[] LoadAllAssets()
-		{
-			List<Object> assets = new List<Object>();
-			foreach (string relative in AssetPaths())
-			{
-				Object asset = LoadAsset(relative, typeof(Object));
-				if (asset != null)
-				{
-					assets.Add(asset);
-				}
-			}
-			return assets.ToArray();
-		}
-
-		public string[] GetAllAssetNames()
-		{
-			List<string> names = AssetPaths();
-			return names.ConvertAll(n => n.ToLowerInvariant()).ToArray();
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
@@ -137,36 +103,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		private readonly AssetBundle m_AssetBundle;
-
-		internal AssetBundleCreateRequest(AssetBundle i_AssetBundle)
-		{
-			m_AssetBundle = i_AssetBundle;
-		}
-
-		public AssetBundle assetBundle
-		{
-			get { return m_AssetBundle; }
-		}
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		private readonly Object m_Asset;
-
-		internal AssetBundleRequest(Object i_Asset)
-		{
-			m_Asset = i_Asset;
-		}
-
-		public Object asset
-		{
-			get { return m_Asset; }
-		}
-	}
-
 	public class AssetBundleManifest : Object
 	{
 		[Serializable]
@@ -180,34 +116,10 @@ namespace UnityEngine
 		[SerializeField]
 		private List<Entry> m_Bundles = new List<Entry>();
 
-		public string[] GetAllAssetBundles()
-		{
-			return m_Bundles.ConvertAll(e => e.m_Name).ToArray();
-		}
-
 		public string[] GetDirectDependencies(string assetBundleName)
 		{
 			Entry entry = Find(assetBundleName);
 			return entry == null ? new string[0] : entry.m_Dependencies.ToArray();
-		}
-
-		public string[] GetAllDependencies(string assetBundleName)
-		{
-			List<string> all = new List<string>();
-			Queue<string> pending = new Queue<string>(GetDirectDependencies(assetBundleName));
-			while (pending.Count > 0)
-			{
-				string dependency = pending.Dequeue();
-				if (dependency != assetBundleName && !all.Contains(dependency))
-				{
-					all.Add(dependency);
-					foreach (string next in GetDirectDependencies(dependency))
-					{
-						pending.Enqueue(next);
-					}
-				}
-			}
-			return all.ToArray();
 		}
 
 		// A listed bundle without a hash gets one made from its name, so it is valid.

@@ -21,7 +21,6 @@ namespace UnityEngine
 		private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 		private static readonly Dictionary<string, MemberInfo> s_Members = new Dictionary<string, MemberInfo>();
 		private static readonly List<ScriptableObject> s_ToAwake = new List<ScriptableObject>();
-		private static readonly string[] s_PrefabKeys = { "name", "layer", "tag", "active", "position", "rotation", "scale", "components", "children" };
 		private static int s_Reading;
 
 		// Reads i_File as an asset of type i_Type (GameObject for a prefab, whose Component types are also asked as prefabs).

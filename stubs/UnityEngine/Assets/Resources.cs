@@ -62,13 +62,6 @@ namespace UnityEngine
 			return request;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation operation = new AsyncOperation();
-			Host.CompleteNextFrame(operation);
-			return operation;
-		}
-
 		internal static void ResetStatics()
 		{
 			s_Assets.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip and AudioSettings: a silent clip of a given length (1 s unless its JSON gives "length").
+// Stand-in for Unity's AudioClip: a silent clip of a given length (1 s unless its JSON gives "length").
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -30,14 +30,6 @@ namespace UnityEngine
 		public int samples
 		{
 			get { return (int)(m_Length * m_Frequency); }
-		}
-	}
-
-	public static class AudioSettings
-	{
-		public static double dspTime
-		{
-			get { return Time.unscaledTime; }
 		}
 	}
 }

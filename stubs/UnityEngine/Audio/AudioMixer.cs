@@ -17,7 +17,6 @@ namespace UnityEngine.Audio
 		private Dictionary<string, string> m_GroupVolumes;
 		private Dictionary<string, float> m_Values;
 		private readonly Dictionary<string, AudioMixerSnapshot> m_Snapshots = new Dictionary<string, AudioMixerSnapshot>();
-		private readonly Dictionary<string, AudioMixerGroup> m_Groups = new Dictionary<string, AudioMixerGroup>();
 		internal AudioMixerSnapshot CurrentSnapshot;
 
 		// The exposed parameters, read from the JSON object the asset gives as "parameters" (the loader hands it over as text).
@@ -91,16 +90,6 @@ namespace UnityEngine.Audio
 			return name != null && Values.TryGetValue(name, out value);
 		}
 
-		public bool ClearFloat(string name)
-		{
-			if (name == null || !Initial.TryGetValue(name, out float initial))
-			{
-				return false;
-			}
-			Values[name] = initial;
-			return true;
-		}
-
 		public AudioMixerSnapshot FindSnapshot(string name)
 		{
 			if (snapshots == null || !snapshots.Contains(name))
@@ -115,45 +104,6 @@ namespace UnityEngine.Audio
 				m_Snapshots[name] = snapshot;
 			}
 			return snapshot;
-		}
-
-		public AudioMixerGroup[] FindMatchingGroups(string subPath)
-		{
-			List<AudioMixerGroup> result = new List<AudioMixerGroup>();
-			if (groups != null)
-			{
-				foreach (string groupName in groups)
-				{
-					if (string.IsNullOrEmpty(subPath) || groupName.Contains(subPath))
-					{
-						if (!m_Groups.TryGetValue(groupName, out AudioMixerGroup group))
-						{
-							group = new AudioMixerGroup();
-							group.name = groupName;
-							group.audioMixer = this;
-							m_Groups[groupName] = group;
-						}
-						result.Add(group);
-					}
-				}
-			}
-			return result.ToArray();
-		}
-
-		public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-		{
-			int strongest = -1;
-			for (int i = 0; snapshots != null && i < snapshots.Length; i++)
-			{
-				if (strongest < 0 || (weights != null && i < weights.Length && weights[i] > weights[strongest]))
-				{
-					strongest = i;
-				}
-			}
-			if (strongest >= 0)
-			{
-				CurrentSnapshot = snapshots[strongest];
-			}
 		}
 	}
 

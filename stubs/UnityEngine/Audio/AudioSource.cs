@@ -4,12 +4,6 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic,
-		Linear,
-		Custom
-	}
 
 	public class AudioSource : Behaviour
 	{
@@ -26,19 +20,9 @@ namespace UnityEngine
 		[SerializeField]
 		private bool m_PlayOnAwake = true;
 		[SerializeField]
-		private float m_SpatialBlend;
-		[SerializeField]
-		private int m_Priority = 128;
-		[SerializeField]
 		private float m_PanStereo;
 		[SerializeField]
-		private float m_DopplerLevel = 1f;
-		[SerializeField]
-		private float m_MinDistance = 1f;
-		[SerializeField]
 		private float m_MaxDistance = 500f;
-		[SerializeField]
-		private AudioRolloffMode m_RolloffMode;
 		[SerializeField]
 		private AudioMixerGroup m_OutputAudioMixerGroup;
 
@@ -78,52 +62,16 @@ namespace UnityEngine
 			set { m_Mute = value; }
 		}
 
-		public bool playOnAwake
-		{
-			get { return m_PlayOnAwake; }
-			set { m_PlayOnAwake = value; }
-		}
-
-		public float spatialBlend
-		{
-			get { return m_SpatialBlend; }
-			set { m_SpatialBlend = value; }
-		}
-
-		public int priority
-		{
-			get { return m_Priority; }
-			set { m_Priority = value; }
-		}
-
 		public float panStereo
 		{
 			get { return m_PanStereo; }
 			set { m_PanStereo = value < -1f ? -1f : value > 1f ? 1f : value; }
 		}
 
-		public float dopplerLevel
-		{
-			get { return m_DopplerLevel; }
-			set { m_DopplerLevel = value; }
-		}
-
-		public float minDistance
-		{
-			get { return m_MinDistance; }
-			set { m_MinDistance = value; }
-		}
-
 		public float maxDistance
 		{
 			get { return m_MaxDistance; }
 			set { m_MaxDistance = value; }
-		}
-
-		public AudioRolloffMode rolloffMode
-		{
-			get { return m_RolloffMode; }
-			set { m_RolloffMode = value; }
 		}
 
 		public AudioMixerGroup outputAudioMixerGroup
@@ -156,24 +104,6 @@ namespace UnityEngine
 		public void Play()
 		{
 			Start(0f);
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			Start(delay);
-		}
-
-		public void PlayScheduled(double time)
-		{
-			Start((float)(time - AudioSettings.dspTime));
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-			if (clip != null && enabled && gameObject.activeInHierarchy && m_Pitch != 0f)
-			{
-				m_OneShot = System.Math.Max(m_OneShot, clip.length / System.Math.Abs(m_Pitch));
-			}
 		}
 
 		public void Stop()

@@ -59,11 +59,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponent(type);
 		}
 
-		public bool TryGetComponent<T>(out T component)
-		{
-			return m_GameObject.TryGetComponent(out component);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_GameObject.GetComponents<T>();
@@ -127,11 +122,6 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type, bool includeInactive = false)
 		{
 			return m_GameObject.GetComponentInParent(type, includeInactive);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return m_GameObject.GetComponentsInParent<T>(includeInactive);
 		}
 
 		public void SendMessage(string methodName)

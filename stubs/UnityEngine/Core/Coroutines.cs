@@ -87,35 +87,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		private float m_WaitUntil = -1f;
-
-		public float waitTime { get; set; }
-
-		public WaitForSecondsRealtime(float time)
-		{
-			waitTime = time;
-		}
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_WaitUntil < 0f)
-				{
-					m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-				}
-				bool wait = Time.realtimeSinceStartup < m_WaitUntil - 0.00001f;
-				if (!wait)
-				{
-					m_WaitUntil = -1f;
-				}
-				return wait;
-			}
-		}
-	}
-
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		private readonly Func<bool> m_Predicate;
@@ -128,21 +99,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return !m_Predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_Predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_Predicate(); }
 		}
 	}
 
@@ -162,8 +118,6 @@ namespace UnityEngine
 		}
 
 		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
 
 		public event Action<AsyncOperation> completed
 		{

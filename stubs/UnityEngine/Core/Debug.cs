@@ -14,10 +14,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
 
 		public static void Log(object message)
 		{
@@ -27,11 +23,6 @@ namespace UnityEngine
 		public static void Log(object message, Object context)
 		{
 			Write(LogType.Log, message, context);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write(LogType.Log, string.Format(format, args), null);
 		}
 
 		public static void LogWarning(object message)
@@ -44,11 +35,6 @@ namespace UnityEngine
 			Write(LogType.Warning, message, context);
 		}
 
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			Write(LogType.Warning, string.Format(format, args), null);
-		}
-
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, message, null);
@@ -57,11 +43,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context)
 		{
 			Write(LogType.Error, message, context);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Write(LogType.Error, string.Format(format, args), null);
 		}
 
 		public static void LogException(Exception exception)
@@ -88,10 +69,6 @@ namespace UnityEngine
 			{
 				Write(LogType.Assert, message, null);
 			}
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
 		}
 
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)

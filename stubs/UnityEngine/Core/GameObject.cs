@@ -163,12 +163,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> result = new List<T>();
@@ -319,19 +313,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> result = new List<T>();
-			for (Transform current = m_Transform; current != null; current = current.parent)
-			{
-				if (includeInactive || current.gameObject.activeInHierarchy)
-				{
-					result.AddRange(current.gameObject.GetComponents<T>());
-				}
-			}
-			return result.ToArray();
-		}
-
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -425,30 +406,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in Host.LiveObjects())
-			{
-				if (go.tag == tag && go.activeInHierarchy)
-				{
-					result.Add(go);
-				}
-			}
-			return result.ToArray();
 		}
 	}
 }

@@ -140,12 +140,6 @@ namespace UnityEngine
 			BroadcastToAll("OnApplicationPause", i_Paused);
 		}
 
-		public static void Focus(bool i_Focused)
-		{
-			Application.isFocused = i_Focused;
-			BroadcastToAll("OnApplicationFocus", i_Focused);
-		}
-
 		public static void Reset()
 		{
 			// Objects made by OnDestroy while everything goes (a singleton asked for again) go too.
@@ -212,20 +206,6 @@ namespace UnityEngine
 		{
 			CallMethod(i_Asset, "Awake", null, out _);
 			CallMethod(i_Asset, "OnEnable", null, out _);
-		}
-
-		internal static void MakeAsset(GameObject i_Root)
-		{
-			i_Root.IsAsset = true;
-			s_Objects.Remove(i_Root);
-			foreach (Component component in i_Root.Components)
-			{
-				s_Components.Remove(component);
-			}
-			foreach (Transform child in i_Root.transform.Children)
-			{
-				MakeAsset(child.gameObject);
-			}
 		}
 
 		internal static void CompleteNextFrame(AsyncOperation i_Operation)

@@ -14,21 +14,16 @@ namespace UnityEngine
 
 	public enum TouchType
 	{
-		Direct = 0,
-		Indirect = 1,
-		Stylus = 2,
 	}
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public float pressure { get; set; }
 		public TouchType type { get; set; }
 	}
 
@@ -44,27 +39,9 @@ namespace UnityEngine
 		private static Touch[] s_Touches = new Touch[0];
 		private static Vector2 s_ScrollDelta;
 
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool simulateMouseWithTouches { get; set; } = true;
-
-		public static bool touchSupported
-		{
-			get { return true; }
-		}
-
-		public static bool mousePresent
-		{
-			get { return true; }
-		}
-
 		public static Vector3 mousePosition
 		{
 			get { return s_MousePosition; }
-		}
-
-		public static Vector2 mouseScrollDelta
-		{
-			get { return s_ScrollDelta; }
 		}
 
 		public static int touchCount
@@ -75,16 +52,6 @@ namespace UnityEngine
 		public static Touch[] touches
 		{
 			get { return (Touch[])s_Touches.Clone(); }
-		}
-
-		public static bool anyKey
-		{
-			get { return s_Keys.Count > 0 || s_Mouse[0] || s_Mouse[1] || s_Mouse[2]; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return s_KeysDown.Count > 0 || s_MouseDown[0] || s_MouseDown[1] || s_MouseDown[2]; }
 		}
 
 		public static Touch GetTouch(int index)
@@ -119,21 +86,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return s_KeysDown.Contains(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return s_KeysUp.Contains(key);
-		}
-
-		public static float GetAxis(string axisName)
-		{
-			return axisName == "Mouse ScrollWheel" ? s_ScrollDelta.y : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
 		}
 
 		public static void SetMousePosition(Vector3 i_Position)
@@ -173,11 +125,6 @@ namespace UnityEngine
 		public static void SetTouches(Touch[] i_Touches)
 		{
 			s_Touches = i_Touches == null ? new Touch[0] : (Touch[])i_Touches.Clone();
-		}
-
-		public static void SetScrollDelta(Vector2 i_Delta)
-		{
-			s_ScrollDelta = i_Delta;
 		}
 
 		// After each frame: down/up flags end; Began/Moved touches become Stationary, Ended/Canceled ones go.

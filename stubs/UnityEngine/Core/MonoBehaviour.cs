@@ -9,8 +9,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> Coroutines = new List<Coroutine>();
 		internal readonly List<Host.Invocation> Invocations = new List<Host.Invocation>();
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Host.StartCoroutine(this, routine, null);
@@ -32,36 +30,6 @@ namespace UnityEngine
 			return Host.StartCoroutine(this, result as IEnumerator, methodName);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-			{
-				routine.Stop();
-			}
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine coroutine in Coroutines.ToArray())
-			{
-				if (coroutine.Routine == routine)
-				{
-					coroutine.Stop();
-				}
-			}
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine coroutine in Coroutines.ToArray())
-			{
-				if (coroutine.MethodName == methodName)
-				{
-					coroutine.Stop();
-				}
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine coroutine in Coroutines.ToArray())
@@ -75,11 +43,6 @@ namespace UnityEngine
 			Host.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Host.AddInvoke(this, methodName, time, repeatRate);
-		}
-
 		public void CancelInvoke()
 		{
 			Invocations.Clear();
@@ -88,21 +51,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Invocations.RemoveAll(i => i.Method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Invocations.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Invocations.Exists(i => i.Method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

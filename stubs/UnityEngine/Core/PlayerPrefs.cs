@@ -76,31 +76,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetString(string key, string value)
-		{
-			Remove(key);
-			Prefs.Strings[key] = value ?? "";
-			Save();
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Prefs.Ints.ContainsKey(key) || Prefs.Floats.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			s_LoadedFrom = FilePath;
-			Save();
-		}
-
 		public static void Save()
 		{
 			Store store = Prefs;

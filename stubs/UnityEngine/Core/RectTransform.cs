@@ -3,18 +3,10 @@ namespace UnityEngine
 {
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge
-		{
-			Left = 0,
-			Right = 1,
-			Top = 2,
-			Bottom = 3,
-		}
 
 		public enum Axis
 		{
 			Horizontal = 0,
-			Vertical = 1,
 		}
 
 		[SerializeField]
@@ -25,18 +17,6 @@ namespace UnityEngine
 		private Vector2 m_SizeDelta = new Vector2(100f, 100f);
 		[SerializeField]
 		private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { m_AnchorMin = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { m_AnchorMax = value; }
-		}
 
 		public Vector2 sizeDelta
 		{
@@ -54,34 +34,6 @@ namespace UnityEngine
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
-
-		public Vector3 anchoredPosition3D
-		{
-			get { return localPosition; }
-			set { localPosition = value; }
-		}
-
-		public Vector2 offsetMin
-		{
-			get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-			set
-			{
-				Vector2 offset = value - offsetMin;
-				m_SizeDelta -= offset;
-				anchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-			}
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-			set
-			{
-				Vector2 offset = value - offsetMax;
-				m_SizeDelta += offset;
-				anchoredPosition += Vector2.Scale(offset, m_Pivot);
-			}
 		}
 
 		public Rect rect

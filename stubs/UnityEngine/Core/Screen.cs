@@ -3,12 +3,7 @@ namespace UnityEngine
 {
 	public enum ScreenOrientation
 	{
-		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-		Landscape = 3,
 	}
 
 	public static class Screen
@@ -25,31 +20,7 @@ namespace UnityEngine
 		{
 			get { return s_Height; }
 		}
-
-		public static float dpi { get; set; } = 326f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-
-		public static Rect safeArea
-		{
-			get { return new Rect(0f, 0f, s_Width, s_Height); }
-		}
-
-		public static void SetSize(int i_Width, int i_Height)
-		{
-			s_Width = i_Width;
-			s_Height = i_Height;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			SetSize(width, height);
-		}
 
 		internal static void ResetStatics()
 		{
@@ -57,11 +28,5 @@ namespace UnityEngine
 			s_Height = 1080;
 			orientation = ScreenOrientation.LandscapeLeft;
 		}
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 }

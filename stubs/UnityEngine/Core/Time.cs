@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
 		public static float time
 		{
@@ -42,34 +41,14 @@ namespace UnityEngine
 			get { return s_UnscaledDeltaTime; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return s_SmoothDeltaTime; }
-		}
-
-		public static float fixedTime
-		{
-			get { return (float)s_FixedTime; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return (float)s_UnscaledTime; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(s_Time - s_LevelLoadTime); }
-		}
-
 		public static int frameCount
 		{
 			get { return s_FrameCount; }
-		}
-
-		public static bool inFixedTimeStep
-		{
-			get { return s_InFixedStep; }
 		}
 
 		internal static void BeginFrame(float i_DeltaTime)

@@ -181,12 +181,6 @@ namespace UnityEngine
 			return i_By == 0f ? i_Value : i_Value / i_By;
 		}
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		public Transform GetChild(int index)
 		{
 			if (index < 0 || index >= Children.Count)
@@ -224,11 +218,6 @@ namespace UnityEngine
 			return Find(n);
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? Host.RootObjects().IndexOf(gameObject) : m_Parent.Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
@@ -237,24 +226,6 @@ namespace UnityEngine
 			}
 			m_Parent.Children.Remove(this);
 			m_Parent.Children.Insert(Math.Max(0, Math.Min(index, m_Parent.Children.Count)), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in Children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
 		}
 
 		public bool IsChildOf(Transform parent)
@@ -284,18 +255,6 @@ namespace UnityEngine
 		{
 			Vector3 local = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
 			return InverseScale(Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition));
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			Vector3 result = m_LocalRotation * Vector3.Scale(m_LocalScale, vector);
-			return m_Parent == null ? result : m_Parent.TransformVector(result);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			Vector3 local = m_Parent == null ? vector : m_Parent.InverseTransformVector(vector);
-			return InverseScale(Quaternion.Inverse(m_LocalRotation) * local);
 		}
 
 		public Vector3 TransformDirection(Vector3 direction)
@@ -338,59 +297,11 @@ namespace UnityEngine
 			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion turn = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = m_LocalRotation * turn;
-			}
-			else
-			{
-				rotation = turn * rotation;
-			}
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-			rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
-		}
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion turn = Quaternion.AngleAxis(angle, axis);
 			position = point + turn * (position - point);
 			rotation = turn * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 direction = worldPosition - position;
-			if (direction.sqrMagnitude > 0f)
-			{
-				rotation = Quaternion.LookRotation(direction, worldUp);
-			}
 		}
 
 		public IEnumerator GetEnumerator()

@@ -22,11 +22,6 @@ namespace UnityEngine.Events
 	{
 		public List<PersistentCall> calls = new List<PersistentCall>();
 
-		public int GetPersistentEventCount()
-		{
-			return calls == null ? 0 : calls.Count;
-		}
-
 		protected void InvokePersistent(object[] i_Args)
 		{
 			if (calls == null)
@@ -148,16 +143,6 @@ namespace UnityEngine.Events
 			Listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			Listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			Listeners.Clear();
-		}
-
 		public void Invoke()
 		{
 			InvokePersistent(new object[0]);
@@ -189,16 +174,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			Listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			Listeners.Clear();
 		}
 
 		public void Invoke(T0 arg0)

@@ -84,52 +84,6 @@ namespace UnityEngine
 			return Vector3.Min(Vector3.Max(point, min), max);
 		}
 
-		public bool IntersectRay(Ray ray)
-		{
-			float l_Distance;
-			return IntersectRay(ray, out l_Distance);
-		}
-
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			// slab test; distance 0 when the ray starts inside
-			Vector3 l_Min = min;
-			Vector3 l_Max = max;
-			float l_Near = float.NegativeInfinity;
-			float l_Far = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				float l_Origin = ray.origin[i];
-				float l_Dir = ray.direction[i];
-				if (Math.Abs(l_Dir) < 1e-8f)
-				{
-					if (l_Origin < l_Min[i] || l_Origin > l_Max[i])
-					{
-						distance = 0f;
-						return false;
-					}
-					continue;
-				}
-				float l_T1 = (l_Min[i] - l_Origin) / l_Dir;
-				float l_T2 = (l_Max[i] - l_Origin) / l_Dir;
-				if (l_T1 > l_T2)
-				{
-					float l_Tmp = l_T1;
-					l_T1 = l_T2;
-					l_T2 = l_Tmp;
-				}
-				l_Near = Math.Max(l_Near, l_T1);
-				l_Far = Math.Min(l_Far, l_T2);
-				if (l_Near > l_Far || l_Far < 0f)
-				{
-					distance = 0f;
-					return false;
-				}
-			}
-			distance = Math.Max(0f, l_Near);
-			return true;
-		}
-
 		public static bool operator ==(Bounds lhs, Bounds rhs)
 		{
 			return lhs.center == rhs.center && lhs.extents == rhs.extents;

@@ -63,15 +63,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= s_LayerNames.Length)
-			{
-				return "";
-			}
-			return s_LayerNames[layer] ?? "";
-		}
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int l_Mask = 0;

@@ -92,33 +92,10 @@ namespace UnityEngine
 		}
 
 		public Matrix4x4 inverse { get { return Inverse(this); } }
-		public Matrix4x4 transpose { get { return Transpose(this); } }
 
 		public Vector4 GetColumn(int index)
 		{
 			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		}
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x;
-			this[1, index] = column.y;
-			this[2, index] = column.z;
-			this[3, index] = column.w;
-		}
-
-		public Vector3 MultiplyPoint(Vector3 point)
-		{
-			float l_X = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-			float l_Y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-			float l_Z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-			float l_W = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-			if (l_W != 0f)
-			{
-				l_W = 1f / l_W;
-				return new Vector3(l_X * l_W, l_Y * l_W, l_Z * l_W);
-			}
-			return new Vector3(l_X, l_Y, l_Z);
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 point)
@@ -156,19 +133,6 @@ namespace UnityEngine
 			l_M.m10 = l_Right.y * s.x; l_M.m11 = l_Up.y * s.y; l_M.m12 = l_Forward.y * s.z; l_M.m13 = pos.y;
 			l_M.m20 = l_Right.z * s.x; l_M.m21 = l_Up.z * s.y; l_M.m22 = l_Forward.z * s.z; l_M.m23 = pos.z;
 			l_M.m33 = 1f;
-			return l_M;
-		}
-
-		public static Matrix4x4 Transpose(Matrix4x4 m)
-		{
-			Matrix4x4 l_M = new Matrix4x4();
-			for (int l_Row = 0; l_Row < 4; l_Row++)
-			{
-				for (int l_Col = 0; l_Col < 4; l_Col++)
-				{
-					l_M[l_Row, l_Col] = m[l_Col, l_Row];
-				}
-			}
 			return l_M;
 		}
 
@@ -249,18 +213,6 @@ namespace UnityEngine
 			l_M.m22 = (zFar + zNear) / l_Depth;
 			l_M.m23 = 2f * zFar * zNear / l_Depth;
 			l_M.m32 = -1f;
-			return l_M;
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 l_M = identity;
-			l_M.m00 = 2f / (right - left);
-			l_M.m11 = 2f / (top - bottom);
-			l_M.m22 = -2f / (zFar - zNear);
-			l_M.m03 = -(right + left) / (right - left);
-			l_M.m13 = -(top + bottom) / (top - bottom);
-			l_M.m23 = -(zFar + zNear) / (zFar - zNear);
 			return l_M;
 		}
 

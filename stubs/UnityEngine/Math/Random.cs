@@ -68,31 +68,5 @@ namespace UnityEngine
 			return (int)(minInclusive - (long)(NextUInt() % (uint)((long)minInclusive - maxExclusive)));
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float l_Angle = NextFloat01() * 2f * Mathf.PI;
-				float l_Radius = (float)Math.Sqrt(NextFloat01());
-				return new Vector2((float)Math.Cos(l_Angle) * l_Radius, (float)Math.Sin(l_Angle) * l_Radius);
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float l_Z = Range(-1f, 1f);
-				float l_Angle = NextFloat01() * 2f * Mathf.PI;
-				float l_R = (float)Math.Sqrt(Math.Max(0f, 1f - l_Z * l_Z));
-				return new Vector3(l_R * (float)Math.Cos(l_Angle), l_R * (float)Math.Sin(l_Angle), l_Z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * (float)Math.Pow(NextFloat01(), 1.0 / 3.0); }
-		}
-
 	}
 }

@@ -129,13 +129,6 @@ namespace UnityEngine
 			return (float)Math.Acos(l_Dot) * Mathf.Rad2Deg;
 		}
 
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float l_Angle = Angle(from, to);
-			float l_Sign = Mathf.Sign(Dot(axis, Cross(from, to)));
-			return l_Angle * l_Sign;
-		}
-
 		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
 		{
 			float l_Sqr = vector.sqrMagnitude;
@@ -203,16 +196,6 @@ namespace UnityEngine
 				return zero;
 			}
 			return onNormal * Dot(vector, onNormal) / l_Sqr;
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			return vector - Project(vector, planeNormal);
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-		{
-			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
 		}
 
 		public static Vector3 Min(Vector3 lhs, Vector3 rhs)

@@ -7,17 +7,14 @@ namespace UnityEngine
 	{
 		Skybox = 1,
 		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Depth = 3
 	}
 
 	public enum TransparencySortMode
 	{
 		Default = 0,
 		Perspective = 1,
-		Orthographic = 2,
-		CustomAxis = 3
+		Orthographic = 2
 	}
 
 	public class Camera : Behaviour
@@ -98,7 +95,6 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
-		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 		public TransparencySortMode transparencySortMode { get { return m_TransparencySortMode; } set { m_TransparencySortMode = value; } }
 
 		public Rect pixelRect
@@ -115,9 +111,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-
 		public float aspect
 		{
 			get
@@ -130,33 +123,6 @@ namespace UnityEngine
 				return pixels.height > 0f ? pixels.width / pixels.height : 1f;
 			}
 			set { m_Aspect = value; }
-		}
-
-		public void ResetAspect()
-		{
-			m_Aspect = -1f;
-		}
-
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get
-			{
-				Matrix4x4 flip = Matrix4x4.Scale(new Vector3(1f, 1f, -1f));
-				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-			}
-		}
-
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (m_Orthographic)
-				{
-					float halfWidth = m_OrthographicSize * aspect;
-					return Matrix4x4.Ortho(-halfWidth, halfWidth, -m_OrthographicSize, m_OrthographicSize, m_NearClipPlane, m_FarClipPlane);
-				}
-				return Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClipPlane, m_FarClipPlane);
-			}
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
@@ -210,14 +176,6 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			return ViewportPointToRay(ScreenToViewportPoint(position));
-		}
-
-		public void Render()
-		{
-			if (m_TargetTexture != null)
-			{
-				m_TargetTexture.Fill(m_BackgroundColor);
-			}
 		}
 
 		internal static void ResetStatics()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's colliders and Rigidbody: each collider is a world-space oriented box or a sphere for raycasts and trigger overlaps.
+// Stand-in for Unity's colliders: each collider is a world-space oriented box or a sphere for raycasts and trigger overlaps.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,11 +14,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-
-		public Rigidbody attachedRigidbody
-		{
-			get { return GetComponentInParent<Rigidbody>(); }
-		}
 
 		public Bounds bounds
 		{
@@ -113,114 +108,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		[SerializeField]
-		private Vector3 m_Center;
-		[SerializeField]
-		private float m_Radius = 0.5f;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		internal override Shape GetShape()
-		{
-			Vector3 scale = transform.lossyScale;
-			float factor = Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-			return Shape.Sphere(transform.TransformPoint(m_Center), m_Radius * factor);
-		}
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		[SerializeField]
-		private Vector3 m_Center;
-		[SerializeField]
-		private float m_Radius = 0.5f;
-		[SerializeField]
-		private float m_Height = 2f;
-		[SerializeField]
-		private int m_Direction = 1;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
-
-		internal override Bounds LocalBox()
-		{
-			Vector3 size = Vector3.one * (m_Radius * 2f);
-			size[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(m_Height, m_Radius * 2f);
-			return new Bounds(m_Center, size);
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		[SerializeField]
-		private Mesh m_Mesh;
-		[SerializeField]
-		private bool m_Convex;
-
-		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
-
-		public Mesh sharedMesh
-		{
-			get
-			{
-				if (m_Mesh == null)
-				{
-					MeshFilter filter = GetComponent<MeshFilter>();
-					return filter != null ? filter.sharedMesh : null;
-				}
-				return m_Mesh;
-			}
-			set { m_Mesh = value; }
-		}
-
-		internal override Bounds LocalBox()
-		{
-			Mesh mesh = sharedMesh;
-			return mesh != null ? mesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
-		}
-	}
-
-	public class Rigidbody : Component
-	{
-		[SerializeField]
-		private bool m_IsKinematic;
-		[SerializeField]
-		private bool m_UseGravity = true;
-		[SerializeField]
-		private float m_Mass = 1f;
-
-		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void MovePosition(Vector3 position)
-		{
-			transform.position = position;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			transform.rotation = rot;
-		}
-
-		public void AddForce(Vector3 force)
-		{
-			if (!m_IsKinematic)
-			{
-				velocity += force / Mathf.Max(m_Mass, 0.0001f);
-			}
-		}
-	}
-
 	internal struct Shape
 	{
 		public bool IsSphere;
@@ -228,11 +115,6 @@ namespace UnityEngine
 		public float Radius;
 		public Vector3[] Axes;
 		public Vector3 Half;
-
-		public static Shape Sphere(Vector3 i_Center, float i_Radius)
-		{
-			return new Shape { IsSphere = true, Center = i_Center, Radius = i_Radius };
-		}
 
 		public static Shape Box(Matrix4x4 i_LocalToWorld, Vector3 i_Center, Vector3 i_Size)
 		{

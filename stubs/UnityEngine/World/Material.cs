@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-		private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
 		private static readonly List<string> s_PropertyNames = new List<string>();
 
 		public static Shader Find(string name)
@@ -19,18 +18,6 @@ namespace UnityEngine
 				s_Shaders[name] = shader;
 			}
 			return shader;
-		}
-
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!s_PropertyIds.TryGetValue(name, out id))
-			{
-				id = s_PropertyNames.Count + 1;
-				s_PropertyIds[name] = id;
-				s_PropertyNames.Add(name);
-			}
-			return id;
 		}
 
 		internal static string PropertyName(int i_Id)
@@ -89,17 +76,6 @@ namespace UnityEngine
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
-
-		public string[] shaderKeywords
-		{
-			get { return new List<string>(m_Keywords).ToArray(); }
 		}
 
 		public bool HasProperty(string name)
@@ -172,61 +148,6 @@ namespace UnityEngine
 			return GetInt(Shader.PropertyName(nameID));
 		}
 
-		public void SetVector(string name, Vector4 value)
-		{
-			m_Properties[name] = value;
-		}
-
-		public void SetVector(int nameID, Vector4 value)
-		{
-			SetVector(Shader.PropertyName(nameID), value);
-		}
-
-		public Vector4 GetVector(string name)
-		{
-			return Get(name, Vector4.zero);
-		}
-
-		public Vector4 GetVector(int nameID)
-		{
-			return GetVector(Shader.PropertyName(nameID));
-		}
-
-		public void SetTexture(string name, Texture value)
-		{
-			m_Properties[name] = value;
-		}
-
-		public void SetTexture(int nameID, Texture value)
-		{
-			SetTexture(Shader.PropertyName(nameID), value);
-		}
-
-		public Texture GetTexture(string name)
-		{
-			return Get<Texture>(name, null);
-		}
-
-		public Texture GetTexture(int nameID)
-		{
-			return GetTexture(Shader.PropertyName(nameID));
-		}
-
-		public void EnableKeyword(string keyword)
-		{
-			m_Keywords.Add(keyword);
-		}
-
-		public void DisableKeyword(string keyword)
-		{
-			m_Keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_Keywords.Contains(keyword);
-		}
-
 		public bool SetPass(int pass)
 		{
 			return true;
@@ -262,31 +183,13 @@ namespace UnityEngine.Rendering
 {
 	public enum BlendMode
 	{
-		Zero = 0,
-		One = 1,
-		DstColor = 2,
-		SrcColor = 3,
-		OneMinusDstColor = 4,
 		SrcAlpha = 5,
-		OneMinusSrcColor = 6,
-		DstAlpha = 7,
-		OneMinusDstAlpha = 8,
-		SrcAlphaSaturate = 9,
 		OneMinusSrcAlpha = 10
 	}
 
 	public enum CullMode
 	{
 		Off = 0,
-		Front = 1,
 		Back = 2
-	}
-
-	public enum ShadowCastingMode
-	{
-		Off = 0,
-		On = 1,
-		TwoSided = 2,
-		ShadowsOnly = 3
 	}
 }

@@ -3,14 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum MeshTopology
-	{
-		Triangles = 0,
-		Quads = 2,
-		Lines = 3,
-		LineStrip = 4,
-		Points = 5
-	}
 
 	public struct BoneWeight
 	{
@@ -49,7 +41,6 @@ namespace UnityEngine
 
 		public int vertexCount { get { return m_Vertices.Length; } }
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-		public bool isReadable { get { return true; } }
 
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
 		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Copy(value); } }
@@ -123,11 +114,6 @@ namespace UnityEngine
 			return (int[])m_SubMeshes[submesh].Clone();
 		}
 
-		public int[] GetIndices(int submesh)
-		{
-			return GetTriangles(submesh);
-		}
-
 		public void SetTriangles(int[] triangles, int submesh)
 		{
 			if (submesh >= m_SubMeshes.Count)
@@ -141,11 +127,6 @@ namespace UnityEngine
 		public void SetTriangles(List<int> triangles, int submesh)
 		{
 			SetTriangles(triangles.ToArray(), submesh);
-		}
-
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh)
-		{
-			SetTriangles(indices, submesh);
 		}
 
 		public void SetVertices(List<Vector3> inVertices)
@@ -210,39 +191,6 @@ namespace UnityEngine
 				max = Vector3.Max(max, v);
 			}
 			m_Bounds = new Bounds((min + max) * 0.5f, max - min);
-		}
-
-		public void RecalculateNormals()
-		{
-			Vector3[] normals = new Vector3[m_Vertices.Length];
-			foreach (int[] sub in m_SubMeshes)
-			{
-				for (int i = 0; i + 2 < sub.Length; i += 3)
-				{
-					Vector3 a = m_Vertices[sub[i]];
-					Vector3 n = Vector3.Cross(m_Vertices[sub[i + 1]] - a, m_Vertices[sub[i + 2]] - a);
-					normals[sub[i]] += n;
-					normals[sub[i + 1]] += n;
-					normals[sub[i + 2]] += n;
-				}
-			}
-			for (int i = 0; i < normals.Length; i++)
-			{
-				normals[i] = normals[i].normalized;
-			}
-			m_Normals = normals;
-		}
-
-		public void RecalculateTangents()
-		{
-		}
-
-		public void MarkDynamic()
-		{
-		}
-
-		public void UploadMeshData(bool markNoLongerReadable)
-		{
 		}
 
 		public void CombineMeshes(CombineInstance[] combine)

@@ -11,19 +11,11 @@ namespace UnityEngine
 		private int m_SortingOrder;
 		[SerializeField]
 		private string m_SortingLayerName = "Default";
-		[SerializeField]
-		private Rendering.ShadowCastingMode m_ShadowCastingMode = Rendering.ShadowCastingMode.On;
-		[SerializeField]
-		private bool m_ReceiveShadows = true;
 		private bool m_MaterialsInstanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value ?? "Default"; } }
-		public int sortingLayerID { get { return m_SortingLayerName == "Default" ? 0 : Shader.PropertyToID("SortingLayer " + m_SortingLayerName); } }
-		public Rendering.ShadowCastingMode shadowCastingMode { get { return m_ShadowCastingMode; } set { m_ShadowCastingMode = value; } }
-		public bool receiveShadows { get { return m_ReceiveShadows; } set { m_ReceiveShadows = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
 		{
@@ -134,13 +126,10 @@ namespace UnityEngine
 		private Transform m_RootBone;
 		[SerializeField]
 		private Bounds m_LocalBounds;
-		[SerializeField]
-		private bool m_UpdateWhenOffscreen;
 
 		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		public Transform[] bones { get { return (Transform[])m_Bones.Clone(); } set { m_Bones = value == null ? new Transform[0] : (Transform[])value.Clone(); } }
 		public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
-		public bool updateWhenOffscreen { get { return m_UpdateWhenOffscreen; } set { m_UpdateWhenOffscreen = value; } }
 
 		public Bounds localBounds
 		{
@@ -163,15 +152,6 @@ namespace UnityEngine
 				return TransformBounds(localBounds, origin.localToWorldMatrix);
 			}
 		}
-
-		public void BakeMesh(Mesh mesh)
-		{
-			mesh.Clear();
-			if (m_Mesh != null)
-			{
-				mesh.CombineMeshes(new[] { new CombineInstance { mesh = m_Mesh, transform = Matrix4x4.identity } }, true, false);
-			}
-		}
 	}
 
 	public class SpriteRenderer : Renderer
@@ -180,15 +160,9 @@ namespace UnityEngine
 		private Sprite m_Sprite;
 		[SerializeField]
 		private Color m_Color = Color.white;
-		[SerializeField]
-		private bool m_FlipX;
-		[SerializeField]
-		private bool m_FlipY;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-		public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
 
 		public override Bounds bounds
 		{
@@ -275,7 +249,6 @@ namespace UnityEngine
 		}
 
 		public Rect rect { get { return m_Rect; } }
-		public Rect textureRect { get { return m_Rect; } }
 		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 

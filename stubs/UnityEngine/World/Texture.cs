@@ -7,32 +7,16 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
 		RGB24 = 3,
 		RGBA32 = 4,
-		ARGB32 = 5,
 		RGB565 = 7,
-		R16 = 9,
 		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13,
-		BGRA32 = 14
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
 	}
 
 	public enum TextureWrapMode
 	{
 		Repeat = 0,
 		Clamp = 1,
-		Mirror = 2,
-		MirrorOnce = 3
 	}
 
 	public class Texture : Object
@@ -44,7 +28,6 @@ namespace UnityEngine
 
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
@@ -101,12 +84,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Color[] GetPixels()
-		{
-			EnsurePixels();
-			return (Color[])m_Pixels.Clone();
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			EnsurePixels();
@@ -118,17 +95,6 @@ namespace UnityEngine
 			{
 				m_Pixels[i] = Store(colors[i]);
 			}
-		}
-
-		public Color32[] GetPixels32()
-		{
-			EnsurePixels();
-			Color32[] result = new Color32[m_Pixels.Length];
-			for (int i = 0; i < result.Length; i++)
-			{
-				result[i] = m_Pixels[i];
-			}
-			return result;
 		}
 
 		public void SetPixels32(Color32[] colors)
