@@ -61,38 +61,18 @@ public class PoolManager : Singleton<PoolManager>
 
     public GameObject GetObjectForType(string i_Type, bool i_OnlyPooled)
     {
-        Pool l_Pool = GetPool(i_Type);
-        if (l_Pool == null)
-        {
-            return null;
-        }
-        GameObject l_Object = TakeFreeObject(l_Pool);
-        if (l_Object == null)
-        {
-            if (i_OnlyPooled)
-            {
-                return null;
-            }
-            l_Object = CreateObject(l_Pool, i_Type);
-        }
-        return HandOut(l_Pool, l_Object);
+        Pool l_Pool;
+        GameObject l_Object = TakeOrCreateObject(i_Type, i_OnlyPooled, out l_Pool);
+        return l_Object != null ? HandOut(l_Pool, l_Object) : null;
     }
 
     public GameObject GetObjectForType(string i_Type, Vector3 i_Position, Quaternion i_Rotation, bool i_OnlyPooled)
     {
-        Pool l_Pool = GetPool(i_Type);
-        if (l_Pool == null)
-        {
-            return null;
-        }
-        GameObject l_Object = TakeFreeObject(l_Pool);
+        Pool l_Pool;
+        GameObject l_Object = TakeOrCreateObject(i_Type, i_OnlyPooled, out l_Pool);
         if (l_Object == null)
         {
-            if (i_OnlyPooled)
-            {
-                return null;
-            }
-            l_Object = CreateObject(l_Pool, i_Type);
+            return null;
         }
         l_Object.transform.position = i_Position;
         l_Object.transform.rotation = i_Rotation;
@@ -173,6 +153,22 @@ public class PoolManager : Singleton<PoolManager>
         i_Object.SetActive(false);
         i_Object.transform.SetParent(i_Pool.m_Container);
         i_Pool.m_Free.Add(i_Object);
+    }
+
+    // A free copy of that name, else a new one unless only pooled copies may be given.
+    private GameObject TakeOrCreateObject(string i_Type, bool i_OnlyPooled, out Pool o_Pool)
+    {
+        o_Pool = GetPool(i_Type);
+        if (o_Pool == null)
+        {
+            return null;
+        }
+        GameObject l_Object = TakeFreeObject(o_Pool);
+        if (l_Object == null && !i_OnlyPooled)
+        {
+            l_Object = CreateObject(o_Pool, i_Type);
+        }
+        return l_Object;
     }
 
     private GameObject TakeFreeObject(Pool i_Pool)

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using DravatroSerialization;
 using UnityEngine;
 using ZenviTro;
 using DaltaZo;
@@ -216,11 +218,12 @@ public class TutorialManager : Singleton<TutorialManager>
     {
         m_Completed.Clear();
 
-        int l_Count = i_Reader.ReadInt32();
-        for (int i = 0; i < l_Count; i++)
+        string[] l_IDs = null;
+        DravatroSerializer<string[]>.Read(i_Reader, ref l_IDs, false);
+        foreach (string l_Name in l_IDs)
         {
             TutorialId l_ID;
-            if (Enum.TryParse(i_Reader.ReadString(), out l_ID))
+            if (Enum.TryParse(l_Name, out l_ID))
             {
                 m_Completed.Add(l_ID);
             }
@@ -229,11 +232,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
     private void SaveGame(BinaryWriter i_Writer)
     {
-        i_Writer.Write(m_Completed.Count);
-        foreach (TutorialId l_ID in m_Completed)
-        {
-            i_Writer.Write(l_ID.ToString());
-        }
+        DravatroSerializer<string[]>.Write(i_Writer, m_Completed.Select(i => i.ToString()).ToArray(), false);
     }
 
     private void ResetData()

@@ -47,9 +47,8 @@ public class LandscapingWindow : Window
         ShowGroups(InteractionState.None);
         StartCoroutine(EnterViewMode());
 
-        // Reading the camera tutorial is what it asks: closing it completes it.
         Singleton<TutorialManager>.Instance.m_OnTutorialComplete += OnTutorialComplete;
-        Singleton<TutorialManager>.Instance.ShowTutorial(TutorialId.MOVE_CAMERA, false, 0.2f, Singleton<TutorialManager>.Instance.CompleteTutorial);
+        Singleton<TutorialManager>.Instance.ShowTutorial(TutorialId.MOVE_CAMERA, false, 0.2f);
 
         CheckNotifications();
 
