@@ -74,6 +74,7 @@ public static partial class Scenes
 		l_CameraObject.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 		Camera l_Camera = l_CameraObject.AddComponent<Camera>();
 		l_Camera.orthographic = true;
+		l_Camera.cullingMask = ~(1 << LayerMask.NameToLayer("UI"));
 		l_CameraObject.AddComponent<PhysicsRaycaster>();
 		LandscapingCamera l_Rig = l_CameraObject.AddComponent<LandscapingCamera>();
 		l_Rig.m_CameraType = LandscapingCamera.CameraType.Ortographic;

@@ -106,13 +106,14 @@ public class LandscapingLifeTests : GameTest
 	}
 
 	// A finger on a UI object of the HUD (from a screen point), moved to another point and held for some frames.
-	private static void Hold(string i_Path, Vector3 i_From, Vector3 i_To, int i_Frames)
+	private static void Hold(string i_Path, Vector3 i_From, Vector3 i_To, int i_Frames, System.Action i_WhileHeld = null)
 	{
 		Input.SetMousePosition(i_From);
 		EventSystem.SetUITarget(GameObject.Find("Windows/LandscapingWindow/" + i_Path));
 		Input.SetMouseButton(0, true);
 		Frames(1);
 		MoveTo(i_To, i_Frames);
+		i_WhileHeld?.Invoke();
 		Input.SetMouseButton(0, false);
 		Frames(2);
 	}
@@ -306,13 +307,17 @@ public class LandscapingLifeTests : GameTest
 		Transform l_Camera = View.transform;
 		// The horses (whose input takes no second finger) stay out of the fingers' way.
 		Horses.ForEach(h => { h.m_HorseChanceToMove = int.MaxValue; h.transform.position = Grid.CellToWorldPos(new Cell(Horses.IndexOf(h), 0)); });
-		Hold("Joystick", new Vector3(960f, 540f), new Vector3(1200f, 540f), 10);
+		RectTransform l_Knob = (RectTransform)GameObject.Find("Windows/LandscapingWindow/Joystick/Knob").transform;
+		Hold("Joystick", new Vector3(960f, 540f), new Vector3(1200f, 540f), 10, () => Assert.True(l_Knob.anchoredPosition.x > 1f && Mathf.Abs(l_Knob.anchoredPosition.y) < 0.01f));
 		Assert.True(l_Camera.position.x > 1f);
 		Assert.Equal(l_Camera.position.x, -l_Camera.position.z, 3);
 
-		float l_Zoom = View.orthographicSize;
-		Hold("Slider", new Vector3(960f, 108f), new Vector3(1176f, 108f), 20);
-		Assert.True(View.orthographicSize < l_Zoom - 3f);
+		// The slider's ends (screen x 744 to 1176) and its three quarters.
+		foreach (float[] l_Slide in new[] { new[] { 1176f, 10f }, new[] { 744f, 40f }, new[] { 1068f, 17.5f } })
+		{
+			Hold("Slider", new Vector3(l_Slide[0], 108f), new Vector3(l_Slide[0], 108f), 60);
+			Assert.Equal(l_Slide[1], View.orthographicSize, 1);
+		}
 		Pinch(860f, 1060f, 700f, 1220f);
 		Pinch(860f, 1060f, 700f, 1220f);
 		Assert.Equal(10f, View.orthographicSize);

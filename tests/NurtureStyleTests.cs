@@ -241,6 +241,29 @@ public class NurtureStyleTests : GameTest
 	}
 
 	[Fact]
+	public void ANewColourShowsNewUntilItIsUsed()
+	{
+		StartGame();
+		Gameplay.AddNotification("Skin_Pink", "Fashion");
+		Gameplay.UnlockObject(Data("Skin_Pink"));
+		Click(c_Window + "/Landscaping");
+		Wait(2f);
+		Assert.NotNull(GameObject.Find("Windows/LandscapingWindow/Modes/Nurture/New/IcoNew(Clone)"));
+		Click("Windows/LandscapingWindow/Modes/Nurture");
+		Wait(2f);
+		ChooseHorse("Colour");
+		Assert.NotNull(GameObject.Find(c_Window + "/NurturingGroup/Tabs/Style/New/IcoNew(Clone)"));
+		Assert.NotNull(Colour("Skin_Pink").transform.Find("New/IcoNew(Clone)"));
+		Assert.Null(Colour("Skin_Grey").transform.Find("New/IcoNew(Clone)"));
+		TapItem(Colour("Skin_Pink"));
+		Assert.Null(Colour("Skin_Pink").transform.Find("New/IcoNew(Clone)"));
+		Assert.Null(GameObject.Find(c_Window + "/NurturingGroup/Tabs/Style/New/IcoNew(Clone)"));
+		Click(c_Window + "/Landscaping");
+		Wait(2f);
+		Assert.Null(GameObject.Find("Windows/LandscapingWindow/Modes/Nurture/New/IcoNew(Clone)"));
+	}
+
+	[Fact]
 	public void TheLookIsSavedAndEachHorseWearsItAgainInBothModes()
 	{
 		StartGame();

@@ -84,6 +84,22 @@ public class ProgressionTests : GameTest
 	}
 
 	[Fact]
+	public void ASecondGainDuringTheLevelUpKeepsTheLevelUp()
+	{
+		LevelBar l_Bar = StartNurture();
+		m_Gameplay.GainExperience(50);
+		Wait(0.5f);
+		m_Gameplay.GainExperience(15);
+		Wait(4f);
+		Assert.Equal("2", Popup().m_NurturingLevelText.text);
+		Assert.Equal(7, m_Gameplay.GetItemCount(Item("Flowers")));
+		Click(Popup().m_Collect);
+		Wait(2f);
+		Assert.Equal("2", l_Bar.m_Level.text);
+		Assert.Equal(245f + 15f / 75f * (512f - 245f), l_Bar.m_Bar.rectTransform.sizeDelta.x, 1);
+	}
+
+	[Fact]
 	public void LevelUpPopupShowsAndGivesTheLevelsRewards()
 	{
 		StartNurture();
@@ -192,6 +208,35 @@ public class ProgressionTests : GameTest
 		Assert.True(m_Gameplay.m_RatedApp);
 		Assert.False(m_Gameplay.m_ShowCurrentLevelNurturingPopup);
 		Assert.Null(Popup());
+	}
+
+	[Fact]
+	public void ASaveDamagedPartwayStartsACleanNewGame()
+	{
+		StartNurture();
+		m_Gameplay.GainExperience(60);
+		Wait(3f);
+		Click(Popup().m_Collect);
+		SwitchMode("Windows/NurturingWindow/Landscaping");
+		Restart();
+		// The 4 bytes before the first "Apple" of the GameplayManager part become 1000.
+		string l_Path = Path.Combine(m_DataFolder, "SaveGame.dat");
+		byte[] l_Save = File.ReadAllBytes(l_Path);
+		string l_Text = System.Text.Encoding.Latin1.GetString(l_Save);
+		int l_Apple = l_Text.IndexOf("\u0005Apple", l_Text.IndexOf("GameplayManager")) + 1;
+		System.BitConverter.GetBytes(1000).CopyTo(l_Save, l_Apple - 4);
+		File.WriteAllBytes(l_Path, l_Save);
+		System.Collections.Generic.List<string> l_Log = new System.Collections.Generic.List<string>();
+		Application.logMessageReceived += (i_Message, i_Stack, i_Type) => l_Log.Add(i_Type + " " + i_Message);
+		LevelBar l_Bar = StartNurture();
+		Assert.Contains(l_Log, l => l.Contains("GameplayManager could not be read, it starts anew"));
+		Assert.DoesNotContain(l_Log, l => l.StartsWith("Exception"));
+		Assert.Equal(1, m_Gameplay.GetCurrentLevelNurturing());
+		Assert.Equal("1", l_Bar.m_Level.text);
+		Assert.Equal(5, m_Gameplay.GetItemCount(Item("Apple")));
+		Assert.Equal(5, m_Gameplay.GetItemCount(Item("Flowers")));
+		Assert.False(m_Gameplay.IsItemUnlocked(Item("Jump_Water")));
+		Assert.Equal("", m_Gameplay.m_Fashion[1].m_Head.m_DataID);
 	}
 
 	[Fact]

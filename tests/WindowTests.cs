@@ -66,7 +66,7 @@ public class WindowTests : GameTest
 		Program.RunFrames(1);
 		Assert.Equal(new[] { "MessagePopup", "SettingsPopup", "HorseMessagePopup" }, Stack());
 		Windows.RemoveWindows(WindowID.ID.SettingsPopup);
-		Program.RunFrames(1);
+		Wait(0.5f);
 		Assert.Equal(new[] { "MessagePopup", "HorseMessagePopup" }, Stack());
 
 		Open(WindowID.ID.CreditsWindow);
@@ -84,10 +84,14 @@ public class WindowTests : GameTest
 		HorseMessagePopup.Show("B", "b");
 		Program.RunFrames(1);
 		Assert.Equal(new[] { "SettingsPopup", "MessagePopup", "HorseMessagePopup" }, Stack());
+		// Each popup plays its out step, then goes.
 		Escape();
+		Assert.Equal(new[] { "SettingsPopup", "MessagePopup", "HorseMessagePopup" }, Stack());
+		Wait(0.5f);
 		Assert.Equal(new[] { "SettingsPopup", "MessagePopup" }, Stack());
 		Escape();
 		Escape();
+		Wait(0.5f);
 		Assert.Empty(Stack());
 
 		// The credits take the back key: they close and the settings come back.
@@ -120,6 +124,8 @@ public class WindowTests : GameTest
 			Assert.Equal(LayerMask.NameToLayer("UI"), l_Icon3D.gameObject.layer);
 
 			Click(l_Path + "/Resume");
+			Assert.Equal(new[] { l_ID.ToString() }, Stack());
+			Wait(0.5f);
 			Assert.Empty(Stack());
 		}
 	}
@@ -173,12 +179,15 @@ public class WindowTests : GameTest
 		Assert.Equal(new[] { "TutorialPopup" }, Stack());
 		Assert.Equal(l_Data.m_Helps.Count, GameObject.Find("Windows/TutorialPopup/Scroll/Viewport/Content").transform.childCount);
 		Click("Windows/TutorialPopup/Close");
+		Wait(0.5f);
 
 		Open(WindowID.ID.SettingsPopup);
 		Click("Windows/SettingsPopup/Credits");
+		Wait(0.5f);
 		Assert.Equal(new[] { "CreditsWindow" }, Stack());
 		Escape();
 		Click("Windows/SettingsPopup/Back");
+		Wait(0.5f);
 		Assert.Empty(Stack());
 	}
 
@@ -231,6 +240,7 @@ public class WindowTests : GameTest
 
 		Assert.False(TutorialManager.Instance.IsTutorialComplete(TutorialId.EDIT_OBJECTS));
 		Click(l_Path + "Close");
+		Wait(0.5f);
 		Assert.Empty(Stack());
 		Assert.True(TutorialManager.Instance.IsTutorialComplete(TutorialId.EDIT_OBJECTS));
 		Assert.Equal(new[] { TutorialId.EDIT_OBJECTS }, l_Completed);

@@ -745,7 +745,8 @@ namespace UnityEngine
 					continue;
 				}
 				object current = top.Current;
-				i_Coroutine.YieldFrame = Time.frameCount;
+				// Between frames (the host's input) counts as the coming frame: a yield goes on the frame after it.
+				i_Coroutine.YieldFrame = s_InFrame ? Time.frameCount : Time.frameCount + 1;
 				i_Coroutine.YieldFixedStep = s_FixedStep;
 				i_Coroutine.Condition = null;
 				if (current == null)

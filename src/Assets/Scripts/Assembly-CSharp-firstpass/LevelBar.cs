@@ -75,6 +75,10 @@ public class LevelBar : MonoBehaviour
             m_WantedLevel = i_Level;
             m_WantedPerc = i_Perc;
 
+            // A level-up on its way keeps its target: DoLevelUp goes on to the wanted values
+            if( m_Timer != -1 && m_NextPerc == 1f && !m_Paused )
+                return;
+
             m_PrevPerc = m_CurrentPercentage;
 
             if( m_CurrentLevel != i_Level)

@@ -63,12 +63,33 @@ public class SkinPanel : BasePanel
         m_Fashion.InitObject( m_Data );
 
         m_Icon.gameObject.SetActive( true );
+
+        if( Singleton<GameplayManager>.Instance.m_Notifications.ContainsKey( m_Data.m_ID ) )
+        {
+            m_IconNew = Singleton<GameplayManager>.Instance.m_IcoNew.Instantiate( m_PositionNew.position, Quaternion.identity );
+            m_IconNew.transform.SetParent( m_PositionNew );
+            m_IconNew.transform.localScale = Vector3.one;
+        }
+    }
+
+    public void RemoveNotification()
+    {
+        if( Singleton<GameplayManager>.Instance.RemoveNewNotification( m_Data.m_ID ) )
+        {
+            if( m_OnNotificationClear != null )
+                m_OnNotificationClear();
+
+            if( m_IconNew != null )
+                Destroy( m_IconNew );
+        }
     }
 
     public override void Tap() 
 	{
 		if (m_Lock.gameObject.activeSelf)
 		    return;
+
+		RemoveNotification();
 
 		FashionCharacter horse = Singleton<NurtureManager>.Instance.CurrentHorse.GetComponent<FashionCharacter>();
 
@@ -147,6 +168,8 @@ public class SkinPanel : BasePanel
 
      public void CreateObject( PointerEventData i_Data )
      {
+         RemoveNotification();
+
          m_ScrollRect.horizontal = false;
 
          m_3DObject = m_Fashion.CreateDragObject( i_Data );

@@ -571,6 +571,19 @@ public class GameplayManager : Singleton < GameplayManager >
 	}
 	public void ResetData()
 	{
+		// What a save read only in part has filled goes first.
+		m_LandscapingLevel = new GameplayManager.LevelExperience();
+		m_NurturingLevel = new GameplayManager.LevelExperience();
+		m_DecorAvailableCounts = new Dictionary<string, int>();
+		m_ObstacleAvailableCounts = new Dictionary<string, int>();
+		m_FoodAvailableCounts = new Dictionary<string, int>();
+		m_DecorationUnlockLevel = new Dictionary<string, int>();
+		m_ObstacleUnlockLevel = new Dictionary<string, int>();
+		m_FoodUnlockLevel = new Dictionary<string, int>();
+		m_FashionUnlockLevel = new Dictionary<string, int>();
+		m_BrushUnlockLevel = new Dictionary<string, int>();
+		m_Notifications = new Dictionary<string, string>();
+		m_RatedApp = m_MaxLevelPopupShown = m_ShowCurrentLevelLandscapingPopup = m_ShowCurrentLevelNurturingPopup = false;
 		foreach (DecorationDatas.Data data2 in DecorDatas.m_Items)
 		{
 			if (data2.m_StartingQuantity == 0)
