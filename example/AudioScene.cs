@@ -49,6 +49,12 @@ public static partial class Scenes
 			case "pause":
 				l_Audio.Pause(i_ID);
 				break;
+			case "volume":
+				l_Audio.SetVolumeBank((AudioBankID)Enum.Parse(typeof(AudioBankID), i_ID), float.Parse(i_Arg, CultureInfo.InvariantCulture));
+				break;
+			case "mute":
+				l_Audio.MuteBank((AudioBankID)Enum.Parse(typeof(AudioBankID), i_ID), i_Arg == "on");
+				break;
 			default:
 				Console.WriteLine(i_ID + (l_Audio.IsPlaying(i_ID) ? " playing" : " not playing") + (l_Audio.IsLooping(i_ID) ? ", looping" : ""));
 				break;

@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -85,7 +86,7 @@ public static class Program
 				RunFrames(1);
 				break;
 			case "scene":
-				SceneManager.LoadScene(i_Words[1]);
+				Scenes.Go(i_Words[1]);
 				RunFrames(2);
 				break;
 			case "window":
@@ -172,9 +173,18 @@ public static class Program
 		RunFrames(1);
 	}
 
-	private static GameObject Find(string i_Path)
+	// A path step NAME#N after the first is the Nth (from 1) of the active siblings named NAME.
+	public static GameObject Find(string i_Path)
 	{
-		GameObject l_Object = GameObject.Find(i_Path);
+		string[] l_Steps = i_Path.Split('/');
+		int l_Step = Array.FindIndex(l_Steps, s => s.Contains('#'));
+		GameObject l_Object = GameObject.Find(l_Step < 0 ? i_Path : string.Join("/", l_Steps, 0, l_Step));
+		for (int i = l_Step; i > 0 && i < l_Steps.Length && l_Object != null; ++i)
+		{
+			string[] l_Name = l_Steps[i].Split('#');
+			l_Object = l_Object.transform.Cast<Transform>().Where(t => t.name == l_Name[0] && t.gameObject.activeInHierarchy)
+				.Select(t => t.gameObject).ElementAtOrDefault(l_Name.Length > 1 ? int.Parse(l_Name[1]) - 1 : 0);
+		}
 		if (l_Object == null)
 		{
 			throw new ArgumentException("no object at " + i_Path);

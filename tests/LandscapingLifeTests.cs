@@ -446,6 +446,21 @@ public class LandscapingLifeTests : GameTest
 		int l_Apples = Apples();
 		EventSystem.Click(l_Food);
 		Assert.InRange(Apples() - l_Apples, 1, 3);
+
+		// Pressed while its bubble shows (which collects the food) and dropped at once on the delete button: both go.
+		Wait(1f);
+		l_Again.CollectReady();
+		Frames(1);
+		Input.SetMousePosition(View.WorldToScreenPoint(l_Again.transform.position + Vector3.up));
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		MoveTo(new Vector3(300f, 300f), 4);
+		EventSystem.SetUITarget(GameObject.Find("Windows/LandscapingWindow/List/Delete"));
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Wait(1f);
+		Assert.True(l_Again == null);
+		Assert.Empty(Bubbles("DecorFood"));
 	}
 	[Fact]
 	public void PathIsTheNearestTrackAsALoopFromItsClosestPointOrAsItsLongestLace()

@@ -281,8 +281,10 @@ public class NurtureTests : GameTest
 		Assert.Equal(0.2f, Bar(), 2);
 		Assert.Equal("Idle", HorseState());
 		Assert.False(Window.m_Blocker.activeSelf);
+		Assert.False(AudioManager.Instance.IsPlaying(AudioID_Global.chr_horse_fed_anticipate));
 
-		EventSystem.Click(Panel<FoodPanel>("Carrot").transform.Find("BG").gameObject);
+		// The second food panel, as the host's path names it.
+		EventSystem.Click(Program.Find("Windows/NurturingWindow/ScrollListGroup/ScrollView/Viewport/Content/FoodPanel(Clone)#2/BG"));
 		Wait(3f);
 		Assert.Equal("4", Count("Carrot"));
 		Assert.Equal(0.4f, Bar(), 2);

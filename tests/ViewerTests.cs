@@ -57,6 +57,26 @@ public class ViewerTests : GameTest
 	}
 
 	[Fact]
+	public void NormalizedPutsTheModelsInNameOrderInOneUnitBoxesInFrontOfTheCamera()
+	{
+		OpenViewer();
+		Click("AssetViewer/Window/Settings/Normalized");
+		Wait(1f);
+		try
+		{
+			Assert.Equal("(0.50, 0.50)", Text("AssetViewer/Window/Infos/Position"));
+			Assert.Equal("-1.70", Text("AssetViewer/Window/Infos/Zoom"));
+			Swipe(1500f, 300f);
+			Assert.Equal("(2.00, 0.50)", Text("AssetViewer/Window/Infos/Position"));
+		}
+		finally
+		{
+			// The setting is static, as in the game: the other tests start without it.
+			AssetViewerManager.m_IsNormalizeModel = false;
+		}
+	}
+
+	[Fact]
 	public void ViewerLaysOutModelsInNameOrderAndSwipesBetweenThem()
 	{
 		AssetViewerManager l_Viewer = OpenViewer();

@@ -127,9 +127,12 @@ public class AssetEllements
 		{
 			if (AssetViewerManager.m_IsNormalizeModel)
 			{
-				foreach (AssetEllements l_Asset in i_ListElements)
+				// The boxes were given in child order: each element takes the one of its place in the sorted list.
+				List<Bounds> l_Boxes = i_ListElements.Select (e => e.m_MasterBounds).OrderBy (b => b.center.x).ToList ();
+				for (int i = 0; i < i_ListElements.Count; i++)
 				{
-					l_Asset.UseMasterBounds ();
+					i_ListElements[i].m_MasterBounds = l_Boxes[i];
+					i_ListElements[i].UseMasterBounds ();
 				}
 			}
 			else

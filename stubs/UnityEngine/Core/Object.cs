@@ -62,14 +62,15 @@ namespace UnityEngine
 			return m_InstanceId;
 		}
 
+		// As Unity, by instance id: a destroyed object still equals itself (a dictionary finds it), and equals null.
 		public override bool Equals(object i_Other)
 		{
 			Object other = i_Other as Object;
-			if (other == null && i_Other != null)
+			if (ReferenceEquals(other, null))
 			{
-				return false;
+				return i_Other == null && IsDestroyed;
 			}
-			return this == other;
+			return m_InstanceId == other.m_InstanceId;
 		}
 
 		private static bool IsNull(Object i_Object)

@@ -291,6 +291,10 @@ namespace RenneVan
 
         public void MuteBank(AudioBankID i_BankName, bool i_Mute)
         {
+            if (m_AudioHandler.ContainsKey(i_BankName))
+            {
+                MuteHandler(m_AudioHandler[i_BankName], i_Mute);
+            }
         }
 
         public void SetVolumeAll()
@@ -303,6 +307,10 @@ namespace RenneVan
 
         public void SetVolumeAll(float i_Volume)
         {
+            foreach (KeyValuePair<AudioBankID, AudioHandler> keyValue in m_AudioHandler)
+            {
+                SetVolumeHandler(keyValue.Value, i_Volume);
+            }
         }
 
         public void SetVolumeBank(AudioBankID i_BankName, float i_Volume)
@@ -318,10 +326,18 @@ namespace RenneVan
 
         private void SetVolumeHandler(AudioHandler i_Handler, float i_Volume)
         {
+            foreach (KeyValuePair<AudioID_Global, AudioEventBase> keyValue in i_Handler.m_controller.m_AudioEvents)
+            {
+                keyValue.Value.SetVolume(i_Volume);
+            }
         }
 
         private void MuteHandler(AudioHandler i_Handler, bool i_Mute)
         {
+            foreach (KeyValuePair<AudioID_Global, AudioEventBase> keyValue in i_Handler.m_controller.m_AudioEvents)
+            {
+                keyValue.Value.Mute(i_Mute);
+            }
         }
 
         private void SetVolumeHandler(AudioHandler i_Handler)
