@@ -288,6 +288,7 @@ public class NurtureTests : GameTest
 		Wait(3f);
 		Assert.Equal("4", Count("Carrot"));
 		Assert.Equal(0.4f, Bar(), 2);
+		Assert.False(AudioManager.Instance.IsPlaying(AudioID_Global.chr_horse_fed_anticipate));
 
 		Restart();
 		StartGame(false);
