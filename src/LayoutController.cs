@@ -83,6 +83,10 @@ public class GridController : Singleton<GridController>
 				{
 					m_RaycastResults.Clear ();
 					m_PhysicsRaycaster.Raycast (m_PointerData, m_RaycastResults);
+					if(m_RaycastResults.Count == 0)
+					{
+						return;
+					}
 					raycast = m_RaycastResults[0].worldPosition;
 				}
 

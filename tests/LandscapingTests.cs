@@ -374,6 +374,29 @@ public class LandscapingTests : GameTest
 		Assert.Equal(Color.black, Overlay(3, 2));
 	}
 
+	// Off the grid the edit modes' raycasts hit nothing: the stroke, the item and the camera keep their last point.
+	[Fact]
+	public void FingerGoingOffTheGridWhereNothingIsHitBreaksNoStrokeDragOrPan()
+	{
+		Open();
+		List<string> l_Log = new List<string>();
+		Application.logMessageReceived += (i_Message, i_Stack, i_Type) => l_Log.Add(i_Message);
+		Click("Modes/Track");
+		DragItem(2, 7, -4, 7, "Joystick");
+		Assert.Equal(new List<string> { "0,7", "1,7", "2,7" }, Cells(GridType.Track));
+		Click("Edit/Done");
+
+		Click("Modes/Obstacles");
+		Press("List/Scroll/Content/Jump_Log/BG", OnScreen(7, 12));
+		MoveTo(OnScreen(7, 12), 10);
+		MoveTo(OnScreen(-4, 12), 6);
+		Release(null);
+		Assert.Equal("3", Count("Jump_Log"));
+		Finger(8, 7.5f, -8, 7.5f);
+		Assert.True(Camera.main.transform.position.x > 10f);
+		Assert.DoesNotContain(l_Log, l => l.Contains("Exception"));
+	}
+
 	[Fact]
 	public void TutorialsShowInTheirOrderAndEditObjectsCompletesOnTheFirstPlacement()
 	{

@@ -138,7 +138,10 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
         {
             this.m_RaycastResults.Clear();
             LandscapingObject<T>.m_PhysicsRaycaster.Raycast(i_Data, this.m_RaycastResults);
-            base.transform.position = this.m_RaycastResults[0].worldPosition;
+            if (this.m_RaycastResults.Count > 0)
+            {
+                base.transform.position = this.m_RaycastResults[0].worldPosition;
+            }
         }
         Cell cell = Singleton<GridController>.Instance.WorldPosToCell(this.GetPositionOffset(base.transform.position));
         DropState i_DropState = this.GetState(i_Data, cell);

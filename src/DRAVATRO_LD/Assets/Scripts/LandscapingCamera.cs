@@ -629,6 +629,10 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		{
 			vector = i_EventData.pointerCurrentRaycast.worldPosition;
 		}
+		if (gameObject == null)
+		{
+			return this.m_PreviousPoint;
+		}
 		if (gameObject.layer == LayerMask.NameToLayer("Horse") || gameObject.layer == LayerMask.NameToLayer("Decoration"))
 		{
 			return this.CheckWorldPositionFromHorse(vector);
