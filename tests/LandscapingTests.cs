@@ -363,6 +363,10 @@ public class LandscapingTests : GameTest
 		Press("List/Scroll/Content/Bush/BG", OnScreen(8, 8));
 		MoveTo(OnScreen(8, 8), 10);
 		Assert.Equal(Color.blue, Overlay(8, 8));
+		// The moving item's cells are drawn a pixel wider, but not past the mask's edge into the row before.
+		MoveTo(OnScreen(5, 0), 6);
+		Assert.Equal(Color.blue, Overlay(5, 0));
+		Assert.Equal(Color.black, LandscapingGrid.Instance.m_MaskTexture.GetPixel(67, 20));
 		MoveTo(OnScreen(3, 2), 6);
 		Assert.Equal(Color.red, Overlay(3, 2));
 		Assert.Equal(Color.black, Overlay(8, 8));

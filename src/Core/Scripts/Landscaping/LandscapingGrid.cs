@@ -160,13 +160,14 @@ public class LandscapingGrid : Singleton<LandscapingGrid>
 
         if (i_Cell.x >= 0 && i_Cell.y >= 0 && i_Cell.x < m_Width && i_Cell.y < m_Height)
         {
-            int root = i_Cell.y * PIXEL_SCALE + i_Cell.x * PIXEL_SCALE * m_Height;
+            int root = i_Cell.y * PIXEL_SCALE + i_Cell.x * PIXEL_SCALE * m_Width;
             for (int yOffset = from; yOffset < PIXEL_SCALE + to; ++yOffset)
             {
                 for (int xOffset = from; xOffset < PIXEL_SCALE + to; ++xOffset)
                 {
-                    int index = root + xOffset + yOffset * m_Height;
-                    if (index < m_Colors.Length && index >= 0)
+                    int index = root + xOffset + yOffset * m_Width;
+                    int column = i_Cell.y * PIXEL_SCALE + xOffset;
+                    if (index < m_Colors.Length && index >= 0 && column >= 0 && column < m_Width)
                     {
                         m_Colors[index] = i_Color;
                     }
