@@ -483,5 +483,18 @@ public class LandscapingTests : GameTest
 		Assert.Equal(23, Grid.GetPath(new Cell(4, 6)).m_Count);
 		Click("Modes/Decorations");
 		Assert.Equal("0", Count("AppleTree"));
+		Click("Edit/Done");
+
+		// A save of an older game, whose table of the decorations' first experience has no bush: a bush goes down all the same.
+		Restart();
+		string l_Path = System.IO.Path.Combine(m_DataFolder, "SaveGame.dat");
+		string l_Save = System.Text.Encoding.Latin1.GetString(System.IO.File.ReadAllBytes(l_Path));
+		int l_Bush = l_Save.IndexOf("\u0004Bush", l_Save.IndexOf("LandscapingManager"));
+		System.IO.File.WriteAllBytes(l_Path, System.Text.Encoding.Latin1.GetBytes(l_Save.Remove(l_Bush, 5).Insert(l_Bush, "\u0004Busk")));
+		Open();
+		Click("Modes/Decorations");
+		DragFromList("Bush", 12, 12);
+		Assert.Equal(GridType.Decor, Type(12, 12));
+		Assert.Equal("2", Count("Bush"));
 	}
 }

@@ -295,7 +295,7 @@ public class LandscapingManager : Singleton<LandscapingManager>
 
 		m_DecorList.Add(i_Cell, i_Data.m_ID);
 
-		if (!m_DecorExpGiven[i_Data.m_ID])
+		if (!m_DecorExpGiven.ContainsKey(i_Data.m_ID) || !m_DecorExpGiven[i_Data.m_ID])
 		{
 			Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_xp_landscape_increase);
 			Singleton<GameplayManager>.Instance.GainExperience(i_Data.m_ExpGiven);
