@@ -465,7 +465,7 @@ public class LandscapingHorse : MonoBehaviour
 		Cell i_CurrentCell = Singleton<GridController>.Instance.WorldPosToCell(m_CurrentPath[m_CurrentPathIndex]);
 		Cell i_NextCell = i_CurrentCell;
 		int i_Index = 1;
-		while (i_NextCell == i_CurrentCell)
+		while (i_NextCell == i_CurrentCell && i_Index < m_CurrentPath.Count)
 		{
 			i_NextCell = Singleton<GridController>.Instance.WorldPosToCell(m_CurrentPath[i_Index]);
 			i_Index++;

@@ -319,7 +319,7 @@ public class TrackPath
 
 			List<GridCell> path = GridController.Instance.GetPathFinder().PathContainsCell(i_Point);
 
-			if(path != null)
+			if(path != null && m_Path.Count > 1)
 			{
 				if(index < m_Path.Count - 1)
 				{
