@@ -663,7 +663,7 @@ public class LandscapingHorse : MonoBehaviour
 		int i_SquarePower = 1;
 		Cell i_NewCell = i_Cell;
 		m_RandomingAPosition = true;
-		while (!i_Found)
+		while (!i_Found && i_SquarePower < Mathf.Max(GridController.m_GridWidth, GridController.m_GridHeight))
 		{
 			List<Cell> i_AvailablePositions = null;
 			if (i_SquarePower < 5) {

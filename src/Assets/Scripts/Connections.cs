@@ -369,8 +369,8 @@ public class TrackPath
 				}
 				else
 				{
-					iCurrent = (indexCurrent * 1.0) / m_Path.Count;
-					iNext = (indexNext * 1.0) / m_Path.Count;
+					iCurrent = (indexCurrent * 1.0) / (m_Path.Count - 1);
+					iNext = (indexNext * 1.0) / (m_Path.Count - 1);
 				}
 
 				bool reverse = false;

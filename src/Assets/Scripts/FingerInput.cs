@@ -74,7 +74,7 @@ public class FingerInput : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         if (!CheckMultiTouch(i_EventData))
             return;
 
-        if (((i_EventData.position - m_DownPosition).sqrMagnitude <= (MaxTapDistance)) &&
+        if (((i_EventData.position - m_DownPosition).sqrMagnitude <= (MaxTapDistance * MaxTapDistance)) &&
             (Time.time - m_DownTime <= MaxTapTime))
         {
             if (Tap_Evt != null)

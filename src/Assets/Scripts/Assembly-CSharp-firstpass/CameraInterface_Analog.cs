@@ -31,15 +31,13 @@ public class CameraInterface_Analog : MonoBehaviour, IPointerDownHandler, IPoint
         if( m_PointerData != null )
         {
             Vector2 dir = Vector2.zero; 
-            if( Vector2.Distance( m_PointerData.position, m_ScreenPos ) <= m_CircleSize )
-                dir = ( m_PointerData.position - m_ScreenPos );
+            if( Vector2.Distance( m_PointerData.position, m_ScreenPos ) <= m_CircleSize * (Screen.height / 768f) )
+                dir = ( m_PointerData.position - m_ScreenPos ) / (Screen.height / 768f);
             else
                 dir = ( m_PointerData.position - m_ScreenPos ).normalized * m_CircleSize;
 
             dir.x = Mathf.Clamp01( ( Mathf.Abs( dir.x ) - m_MinDist ) / ( m_MaxDist - m_MinDist ) ) * Mathf.Sign( dir.x );
             dir.y = Mathf.Clamp01( ( Mathf.Abs( dir.y ) - m_MinDist ) / ( m_MaxDist - m_MinDist ) ) * Mathf.Sign( dir.y );
-
-			dir = dir / (Screen.height / 768f);
 
 			dir = Vector3.ClampMagnitude(dir, 1f);
 

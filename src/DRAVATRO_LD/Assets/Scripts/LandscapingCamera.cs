@@ -435,13 +435,14 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		{
 			Vector3 position = this.m_Target.position;
 			position.y = base.transform.position.y;
+			float size = Mathf.SmoothDamp(this.MainCam.orthographicSize, this.m_Zoom, ref this.m_SizeVelocity, this.m_SmoothTime);
+			base.transform.position = Vector3.SmoothDamp(base.transform.position, position, ref this.m_Velocity, this.m_SmoothTime);
 			using (List<Camera>.Enumerator enumerator = this.m_Cameras.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					Camera current = enumerator.Current;
-					current.orthographicSize = Mathf.SmoothDamp(current.orthographicSize, this.m_Zoom, ref this.m_SizeVelocity, this.m_SmoothTime);
-					base.transform.position = Vector3.SmoothDamp(base.transform.position, position, ref this.m_Velocity, this.m_SmoothTime);
+					current.orthographicSize = size;
 				}
 				return;
 			}

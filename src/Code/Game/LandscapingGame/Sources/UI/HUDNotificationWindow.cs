@@ -131,5 +131,6 @@ public class HUDNotificationWindow : Window
             yield return null;
         }
         m_TrailAnimator.SetTrigger("OFF");
+        Destroy(m_TrailAnimator.gameObject, 1f);
     }
 }
