@@ -363,6 +363,10 @@ public class LandscapingTests : GameTest
 		Press("List/Scroll/Content/Bush/BG", OnScreen(8, 8));
 		MoveTo(OnScreen(8, 8), 10);
 		Assert.Equal(Color.blue, Overlay(8, 8));
+		// The moving item's cells are drawn a pixel wider, but not past the mask's edge into the row before.
+		MoveTo(OnScreen(5, 0), 6);
+		Assert.Equal(Color.blue, Overlay(5, 0));
+		Assert.Equal(Color.black, LandscapingGrid.Instance.m_MaskTexture.GetPixel(67, 20));
 		MoveTo(OnScreen(3, 2), 6);
 		Assert.Equal(Color.red, Overlay(3, 2));
 		Assert.Equal(Color.black, Overlay(8, 8));
@@ -372,6 +376,29 @@ public class LandscapingTests : GameTest
 
 		Click("Edit/Done");
 		Assert.Equal(Color.black, Overlay(3, 2));
+	}
+
+	// Off the grid the edit modes' raycasts hit nothing: the stroke, the item and the camera keep their last point.
+	[Fact]
+	public void FingerGoingOffTheGridWhereNothingIsHitBreaksNoStrokeDragOrPan()
+	{
+		Open();
+		List<string> l_Log = new List<string>();
+		Application.logMessageReceived += (i_Message, i_Stack, i_Type) => l_Log.Add(i_Message);
+		Click("Modes/Track");
+		DragItem(2, 7, -4, 7, "Joystick");
+		Assert.Equal(new List<string> { "0,7", "1,7", "2,7" }, Cells(GridType.Track));
+		Click("Edit/Done");
+
+		Click("Modes/Obstacles");
+		Press("List/Scroll/Content/Jump_Log/BG", OnScreen(7, 12));
+		MoveTo(OnScreen(7, 12), 10);
+		MoveTo(OnScreen(-4, 12), 6);
+		Release(null);
+		Assert.Equal("3", Count("Jump_Log"));
+		Finger(8, 7.5f, -8, 7.5f);
+		Assert.True(Camera.main.transform.position.x > 10f);
+		Assert.DoesNotContain(l_Log, l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -456,5 +483,18 @@ public class LandscapingTests : GameTest
 		Assert.Equal(23, Grid.GetPath(new Cell(4, 6)).m_Count);
 		Click("Modes/Decorations");
 		Assert.Equal("0", Count("AppleTree"));
+		Click("Edit/Done");
+
+		// A save of an older game, whose table of the decorations' first experience has no bush: a bush goes down all the same.
+		Restart();
+		string l_Path = System.IO.Path.Combine(m_DataFolder, "SaveGame.dat");
+		string l_Save = System.Text.Encoding.Latin1.GetString(System.IO.File.ReadAllBytes(l_Path));
+		int l_Bush = l_Save.IndexOf("\u0004Bush", l_Save.IndexOf("LandscapingManager"));
+		System.IO.File.WriteAllBytes(l_Path, System.Text.Encoding.Latin1.GetBytes(l_Save.Remove(l_Bush, 5).Insert(l_Bush, "\u0004Busk")));
+		Open();
+		Click("Modes/Decorations");
+		DragFromList("Bush", 12, 12);
+		Assert.Equal(GridType.Decor, Type(12, 12));
+		Assert.Equal("2", Count("Bush"));
 	}
 }

@@ -319,7 +319,7 @@ public class TrackPath
 
 			List<GridCell> path = GridController.Instance.GetPathFinder().PathContainsCell(i_Point);
 
-			if(path != null)
+			if(path != null && m_Path.Count > 1)
 			{
 				if(index < m_Path.Count - 1)
 				{
@@ -369,8 +369,8 @@ public class TrackPath
 				}
 				else
 				{
-					iCurrent = (indexCurrent * 1.0) / m_Path.Count;
-					iNext = (indexNext * 1.0) / m_Path.Count;
+					iCurrent = (indexCurrent * 1.0) / (m_Path.Count - 1);
+					iNext = (indexNext * 1.0) / (m_Path.Count - 1);
 				}
 
 				bool reverse = false;
