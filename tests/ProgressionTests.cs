@@ -100,6 +100,32 @@ public class ProgressionTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelUpWhilePopupsAreBlockedStillMovesTheBar()
+	{
+		LevelBar l_Bar = StartNurture();
+		m_Gameplay.m_BlockLevelUpPopup = true;
+		m_Gameplay.GainExperience(65);
+		Wait(4f);
+		Assert.Null(Popup());
+		Assert.Equal("2", l_Bar.m_Level.text);
+		Assert.Equal(245f + 15f / 75f * (512f - 245f), l_Bar.m_Bar.rectTransform.sizeDelta.x, 1);
+		Assert.True(m_Gameplay.m_ShowCurrentLevelNurturingPopup);
+	}
+
+	[Fact]
+	public void ARewardOfTwoLevelsUnlocksAtTheFirst()
+	{
+		LevelData l_Data = Resources.Load<LevelData>("Data/LevelDataLandscaping");
+		l_Data.m_Items[7].m_CategoryItem.AddRange(new[] { "Brush", "Fashion" });
+		l_Data.m_Items[7].m_IDItem.AddRange(new[] { "Comb", "Head_Hat" });
+		l_Data.m_Items[7].m_CountItem.AddRange(new[] { 0, 0 });
+		StartNurture();
+		Assert.Equal(5, m_Gameplay.LevelUnlocked(Item("Comb")));
+		Assert.Equal(3, m_Gameplay.LevelUnlocked(Item("Head_Hat")));
+		Assert.Equal(4, m_Gameplay.m_HorseUnlockLevel[(int)m_Gameplay.m_HorseOrder[2]]);
+	}
+
+	[Fact]
 	public void LevelUpPopupShowsAndGivesTheLevelsRewards()
 	{
 		StartNurture();

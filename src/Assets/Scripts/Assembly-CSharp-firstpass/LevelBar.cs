@@ -182,27 +182,31 @@ public class LevelBar : MonoBehaviour
         m_FXTip.gameObject.SetActive( false );
         yield return new WaitForSeconds( m_DelayLevelUP );
 
+        if( !Singleton<GameplayManager>.Instance.IsLevelMax( m_CurrentLevel+1 ) )
+            m_Level.text = m_CurrentLevel.ToString();
+        else
+            m_Level.text = Singleton<LocalizationManager>.Instance.GetString( LocID.id_Level_Max );
+
+        m_CurrentPercentage = 0;
+
+        m_OriginalSize.x = m_BarSizeMin;
+        m_Bar.rectTransform.sizeDelta = m_OriginalSize;
+
+        // A blocked popup is left to the next window to show; the bar goes on as after a popup
         if( !Singleton<GameplayManager>.Instance.m_BlockLevelUpPopup )
         {
-            if( !Singleton<GameplayManager>.Instance.IsLevelMax( m_CurrentLevel+1 ) )
-                m_Level.text = m_CurrentLevel.ToString();
-            else
-                m_Level.text = Singleton<LocalizationManager>.Instance.GetString( LocID.id_Level_Max );
-
-            m_CurrentPercentage = 0;
-
-            m_OriginalSize.x = m_BarSizeMin;
-            m_Bar.rectTransform.sizeDelta = m_OriginalSize;
-
             AddLevelUpPopup( true, OnLevelUpFinished );
 
             if(Singleton<LandscapingManager>.Exists())
                 Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_xp_landscape_levelup);
             else
                 Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_xp_nurture_levelup);
-
-            UpdateExperience( m_WantedLevel, m_WantedPerc );
         }
+
+        UpdateExperience( m_WantedLevel, m_WantedPerc );
+
+        if( Singleton<GameplayManager>.Instance.m_BlockLevelUpPopup )
+            OnLevelUpFinished();
     }
 
     public void AddLevelUpPopup( bool i_LevelUp, System.Action i_Callback )

@@ -674,6 +674,10 @@ public class GameplayManager : Singleton < GameplayManager >
 						break;
 					}
 				}
+				if (m_BrushUnlockLevel.ContainsKey(data8.m_ID))
+				{
+					break;
+				}
 			}
 			if (!m_BrushUnlockLevel.ContainsKey(data8.m_ID))
 			{
@@ -691,6 +695,10 @@ public class GameplayManager : Singleton < GameplayManager >
 						m_FashionUnlockLevel.Add(data10.m_ID, m_DataLandscaping.m_Items.IndexOf(data11) + 2);
 						break;
 					}
+				}
+				if (m_FashionUnlockLevel.ContainsKey(data10.m_ID))
+				{
+					break;
 				}
 			}
 			if (!m_FashionUnlockLevel.ContainsKey(data10.m_ID))
