@@ -60,7 +60,7 @@ public class ReplaceTMPFont : MonoBehaviour
                     {
                         case ModifInfo.ModifType.Width:
                             Vector2 l_Vec = (i_Text.transform as RectTransform).sizeDelta;
-                            l_Vec.y = l_Info.m_Value;
+                            l_Vec.x = l_Info.m_Value;
                             (i_Text.transform as RectTransform).sizeDelta = l_Vec;
                             break;
                         case ModifInfo.ModifType.FontSize:

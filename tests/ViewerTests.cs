@@ -288,10 +288,12 @@ public class ViewerTests : GameTest
 		{
 			l_InJapanese.m_Modifications.Add(new ReplaceTMPFont.ModifInfo.SubInfo { m_Type = (ReplaceTMPFont.ModifInfo.ModifType)l_Type, m_Value = 10f * l_Type });
 		}
+		l_InJapanese.m_Modifications.Add(new ReplaceTMPFont.ModifInfo.SubInfo { m_Type = ReplaceTMPFont.ModifInfo.ModifType.Width, m_Value = 300f });
 		TMP_Text l_Title = Label(l_Latin, l_Outline, l_English, l_InJapanese);
 		Assert.Same(l_Japanese, l_Title.font);
 		Assert.Same(l_JapaneseOutline, l_Title.fontSharedMaterial);
 		Assert.Equal(new[] { 10f, 20f, 30f }, new[] { l_Title.fontSize, l_Title.lineSpacing, ((RectTransform)l_Title.transform).anchoredPosition.y });
+		Assert.Equal(new Vector2(300f, 100f), ((RectTransform)l_Title.transform).sizeDelta);
 		Assert.Same(l_JapaneseDefault, Label(l_Latin, new Material(l_Outline) { name = "Plain" }).fontSharedMaterial);
 		TMP_Text l_Other = Label(l_Japanese, l_Outline, l_English);
 		Assert.Same(l_Japanese, l_Other.font);
@@ -357,12 +359,14 @@ public class ViewerTests : GameTest
 		Animator l_Animator = l_Object.AddComponent<Animator>();
 		RuntimeAnimatorController l_Controller = new RuntimeAnimatorController { defaultState = "In" };
 		l_Controller.parameters.Add(new AnimatorParameterDescription { name = "Out" });
-		l_Controller.states.AddRange(new[] { State("In", 1.1f, false, "Idle"), State("Idle", 0.5f, true, "Out", "Out"), State("Out", 0.5f, false) });
+		l_Controller.parameters.Add(new AnimatorParameterDescription { name = "Back" });
+		l_Controller.states.AddRange(new[] { State("In", 1.1f, false, "Idle"), State("Idle", 0.5f, true, "Out", "Out"), State("Out", 0.45f, false, "Idle", "Back") });
 		l_Animator.runtimeAnimatorController = l_Controller;
 		AnimatorCallback l_Callback = l_Object.AddComponent<AnimatorCallback>();
 		l_Callback.m_Animator = l_Animator;
 		l_Callback.m_Events.AddRange(new[] { Event("In", AnimatorCallbackType.EnterState, "Entered"), Event("In", AnimatorCallbackType.Percentage, "Half", 0.5f),
-			Event("In", AnimatorCallbackType.EndAnim, "Ended"), Event("In", AnimatorCallbackType.ExitState, "Left"), Event("Idle", AnimatorCallbackType.StartAnim, "Looped") });
+			Event("In", AnimatorCallbackType.EndAnim, "Ended"), Event("In", AnimatorCallbackType.ExitState, "Left"), Event("Idle", AnimatorCallbackType.StartAnim, "Looped"),
+			Event("Out", AnimatorCallbackType.EndAnim, "Ended") });
 		Receiver l_Receiver = l_Object.AddComponent<Receiver>();
 		l_Object.SetActive(true);
 		Wait(1f);
@@ -374,6 +378,10 @@ public class ViewerTests : GameTest
 		l_Animator.SetTrigger("Out");
 		Wait(1f);
 		Assert.DoesNotContain("Looped", l_Receiver.m_Calls);
+		// Out held at its end, then left: its end came once
+		l_Animator.SetTrigger("Back");
+		Wait(0.2f);
+		Assert.Single(l_Receiver.m_Calls, "Ended");
 	}
 
 	private static AnimationClip Clip(string i_Name, float i_Length)
@@ -529,17 +537,18 @@ public class ViewerTests : GameTest
 		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
 	}
 
-	// A horizontal list 400 wide showing one of four 400 wide items; i_Row puts them under a row inside the content.
-	private static ScrollRect List(bool i_Row)
+	// A horizontal list 400 wide showing one of four 400 wide items (i_Vertical: 400 high, top to bottom); i_Row puts them under a row inside the content.
+	private static ScrollRect List(bool i_Row, bool i_Vertical = false)
 	{
 		ScrollRect l_Scroll = new GameObject("List", typeof(RectTransform)).AddComponent<ScrollRect>();
-		((RectTransform)l_Scroll.transform).sizeDelta = new Vector2(400f, 100f);
+		((RectTransform)l_Scroll.transform).sizeDelta = i_Vertical ? new Vector2(100f, 400f) : new Vector2(400f, 100f);
 		l_Scroll.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
 		l_Scroll.content.SetParent(l_Scroll.transform);
-		l_Scroll.content.sizeDelta = new Vector2(1600f, 100f);
-		l_Scroll.content.pivot = new Vector2(0f, 0.5f);
-		l_Scroll.content.localPosition = new Vector3(-200f, 0f, 0f);
-		l_Scroll.vertical = false;
+		l_Scroll.content.sizeDelta = i_Vertical ? new Vector2(100f, 1600f) : new Vector2(1600f, 100f);
+		l_Scroll.content.pivot = i_Vertical ? new Vector2(0.5f, 1f) : new Vector2(0f, 0.5f);
+		l_Scroll.content.localPosition = i_Vertical ? new Vector3(0f, 200f, 0f) : new Vector3(-200f, 0f, 0f);
+		l_Scroll.vertical = i_Vertical;
+		l_Scroll.horizontal = !i_Vertical;
 		l_Scroll.inertia = false;
 		Transform l_Parent = l_Scroll.content;
 		if (i_Row)
@@ -551,8 +560,8 @@ public class ViewerTests : GameTest
 		{
 			GameObject l_Item = new GameObject("Item" + i, typeof(RectTransform), typeof(LayoutElement));
 			l_Item.transform.SetParent(l_Parent, false);
-			((RectTransform)l_Item.transform).sizeDelta = new Vector2(400f, 100f);
-			l_Item.transform.localPosition = new Vector3(200f + 400f * i, 0f, 0f);
+			((RectTransform)l_Item.transform).sizeDelta = i_Vertical ? new Vector2(100f, 400f) : new Vector2(400f, 100f);
+			l_Item.transform.localPosition = i_Vertical ? new Vector3(0f, -400f * i, 0f) : new Vector3(200f + 400f * i, 0f, 0f);
 		}
 		return l_Scroll;
 	}
@@ -571,12 +580,23 @@ public class ViewerTests : GameTest
 		Input.SetMouseButton(0, false);
 		Wait(1f);
 		Assert.Equal(0f, l_Scroll.content.Find("Row/Item2").position.x, 1);
+		ScrollRect l_Column = List(true, true);
+		l_Center = l_Column.gameObject.AddComponent<ScrollRect_CenterItem>();
+		l_Center.m_PID = new ScrollRect_CenterItem.PID(0.2f, 0f, 0f);
+		l_Column.onValueChanged.AddListener(l_Center.onValueChanged);
+		Input.SetMouseButton(0, true);
+		Wait(1.6f);
+		l_Column.verticalNormalizedPosition = 0.4f;
+		Program.RunFrames(1);
+		Input.SetMouseButton(0, false);
+		Wait(1f);
+		Assert.Equal(0f, l_Column.content.Find("Row/Item2").position.y, 1);
 
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		ScrollRect l_Pages = List(false);
 		ScrollRectHelper l_Helper = l_Pages.gameObject.AddComponent<ScrollRectHelper>();
 		List<int> l_Changes = new List<int>();
-		l_Helper.m_OnPanelChanged = (i_Next, i_Current) => l_Changes.Add(i_Current);
+		l_Helper.m_OnPanelChanged = (i_Previous, i_Current) => l_Changes.Add(10 * i_Previous + i_Current);
 		Program.RunFrames(1);
 		l_Helper.SetPanel(2);
 		Program.RunFrames(1);
@@ -593,7 +613,7 @@ public class ViewerTests : GameTest
 		Input.SetMouseButton(0, false);
 		Wait(2f);
 		Assert.Equal(3, l_Helper.CurrentPanel);
-		Assert.Equal(new[] { 3 }, l_Changes);
+		Assert.Equal(new[] { 23 }, l_Changes);
 		Assert.Equal(0f, l_Pages.content.Find("Item3").position.x, 0);
 	}
 

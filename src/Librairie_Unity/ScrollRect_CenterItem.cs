@@ -103,7 +103,7 @@ public class ScrollRect_CenterItem : MonoBehaviour {
     }
     public int GetCurrentItem() {
         float data = 1 / (float)m_Panels.Count;
-        float item = m_LastPos.x / data;
+        float item = (m_Horizontal ? m_LastPos.x : 1 - m_LastPos.y) / data;
         int val = (int)item;
         if (val > m_Panels.Count - 1) {
             val = m_Panels.Count - 1;

@@ -101,7 +101,7 @@ public class ScrollRectHelper : ScrollHelper
                 {
                     m_CurrentPanel = m_NextPanel;
                     if (m_PreviousPanel != m_CurrentPanel && m_OnPanelChanged != null)
-                        m_OnPanelChanged(m_NextPanel, m_CurrentPanel);
+                        m_OnPanelChanged(m_PreviousPanel, m_CurrentPanel);
                     m_Reposition = false;
 
                     if (CheckOutOfBounds())
@@ -149,7 +149,7 @@ public class ScrollRectHelper : ScrollHelper
             if (garbage != null && !garbage.ignoreLayout)
                 layouts.Add(garbage);
         }
-        if(RebuildDots((layouts.Count)) == true)
+        if (m_EnableDots && m_LastElementCount != layouts.Count)
         {
             ClearDots();
         }

@@ -84,7 +84,7 @@ public class AnimatorCallback : MonoBehaviour
 							}
 							break;
 						case AnimatorCallbackType.EndAnim:
-							if(ComparePercentage(1, state) || state.m_State == StateInfo.State.Stopped || state.m_State == StateInfo.State.Ended)
+							if(ComparePercentage(1, state) || ((state.m_State == StateInfo.State.Stopped || state.m_State == StateInfo.State.Ended) && (state.m_Loop || state.m_NormalizedTime < 1)))
 							{
 								ev.SendMessage(this.gameObject);
 							}
