@@ -147,7 +147,7 @@ public class TutorialPopup : Window
 	
     float GetPanelSizeRatioX()
     {
-        return 1.0f / (m_Panels.Count - 1);
+        return 1.0f / Mathf.Max(1, m_Panels.Count - 1);
     }
 
     private void SetCenterItem(bool instant = true)
