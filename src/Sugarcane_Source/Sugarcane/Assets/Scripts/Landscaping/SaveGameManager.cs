@@ -94,7 +94,14 @@ public class SaveGameManager : Singleton<SaveGameManager>
 				l_Writer.Write(l_Pair.Value);
 			}
 		}
-		File.Move(l_TempPath, l_Path, true);
+		if (File.Exists(l_Path))
+		{
+			File.Replace(l_TempPath, l_Path, null);
+		}
+		else
+		{
+			File.Move(l_TempPath, l_Path);
+		}
 	}
 
 	// Reads the save file once; a missing or damaged file is an empty save.
