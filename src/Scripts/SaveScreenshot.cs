@@ -25,6 +25,7 @@ public class SaveScreenshot : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		WriteTexture ();
 		SaveTexture ();
+		Destroy (m_Screenshot);
 
 		Time.timeScale = 1;
 	}
@@ -74,6 +75,10 @@ public class SaveScreenshot : MonoBehaviour
 				Debug.Log ("Save Texture RequestPermission");
 				SaveImageCallback (false, "Permission granting error");
 			}
+		}
+		else
+		{
+			SaveImageCallback (false, "Failed to save Image");
 		}
 	}
 

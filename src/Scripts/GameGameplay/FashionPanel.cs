@@ -314,6 +314,7 @@ public class FashionPanel : BasePanel
         {
             Destroy(m_Fashion.m_GameItem);
         }
+        LevelUpPopup.m_CancelActions -= CancelAction;
     }
 
     public void CancelAction()

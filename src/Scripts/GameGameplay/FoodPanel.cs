@@ -240,6 +240,7 @@ public class FoodPanel : BasePanel
         {
             GameplayManager.Instance.m_OnObjectCountChange -= UpdatePanel;
         }
+        LevelUpPopup.m_CancelActions -= CancelAction;
     }
 
     public void CancelAction()

@@ -185,6 +185,8 @@ public class SkinPanel : BasePanel
 
         if( m_Fashion != null )
             Destroy( m_Fashion.gameObject );
+
+        LevelUpPopup.m_CancelActions -= CancelAction;
     }
 
     public void CancelAction()

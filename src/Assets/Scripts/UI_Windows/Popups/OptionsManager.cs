@@ -57,9 +57,9 @@ public class OptionsManager : Singleton<OptionsManager>
             Debug.LogWarning("OptionsManager: no master mixer to apply the audio options to");
             return;
         }
-        if (!l_Audio.MainMixer.SetFloat(l_Audio.m_MusicVolumeParameter, MusicActive ? VOLUME_ON : VOLUME_OFF) || !l_Audio.MainMixer.SetFloat(l_Audio.m_SFXVolumeParameter, SoundsActive ? VOLUME_ON : VOLUME_OFF))
+        if (!l_Audio.MainMixer.SetFloat(l_Audio.m_MusicVolumeParameter, MusicActive ? VOLUME_ON : VOLUME_OFF) | !l_Audio.MainMixer.SetFloat(l_Audio.m_SFXVolumeParameter, SoundsActive ? VOLUME_ON : VOLUME_OFF))
         {
-            Debug.LogWarning("OptionsManager: the master mixer does not expose " + l_Audio.m_MusicVolumeParameter + " and " + l_Audio.m_SFXVolumeParameter);
+            Debug.LogWarning("OptionsManager: the master mixer does not expose " + l_Audio.m_MusicVolumeParameter + " or " + l_Audio.m_SFXVolumeParameter);
         }
     }
 }
