@@ -155,7 +155,10 @@ namespace RenneVan
 
             foreach (Track track in m_ListTrack)
             {
-                track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                if (track.m_ListPlayingAudioData.Count > 0)
+                {
+                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                }
             }
         }
 
@@ -167,7 +170,16 @@ namespace RenneVan
                 m_Timer.Pause();
                 foreach (Track track in m_ListTrack)
                 {
-                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                    if (track.m_ListPlayingAudioData.Count > 0)
+                    {
+                        track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                    }
+
+                    track.m_indexPlaying = 0;
+                    while (track.m_indexPlaying < track.m_ListPlayingAudioData.Count - 1 && track.m_ListPlayingAudioData[track.m_indexPlaying].m_EndTimeTrack < i_TimeSec)
+                    {
+                        track.m_indexPlaying++;
+                    }
                 }
                 m_Timer.UnPause();
                 m_Timer.m_Time = i_TimeSec;
@@ -191,7 +203,10 @@ namespace RenneVan
                     m_Timer.Pause();
                     foreach (Track track in m_ListTrack)
                     {
-                        track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                        if (track.m_ListPlayingAudioData.Count > 0)
+                        {
+                            track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                        }
                     }
                 }
             }
@@ -221,7 +236,7 @@ namespace RenneVan
 
         public AudioEvent GetAudioEventfFromTrack(int i_Index)
         {
-            if (i_Index >= m_ListTrack.Count)
+            if (i_Index >= m_ListTrack.Count || m_ListTrack[i_Index].m_ListPlayingAudioData.Count == 0)
             {
                 return null;
             }
@@ -481,8 +496,13 @@ namespace RenneVan
 
                     foreach (Track track in m_ListTrack)
                     {
-                        track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                        if (track.m_ListPlayingAudioData.Count > 0)
+                        {
+                            track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                        }
                     }
+
+                    ResetAllIndexPlaying();
                 }
                 else
                 {
