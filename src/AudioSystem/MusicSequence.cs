@@ -79,17 +79,20 @@ namespace RenneVan
         public override void Stop()
         {
             base.Stop();
+            Paused = false;
 
             if (m_CurrentSequence != -1 && m_CurrentTransition == null)
             {
                 m_Sequences[m_CurrentSequence].m_AudioSequence.m_SequenceClipEnded -= SubClipEnded;
                 m_Sequences[m_CurrentSequence].m_AudioSequence.Stop();
+                m_CurrentSequence = -1;
                 MusicSequenceHandler.Reset();
             }
             else if (m_CurrentTransition != null)
             {
                 m_CurrentTransition.m_AudioEnded -= TransitionEnded;
                 m_CurrentTransition.Stop();
+                m_CurrentTransition = null;
                 MusicSequenceHandler.Reset();
             }
         }
@@ -172,6 +175,7 @@ namespace RenneVan
                 m_CurrentTransition.m_AudioEnded -= TransitionEnded;
                 enabled = false;
                 m_CurrentTransition.Stop();
+                m_CurrentTransition = null;
             }
 
             return false;
@@ -202,7 +206,6 @@ namespace RenneVan
 
                 if (m_Stop == false)
                 {
-                    m_Sequences[m_CurrentSequence].m_AudioSequence.Stop();
                     PlaySequence();
                 }
             }
@@ -211,7 +214,10 @@ namespace RenneVan
             {
                 enabled = false;
                 m_Sequences[m_CurrentSequence].m_AudioSequence.m_SequenceClipEnded -= SubClipEnded;
-                m_Sequences[m_CurrentSequence].m_AudioSequence.Stop();
+                if (m_Sequences[m_CurrentSequence].m_AudioSequence.IsPlaying())
+                {
+                    m_Sequences[m_CurrentSequence].m_AudioSequence.Stop();
+                }
                 PlayTransition(MusicSequenceHandler.GetTransition());
             }
         }
