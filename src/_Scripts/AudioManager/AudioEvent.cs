@@ -168,7 +168,7 @@ public class AudioEvent : AudioEventBase
 
         transform.position = m_TargetTransform.position;
 
-        if (PlayFromPool(m_TargetTransform))
+        if (PlayFromPool(m_TargetTransform, i_StartTime))
         {
             return;
         }
@@ -347,7 +347,7 @@ public class AudioEvent : AudioEventBase
         }
     }
 
-    private bool PlayFromPool(Transform i_Transform = null)
+    private bool PlayFromPool(Transform i_Transform = null, float? i_StartTime = null)
     {
         if (m_Clone == false && IsPlaying() && m_AllowMultipleAudio)
         {
@@ -367,7 +367,11 @@ public class AudioEvent : AudioEventBase
                 AudioEvent audioClone = obj.GetComponent<AudioEvent>();
                 audioClone.Mute(m_MySource.mute);
                 obj.transform.SetParent(transform);
-                audioClone.Play(i_Transform);
+                if (i_StartTime.HasValue) {
+                    audioClone.PlayAtTime(i_Transform, i_StartTime.Value);
+                } else {
+                    audioClone.Play(i_Transform);
+                }
             }
 
             return true;
