@@ -42,6 +42,7 @@ public class AudioBlendContainer : AudioEventBase
     private bool                    m_ContainAudioSource = false;
 
     private bool                    m_IsPlaying = false;
+    private float                   m_Volume = 1.0f;
     public float m_BlendPower;
 
 
@@ -134,6 +135,11 @@ public class AudioBlendContainer : AudioEventBase
     public override void SetVolume(float i_Volume)
     {
         base.SetVolume(i_Volume);
+        m_Volume = (i_Volume != -1f) ? i_Volume : 1.0f;
+        if (m_Mute == true)
+        {
+            return;
+        }
 
         for (int i = 0; i < m_AudioEventGroupList.Count; i++)
         {
@@ -225,16 +231,16 @@ public class AudioBlendContainer : AudioEventBase
 
             if (i_AudioEvent.m_EndCurve.keys.Length == 2 && IsInRange(m_BlendPower, i_AudioEvent.m_EndCurve.keys[0].time, i_AudioEvent.m_EndCurve.keys[1].time))
             {
-                i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower));
+                i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower) * m_Volume);
             }
             else if (i_AudioEvent.m_StartCurve.keys.Length == 2 && IsInRange(m_BlendPower, i_AudioEvent.m_StartCurve.keys[0].time, i_AudioEvent.m_StartCurve.keys[1].time))
             {
-                i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower));
+                i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower) * m_Volume);
                 Debug.Log(i_AudioEvent.m_AudioEvent.m_EventName + " | " + i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower).ToString());
             }
             else
             {
-                i_AudioEvent.m_AudioEvent.SetVolume(1.0f);
+                i_AudioEvent.m_AudioEvent.SetVolume(m_Volume);
             }
         }
         else
