@@ -42,6 +42,7 @@ namespace RenneVan
             if (IsPlaying())
             {
                 m_Time += Time.deltaTime;
+                bool isOver = true;
                 for (int i = 0; i < m_ModifiableAudioParameters.Count; i++)
                 {
                     if (!m_ModifiableAudioParameters[i].m_IsOver)
@@ -62,6 +63,14 @@ namespace RenneVan
                             m_ModifiableAudioParameters[i].m_IsOver = true;
                         }
                     }
+                    isOver &= m_ModifiableAudioParameters[i].m_IsOver;
+                }
+
+                if (isOver)
+                {
+                    m_IsPlaying = false;
+                    this.enabled = false;
+                    SendAudioEnded();
                 }
             }
         }
