@@ -52,10 +52,14 @@ namespace RenneVan
                             try
                             {
                                 Debug.Log(m_ModifiableAudioParameters[i].m_Name + " : " + ((Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue)) + m_ModifiableAudioParameters[i].m_MinValue).ToString());
-                                m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, (Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue)) + m_ModifiableAudioParameters[i].m_MinValue);
+                                if (m_AudioMixer.audioMixer.SetFloat(m_ModifiableAudioParameters[i].m_Name, (Mathf.Clamp01(m_ModifiableAudioParameters[i].m_Curve.Evaluate(m_Time)) * (m_ModifiableAudioParameters[i].m_MaxValue - m_ModifiableAudioParameters[i].m_MinValue)) + m_ModifiableAudioParameters[i].m_MinValue) == false)
+                                {
+                                    Debug.LogError(m_EventName + " : " + m_ModifiableAudioParameters[i].m_Name + " is not exposed on the mixer.");
+                                }
                             }
-                            catch
+                            catch (Exception e)
                             {
+                                Debug.LogError(m_EventName + " : " + e.Message);
                             }
                         }
                         else
