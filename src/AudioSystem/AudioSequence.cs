@@ -157,6 +157,14 @@ namespace RenneVan
             {
                 SetVolume(0);
             }
+
+            foreach (List<SequenceItem> sequence in new[] { m_SequenceIntro, m_SequenceLoop, m_SequenceExtro })
+            {
+                foreach (SequenceItem item in sequence)
+                {
+                    item.m_AudioEvent.Mute(i_Enable);
+                }
+            }
         }
 
         public override void SetVolume(float i_Volume)
