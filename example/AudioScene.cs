@@ -38,7 +38,7 @@ public static partial class Scenes
 		switch (i_Action)
 		{
 			case "play":
-				l_Audio.Play(i_ID, i_Arg.Length > 0 ? GameObject.Find(i_Arg).transform : null);
+				l_Audio.Play(i_ID, i_Arg.Length > 0 ? Program.Find(i_Arg).transform : null);
 				break;
 			case "at":
 				l_Audio.PlayAtTime(i_ID, null, float.Parse(i_Arg, CultureInfo.InvariantCulture));

@@ -5,7 +5,7 @@ namespace RenneVan
 {
 	public class AudioFXRandomPitch : AudioFXBase
 	{
-		public float m_RandomPichRangeMin = 0.1f;
+		public float m_RandomPichRangeMin = -0.1f;
 		public float m_RandomPichRangeMax = 0.1f;
 
 		// ---

@@ -100,7 +100,10 @@ public class AudioController : MonoBehaviour
             try
             {
                 AudioID_Global eventID = (AudioID_Global)Enum.Parse(typeof(AudioID_Global), eventsFound[i].m_EventName);
-                m_AudioEvents.Add(eventID, eventsFound[i]);
+                if (m_AudioEvents.TryAdd(eventID, eventsFound[i]) == false)
+                {
+                    Debug.LogError("Event " + eventsFound[i].m_EventName + " already exists in bank " + m_BankName + ", this one is left out.");
+                }
             }
             catch
             {

@@ -72,7 +72,11 @@ namespace RenneVan
             {
                 foreach (AudioID_Global audioId in m_AudioHandler[bankId].m_controller.m_AudioEvents.Keys)
                 {
-                    m_UnifyAudioID.Remove(audioId);
+                    AudioBankID owner;
+                    if (m_UnifyAudioID.TryGetValue(audioId, out owner) && owner == bankId)
+                    {
+                        m_UnifyAudioID.Remove(audioId);
+                    }
                 }
                 m_AudioHandler.Remove(bankId);
             }

@@ -201,11 +201,13 @@ namespace RenneVan
 
             for (int shuffleLoop = 0; shuffleLoop < m_ShuffleLoopMax; ++shuffleLoop)
             {
-                if (m_RandomShuffle[m_AudioEventList.Count - 1] == m_RandomShuffle[m_AudioEventList.Count])
+                int start = ((shuffleLoop + 1) * m_AudioEventList.Count) % m_RandomShuffle.Length;
+                int next = (start + 1) % m_RandomShuffle.Length;
+                if (m_RandomShuffle[(start + m_RandomShuffle.Length - 1) % m_RandomShuffle.Length] == m_RandomShuffle[start])
                 {
-                    byte tempindex = m_RandomShuffle[m_AudioEventList.Count];
-                    m_RandomShuffle[m_AudioEventList.Count] = m_RandomShuffle[m_AudioEventList.Count + 1];
-                    m_RandomShuffle[m_AudioEventList.Count + 1] = tempindex;
+                    byte tempindex = m_RandomShuffle[start];
+                    m_RandomShuffle[start] = m_RandomShuffle[next];
+                    m_RandomShuffle[next] = tempindex;
                 }
             }
             m_RandomShuffleIndex = 0;
