@@ -631,6 +631,18 @@ public class ViewerTests : GameTest
 		return MakeMesh(l_Vertices, l_Triangles);
 	}
 
+	// A closed octahedron: its 6 corners shared by the 8 faces, every edge between two faces.
+	private static Mesh Octahedron()
+	{
+		List<Vector3> l_Vertices = new List<Vector3> { Vector3.right, Vector3.up, Vector3.left, Vector3.down, Vector3.forward, Vector3.back };
+		List<int> l_Triangles = new List<int>();
+		for (int i = 0; i < 4; ++i)
+		{
+			l_Triangles.AddRange(new[] { i, (i + 1) % 4, 4, (i + 1) % 4, i, 5 });
+		}
+		return MakeMesh(l_Vertices, l_Triangles);
+	}
+
 	private static Mesh Fan(int i_Triangles)
 	{
 		List<Vector3> l_Vertices = new List<Vector3> { Vector3.zero };
@@ -659,13 +671,13 @@ public class ViewerTests : GameTest
 	public void WireFrameGivesEveryTriangleRedGreenAndBlueCorners()
 	{
 		HashSet<Color> l_RGB = new HashSet<Color> { Color.red, Color.green, Color.blue };
-		Mesh[] l_Sources = { Cube(), Strip(5, false), Strip(4, true), Fan(5) };
-		int[] l_VertexCounts = { 24, 12, 12, 7 };
+		Mesh[] l_Sources = { Cube(), Strip(5, false), Strip(4, true), Octahedron(), Fan(5) };
+		int[] l_VertexCounts = { 24, 12, 12, 6, 7 };
 		for (int m = 0; m < l_Sources.Length; ++m)
 		{
 			GameObject l_Model = new GameObject("Model");
 			Mesh l_Wire;
-			if (m < 3)
+			if (m < 4)
 			{
 				MeshFilter l_Filter = l_Model.AddComponent<MeshFilter>();
 				l_Filter.sharedMesh = l_Sources[m];

@@ -624,7 +624,8 @@ public class ConvertMeshWireFrame
 
     int FindFirstTriangleGroup(List<MyTriangle> i_ListTriangles)
     {
-        int l_Index = -1;
+        // A closed mesh has no triangle on a border: its group starts from the first one.
+        int l_Index = 0;
 
         for(int i = 0; i < i_ListTriangles.Count; i++) {
 
