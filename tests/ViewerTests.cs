@@ -230,6 +230,10 @@ public class ViewerTests : GameTest
 		Assert.Null(l_Manager.GetAssetBundle("horses"));
 		Assert.True(l_Pony == null);
 		Assert.Equal(1, l_Bundles["shared"].m_ReferencedCount);
+		// A download that fails leaves no entry to wait on: the unload of all below ends.
+		l_Manager.LoadAssetBundle("missing");
+		Program.RunFrames(1);
+		Assert.False(l_Bundles.ContainsKey("missing"));
 		AssetBundle l_Shared = l_Manager.GetAssetBundle("shared");
 		l_Manager.UnLoadAllAssetBundle(false);
 		Program.RunFrames(1);

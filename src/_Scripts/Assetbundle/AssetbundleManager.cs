@@ -251,6 +251,7 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
                         if (!string.IsNullOrEmpty(www.error))
                         {
                             Debug.Log(www.error);
+                            m_Bundles.Remove(dependency);
                         }
                         else
                         {
@@ -262,7 +263,7 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
                 else
                 {
 					m_Bundles[dependency].m_ReferencedCount++;
-					while(m_Bundles[dependency].m_IsLoaded == false)
+					while(m_Bundles.ContainsKey(dependency) && m_Bundles[dependency].m_IsLoaded == false)
 					{
 						yield return null;
 					}
@@ -303,12 +304,15 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 						LoadedAssetbundle bundle = m_Bundles[dependency];
 						if (--bundle.m_ReferencedCount == 0)
 						{
-							while (m_Bundles[dependency].m_IsLoaded == false)
+							while (bundle.m_IsLoaded == false && m_Bundles.ContainsValue(bundle))
 							{
 								yield return null;
 							}
-							m_Bundles[dependency].m_AssetBundle.Unload(forceUnload);
-							m_Bundles.Remove(dependency);
+							if (bundle.m_IsLoaded)
+							{
+								bundle.m_AssetBundle.Unload(forceUnload);
+								m_Bundles.Remove(dependency);
+							}
 						}
 					}
 				}
