@@ -322,15 +322,19 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 
 	IEnumerator UnLoadAllAssetBundleCoroutine(bool forceUnload)
     {
-        foreach (KeyValuePair<string, LoadedAssetbundle> entry in m_Bundles)
+        // A copy: loads and unloads may change the bundles while this waits.
+        foreach (KeyValuePair<string, LoadedAssetbundle> entry in new List<KeyValuePair<string, LoadedAssetbundle>>(m_Bundles))
         {
-			while (m_Bundles[entry.Key].m_IsLoaded == false)
+			while (entry.Value.m_IsLoaded == false && m_Bundles.ContainsValue(entry.Value))
 			{
 				yield return null;
 			}
-			entry.Value.m_AssetBundle.Unload(forceUnload);
+			if (m_Bundles.ContainsValue(entry.Value))
+			{
+				entry.Value.m_AssetBundle.Unload(forceUnload);
+				m_Bundles.Remove(entry.Key);
+			}
         }
-		m_Bundles.Clear ();
     }
 
 	public Dictionary<string, LoadedAssetbundle> GetDebugAssetbundles()
