@@ -49,7 +49,6 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 	private string	m_LocalPath;
 	private string	m_Platform;
     public readonly Dictionary<string, LoadedAssetbundle> m_Bundles = new Dictionary<string, LoadedAssetbundle>();
-    private List<string> m_DependenciesUnloader = new List<string>();
     private bool m_IsReady = false;
     private bool m_InitLaunched = false;
 
@@ -276,22 +275,22 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
     {
 		if (m_Bundles.ContainsKey(bundleName))
         {
-			m_DependenciesUnloader.Clear();
-			m_DependenciesUnloader.Add(bundleName);
-			int count = m_DependenciesUnloader.Count;
+			List<string> dependencies = new List<string>();
+			dependencies.Add(bundleName);
+			int count = dependencies.Count;
 			int parse = 0;
 			while (parse < count)
 			{
-				string dependency = m_DependenciesUnloader[parse];
+				string dependency = dependencies[parse];
 				AssetBundleManifest manifestDependence = GetManifest(dependency);
 
 				bool needToAdd = false;
 				foreach (string dependencyName in manifestDependence.GetDirectDependencies(dependency))
 				{
-					if (!m_DependenciesUnloader.Contains(dependencyName))
+					if (!dependencies.Contains(dependencyName))
 					{
 						needToAdd = true;
-						m_DependenciesUnloader.Insert(parse, dependencyName);
+						dependencies.Insert(parse, dependencyName);
 						count++;
 					}
 				}
