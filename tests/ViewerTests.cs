@@ -100,6 +100,21 @@ public class ViewerTests : GameTest
 	}
 
 	[Fact]
+	public void ModelFlagsCountEveryChildInactiveOnesToo()
+	{
+		// "101" with the first child (Saddle) inactive; "11", shorter than the children, with the last (Barn) inactive.
+		foreach (string l_Flags in new[] { "101", "11" })
+		{
+			SceneManager.LoadScene("AssetViewer");
+			AssetViewerManager l_Viewer = Object.FindObjectOfType<AssetViewerManager>();
+			l_Viewer.m_AssetViewerSettings.m_ListActive = l_Flags;
+			l_Viewer.m_RootViewer.transform.GetChild(l_Flags == "101" ? 0 : 2).gameObject.SetActive(false);
+			Wait(0.1f);
+			Assert.Equal(l_Flags == "101" ? new[] { "Barn" } : new[] { "Horse", "Saddle" }, l_Viewer.ListAssetEllements.ConvertAll(e => e.m_GameObject.name));
+		}
+	}
+
+	[Fact]
 	public void TwoFingersZoomAndPanDoubleTapResetsSliderRotates()
 	{
 		AssetViewerManager l_Viewer = OpenViewer();

@@ -573,11 +573,11 @@ public class AssetViewerManager : MonoBehaviour
                     continue;
                 }
             }
-            if (child.name != "RootViewer" && m_AssetViewerSettings.m_ListActive != string.Empty && m_AssetViewerSettings.m_ListActive[index] == '0')
+            if (child.name != "RootViewer" && m_AssetViewerSettings.m_ListActive.Length == m_RootViewer.transform.childCount && m_AssetViewerSettings.m_ListActive[index] == '0')
             {
-                ++index;
                 child.gameObject.SetActive(false);
             }
+            ++index;
         }
     }
     public void PlaceAssetEllements()
