@@ -81,18 +81,19 @@ public class ViewerTests : GameTest
 	{
 		AssetViewerManager l_Viewer = OpenViewer();
 		Assert.Equal(new[] { "Barn", "Horse", "Saddle" }, l_Viewer.ListAssetEllements.ConvertAll(e => e.m_GameObject.name));
-		Assert.Equal(new[] { 2f, 7.1f, 11.5f }, l_Viewer.ListAssetEllements.ConvertAll(e => Mathf.Round(e.m_TotalBounds.center.x * 10f) / 10f));
+		// Barn 4 wide, Horse 2.2, Saddle 0.8: each 4 from the one before it.
+		Assert.Equal(new[] { 2f, 9.1f, 14.6f }, l_Viewer.ListAssetEllements.ConvertAll(e => Mathf.Round(e.m_TotalBounds.center.x * 10f) / 10f));
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));
 		string l_Zoom = Text("AssetViewer/Window/Infos/Zoom");
 
 		Swipe(1500f, 1200f);
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));
 		Swipe(1500f, 300f);
-		Assert.Equal("(7.10, 1.00)", Text("AssetViewer/Window/Infos/Position"));
+		Assert.Equal("(9.10, 1.00)", Text("AssetViewer/Window/Infos/Position"));
 		Assert.Equal(new[] { "None", "Walk", "Gallop" }, GameObject.Find("AssetViewer/Window/Animation/Name").GetComponent<Dropdown>().options.ConvertAll(o => o.text));
 		Swipe(1500f, 300f);
 		Swipe(1500f, 300f);
-		Assert.Equal("(11.50, 0.30)", Text("AssetViewer/Window/Infos/Position"));
+		Assert.Equal("(14.60, 0.30)", Text("AssetViewer/Window/Infos/Position"));
 		Swipe(300f, 1800f);
 		Swipe(300f, 1800f);
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));

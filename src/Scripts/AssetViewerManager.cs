@@ -141,7 +141,7 @@ public class AssetEllements
 				foreach (AssetEllements l_Asset in i_ListElements)
 				{
 					l_Asset.UseTotalBounds (l_Distance);
-					l_Distance += l_Asset.m_TotalBounds.size.x * 0.5f + i_DistanceBetween;
+					l_Distance += l_Asset.m_TotalBounds.size.x + i_DistanceBetween;
 				}
 			}
 		}
