@@ -75,7 +75,7 @@ public class ObjectManipulation : MonoBehaviour
                     break;
 
                 case Type.Rotation:
-                    m_Object.localRotation = Quaternion.Euler(m_RandomVector);
+                    m_Object.localRotation = m_InitialRotation * Quaternion.Euler(m_RandomVector);
                     break;
 
                 case Type.Scale:
@@ -105,7 +105,7 @@ public class ObjectManipulation : MonoBehaviour
                 case Type.Rotation:
                     m_Object.localRotation =
                         Quaternion.Lerp(m_Object.localRotation,
-                        Quaternion.Euler(m_InitialRotation * m_RandomVector),
+                        m_InitialRotation * Quaternion.Euler(m_RandomVector),
                         m_Speed * Time.deltaTime);
                     break;
 

@@ -58,7 +58,16 @@ public class HelperTests
 		l_Sway.m_Range2 = new Vector2(-1f, -1f);
 		l_Sway.m_Time = 1f;
 		l_Sway.m_Speed = 20f;
-		l_Manipulation.m_Manipulations = new List<ObjectManipulation.Manipulation> { l_Sway };
+		// A turn of 30 degrees about the object's own up, which lies along the world's forward.
+		ObjectManipulation.Manipulation l_Turn = new ObjectManipulation.Manipulation();
+		l_Turn.m_Type = ObjectManipulation.Manipulation.Type.Rotation;
+		l_Turn.m_Axis = ObjectManipulation.Manipulation.Axis.Y_Axis;
+		l_Turn.m_Loop = true;
+		l_Turn.m_Range1 = new Vector2(30f, 30f);
+		l_Turn.m_Time = 1f;
+		l_Turn.m_Speed = 20f;
+		l_Object.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		l_Manipulation.m_Manipulations = new List<ObjectManipulation.Manipulation> { l_Sway, l_Turn };
 		l_Object.SetActive(true);
 		Assert.Equal(1f, l_Object.transform.localPosition.y, 3);
 		List<float> l_Heights = new List<float>();
@@ -72,5 +81,6 @@ public class HelperTests
 		}
 		Assert.Equal(new[] { 1f, -1f, 1f, -1f }, l_Heights.ConvertAll(h => Mathf.Round(h)));
 		Assert.Equal(0f, l_Object.transform.localPosition.x, 3);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(90f, 0f, 0f) * Quaternion.Euler(0f, 30f, 0f), l_Object.transform.localRotation) < 0.1f);
 	}
 }
