@@ -53,13 +53,24 @@ public class ObjectManipulation : MonoBehaviour
         private Vector3 m_InitialPosition;
         private Quaternion m_InitialRotation;
 
+        // The pose this manipulation last gave the object.
+        private Vector3 m_LastPosition;
+        private Quaternion m_LastRotation;
+
         private Transform m_Object;
 
         public void Init(Transform i_Object)
         {
             m_Object = i_Object;
-            m_InitialPosition = m_Object.localPosition;
-            m_InitialRotation = m_Object.localRotation;
+            // Run again (a pooled object handed out) on an object still where this left it: its base stays, the offset is not taken into it.
+            if (m_Object.localPosition != m_LastPosition)
+            {
+                m_InitialPosition = m_Object.localPosition;
+            }
+            if (m_Object.localRotation != m_LastRotation)
+            {
+                m_InitialRotation = m_Object.localRotation;
+            }
 
             if (m_Loop)
             {
@@ -72,10 +83,12 @@ public class ObjectManipulation : MonoBehaviour
             {
                 case Type.Position:
                     m_Object.localPosition = m_InitialPosition + m_RandomVector;
+                    m_LastPosition = m_Object.localPosition;
                     break;
 
                 case Type.Rotation:
                     m_Object.localRotation = m_InitialRotation * Quaternion.Euler(m_RandomVector);
+                    m_LastRotation = m_Object.localRotation;
                     break;
 
                 case Type.Scale:
@@ -100,6 +113,7 @@ public class ObjectManipulation : MonoBehaviour
                         m_Object.localPosition,
                         m_InitialPosition + m_RandomVector,
                         m_Speed * Time.deltaTime);
+                    m_LastPosition = m_Object.localPosition;
                     break;
 
                 case Type.Rotation:
@@ -107,6 +121,7 @@ public class ObjectManipulation : MonoBehaviour
                         Quaternion.Lerp(m_Object.localRotation,
                         m_InitialRotation * Quaternion.Euler(m_RandomVector),
                         m_Speed * Time.deltaTime);
+                    m_LastRotation = m_Object.localRotation;
                     break;
 
                 case Type.Scale:

@@ -547,6 +547,10 @@ public class ViewerTests : GameTest
 		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
 		Wait(1f);
 		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
+		// Handed out again where it was: the offset stays one, it isn't added to its place again.
+		PoolManager.Instance.PoolObject(l_Pooled);
+		Assert.Same(l_Pooled, PoolManager.Instance.GetObjectForType("Bubble", true));
+		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
 	}
 
 	// A horizontal list 400 wide showing one of four 400 wide items; i_Row puts them under a row inside the content.
