@@ -345,12 +345,10 @@ public class ConvertMeshWireFrame
         else {
 
             if(i_MeshFilter != null) {
-                i_MeshFilter.mesh = new Mesh();
                 i_MeshFilter.mesh = m_ListSubMesh[0];
             }
             else {
                 List<Matrix4x4> i_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
-                i_SkinnedMeshRenderer.sharedMesh = new Mesh();
                 i_SkinnedMeshRenderer.sharedMesh = m_ListSubMesh[0];
 
                 if(i_Bindposes != null || i_Bindposes.Count > 0) {
@@ -1114,7 +1112,7 @@ public class ConvertMeshWireFrame
                 }
                 else if(i_Mesh.triangles[l_InfoVertexTri.m_ListTriangleGroup[0].m_Triangle.m_OrigineIndex + 2] == l_InfoVertexTri.m_Vertex) {
                     
-                    l_ListAddIndexBuffer.Add(new InfoAddIndexBuffer(l_InfoVertexTri.m_ListTriangleGroup[0], 1));
+                    l_ListAddIndexBuffer.Add(new InfoAddIndexBuffer(l_InfoVertexTri.m_ListTriangleGroup[0], 0));
                     
                     UnWeld(l_InfoVertexTri.m_ListTriangleGroup[0],l_InfoVertexTri.m_ListTriangleGroup[0].m_GBord2);
                     UnWeld(l_InfoVertexTri.m_ListTriangleGroup[0],l_InfoVertexTri.m_ListTriangleGroup[0].m_GBord0);
