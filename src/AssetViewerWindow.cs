@@ -253,7 +253,7 @@ public class AssetViewerWindow : MonoBehaviour
 
     public void OnValueChangeGranuleGrid(int id)
     {
-        AssetViewerCamera.m_Offset = float.Parse(m_DropdownGridGranule.captionText.text);
+        AssetViewerCamera.m_Offset = float.Parse(m_DropdownGridGranule.captionText.text, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public void OnChangeValueAngle(float value)
