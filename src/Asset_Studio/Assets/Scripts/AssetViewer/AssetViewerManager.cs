@@ -179,14 +179,14 @@ public class AssetViewerManager : MonoBehaviour
                                 if (dist < 0)
                                 {
                                     SetSwapeSpeed();
-                                    m_IsReturnPos = true;
+                                    m_IsReturnPos = false;
                                     ModelTranslateRight(1f - Mathf.Abs(dist) / Screen.width);
                                     m_AssetViewerWindow.m_RotationSlider.value = 0;
                                 }
                                 else
                                 {
                                     SetSwapeSpeed();
-                                    m_IsReturnPos = true;
+                                    m_IsReturnPos = false;
                                     ModelTranslateLeft(1f - Mathf.Abs(dist) / Screen.width);
                                     m_AssetViewerWindow.m_RotationSlider.value = 0;
                                 }
