@@ -81,22 +81,38 @@ public class ViewerTests : GameTest
 	{
 		AssetViewerManager l_Viewer = OpenViewer();
 		Assert.Equal(new[] { "Barn", "Horse", "Saddle" }, l_Viewer.ListAssetEllements.ConvertAll(e => e.m_GameObject.name));
-		Assert.Equal(new[] { 2f, 7.1f, 11.5f }, l_Viewer.ListAssetEllements.ConvertAll(e => Mathf.Round(e.m_TotalBounds.center.x * 10f) / 10f));
+		// Barn 4 wide, Horse 2.2, Saddle 0.8: each 4 from the one before it.
+		Assert.Equal(new[] { 2f, 9.1f, 14.6f }, l_Viewer.ListAssetEllements.ConvertAll(e => Mathf.Round(e.m_TotalBounds.center.x * 10f) / 10f));
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));
 		string l_Zoom = Text("AssetViewer/Window/Infos/Zoom");
 
 		Swipe(1500f, 1200f);
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));
 		Swipe(1500f, 300f);
-		Assert.Equal("(7.10, 1.00)", Text("AssetViewer/Window/Infos/Position"));
+		Assert.Equal("(9.10, 1.00)", Text("AssetViewer/Window/Infos/Position"));
 		Assert.Equal(new[] { "None", "Walk", "Gallop" }, GameObject.Find("AssetViewer/Window/Animation/Name").GetComponent<Dropdown>().options.ConvertAll(o => o.text));
 		Swipe(1500f, 300f);
 		Swipe(1500f, 300f);
-		Assert.Equal("(11.50, 0.30)", Text("AssetViewer/Window/Infos/Position"));
+		Assert.Equal("(14.60, 0.30)", Text("AssetViewer/Window/Infos/Position"));
 		Swipe(300f, 1800f);
 		Swipe(300f, 1800f);
 		Assert.Equal("(2.00, 1.50)", Text("AssetViewer/Window/Infos/Position"));
 		Assert.Equal(l_Zoom, Text("AssetViewer/Window/Infos/Zoom"));
+	}
+
+	[Fact]
+	public void ModelFlagsCountEveryChildInactiveOnesToo()
+	{
+		// "101" with the first child (Saddle) inactive; "11", shorter than the children, with the last (Barn) inactive.
+		foreach (string l_Flags in new[] { "101", "11" })
+		{
+			SceneManager.LoadScene("AssetViewer");
+			AssetViewerManager l_Viewer = Object.FindObjectOfType<AssetViewerManager>();
+			l_Viewer.m_AssetViewerSettings.m_ListActive = l_Flags;
+			l_Viewer.m_RootViewer.transform.GetChild(l_Flags == "101" ? 0 : 2).gameObject.SetActive(false);
+			Wait(0.1f);
+			Assert.Equal(l_Flags == "101" ? new[] { "Barn" } : new[] { "Horse", "Saddle" }, l_Viewer.ListAssetEllements.ConvertAll(e => e.m_GameObject.name));
+		}
 	}
 
 	[Fact]
@@ -230,6 +246,10 @@ public class ViewerTests : GameTest
 		Assert.Null(l_Manager.GetAssetBundle("horses"));
 		Assert.True(l_Pony == null);
 		Assert.Equal(1, l_Bundles["shared"].m_ReferencedCount);
+		// A download that fails leaves no entry to wait on: the unload of all below ends.
+		l_Manager.LoadAssetBundle("missing");
+		Program.RunFrames(1);
+		Assert.False(l_Bundles.ContainsKey("missing"));
 		AssetBundle l_Shared = l_Manager.GetAssetBundle("shared");
 		l_Manager.UnLoadAllAssetBundle(false);
 		Program.RunFrames(1);
@@ -535,6 +555,10 @@ public class ViewerTests : GameTest
 		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
 		Wait(1f);
 		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
+		// Handed out again where it was: the offset stays one, it isn't added to its place again.
+		PoolManager.Instance.PoolObject(l_Pooled);
+		Assert.Same(l_Pooled, PoolManager.Instance.GetObjectForType("Bubble", true));
+		Assert.Equal(new Vector3(5f, 1f, 0f), l_Pooled.transform.position);
 	}
 
 	// A horizontal list 400 wide showing one of four 400 wide items (i_Vertical: 400 high, top to bottom); i_Row puts them under a row inside the content.
@@ -651,6 +675,18 @@ public class ViewerTests : GameTest
 		return MakeMesh(l_Vertices, l_Triangles);
 	}
 
+	// A closed octahedron: its 6 corners shared by the 8 faces, every edge between two faces.
+	private static Mesh Octahedron()
+	{
+		List<Vector3> l_Vertices = new List<Vector3> { Vector3.right, Vector3.up, Vector3.left, Vector3.down, Vector3.forward, Vector3.back };
+		List<int> l_Triangles = new List<int>();
+		for (int i = 0; i < 4; ++i)
+		{
+			l_Triangles.AddRange(new[] { i, (i + 1) % 4, 4, (i + 1) % 4, i, 5 });
+		}
+		return MakeMesh(l_Vertices, l_Triangles);
+	}
+
 	private static Mesh Fan(int i_Triangles)
 	{
 		List<Vector3> l_Vertices = new List<Vector3> { Vector3.zero };
@@ -679,13 +715,13 @@ public class ViewerTests : GameTest
 	public void WireFrameGivesEveryTriangleRedGreenAndBlueCorners()
 	{
 		HashSet<Color> l_RGB = new HashSet<Color> { Color.red, Color.green, Color.blue };
-		Mesh[] l_Sources = { Cube(), Strip(5, false), Strip(4, true), Fan(5) };
-		int[] l_VertexCounts = { 24, 12, 12, 7 };
+		Mesh[] l_Sources = { Cube(), Strip(5, false), Strip(4, true), Octahedron(), Fan(5) };
+		int[] l_VertexCounts = { 24, 12, 12, 6, 7 };
 		for (int m = 0; m < l_Sources.Length; ++m)
 		{
 			GameObject l_Model = new GameObject("Model");
 			Mesh l_Wire;
-			if (m < 3)
+			if (m < 4)
 			{
 				MeshFilter l_Filter = l_Model.AddComponent<MeshFilter>();
 				l_Filter.sharedMesh = l_Sources[m];

@@ -49,7 +49,6 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 	private string	m_LocalPath;
 	private string	m_Platform;
     public readonly Dictionary<string, LoadedAssetbundle> m_Bundles = new Dictionary<string, LoadedAssetbundle>();
-    private List<string> m_DependenciesUnloader = new List<string>();
     private bool m_IsReady = false;
     private bool m_InitLaunched = false;
 
@@ -251,6 +250,7 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
                         if (!string.IsNullOrEmpty(www.error))
                         {
                             Debug.Log(www.error);
+                            m_Bundles.Remove(dependency);
                         }
                         else
                         {
@@ -262,7 +262,7 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
                 else
                 {
 					m_Bundles[dependency].m_ReferencedCount++;
-					while(m_Bundles[dependency].m_IsLoaded == false)
+					while(m_Bundles.ContainsKey(dependency) && m_Bundles[dependency].m_IsLoaded == false)
 					{
 						yield return null;
 					}
@@ -275,22 +275,22 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
     {
 		if (m_Bundles.ContainsKey(bundleName))
         {
-			m_DependenciesUnloader.Clear();
-			m_DependenciesUnloader.Add(bundleName);
-			int count = m_DependenciesUnloader.Count;
+			List<string> dependencies = new List<string>();
+			dependencies.Add(bundleName);
+			int count = dependencies.Count;
 			int parse = 0;
 			while (parse < count)
 			{
-				string dependency = m_DependenciesUnloader[parse];
+				string dependency = dependencies[parse];
 				AssetBundleManifest manifestDependence = GetManifest(dependency);
 
 				bool needToAdd = false;
 				foreach (string dependencyName in manifestDependence.GetDirectDependencies(dependency))
 				{
-					if (!m_DependenciesUnloader.Contains(dependencyName))
+					if (!dependencies.Contains(dependencyName))
 					{
 						needToAdd = true;
-						m_DependenciesUnloader.Insert(parse, dependencyName);
+						dependencies.Insert(parse, dependencyName);
 						count++;
 					}
 				}
@@ -303,12 +303,15 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 						LoadedAssetbundle bundle = m_Bundles[dependency];
 						if (--bundle.m_ReferencedCount == 0)
 						{
-							while (m_Bundles[dependency].m_IsLoaded == false)
+							while (bundle.m_IsLoaded == false && m_Bundles.ContainsValue(bundle))
 							{
 								yield return null;
 							}
-							m_Bundles[dependency].m_AssetBundle.Unload(forceUnload);
-							m_Bundles.Remove(dependency);
+							if (bundle.m_IsLoaded)
+							{
+								bundle.m_AssetBundle.Unload(forceUnload);
+								m_Bundles.Remove(dependency);
+							}
 						}
 					}
 				}
@@ -318,15 +321,19 @@ public sealed class AssetbundleManager : Singleton<AssetbundleManager>
 
 	IEnumerator UnLoadAllAssetBundleCoroutine(bool forceUnload)
     {
-        foreach (KeyValuePair<string, LoadedAssetbundle> entry in m_Bundles)
+        // A copy: loads and unloads may change the bundles while this waits.
+        foreach (KeyValuePair<string, LoadedAssetbundle> entry in new List<KeyValuePair<string, LoadedAssetbundle>>(m_Bundles))
         {
-			while (m_Bundles[entry.Key].m_IsLoaded == false)
+			while (entry.Value.m_IsLoaded == false && m_Bundles.ContainsValue(entry.Value))
 			{
 				yield return null;
 			}
-			entry.Value.m_AssetBundle.Unload(forceUnload);
+			if (m_Bundles.ContainsValue(entry.Value))
+			{
+				entry.Value.m_AssetBundle.Unload(forceUnload);
+				m_Bundles.Remove(entry.Key);
+			}
         }
-		m_Bundles.Clear ();
     }
 
 	public Dictionary<string, LoadedAssetbundle> GetDebugAssetbundles()

@@ -179,14 +179,14 @@ public class AssetViewerManager : MonoBehaviour
                                 if (dist < 0)
                                 {
                                     SetSwapeSpeed();
-                                    m_IsReturnPos = true;
+                                    m_IsReturnPos = false;
                                     ModelTranslateRight(1f - Mathf.Abs(dist) / Screen.width);
                                     m_AssetViewerWindow.m_RotationSlider.value = 0;
                                 }
                                 else
                                 {
                                     SetSwapeSpeed();
-                                    m_IsReturnPos = true;
+                                    m_IsReturnPos = false;
                                     ModelTranslateLeft(1f - Mathf.Abs(dist) / Screen.width);
                                     m_AssetViewerWindow.m_RotationSlider.value = 0;
                                 }
@@ -573,11 +573,11 @@ public class AssetViewerManager : MonoBehaviour
                     continue;
                 }
             }
-            if (child.name != "RootViewer" && m_AssetViewerSettings.m_ListActive != string.Empty && m_AssetViewerSettings.m_ListActive[index] == '0')
+            if (child.name != "RootViewer" && m_AssetViewerSettings.m_ListActive.Length == m_RootViewer.transform.childCount && m_AssetViewerSettings.m_ListActive[index] == '0')
             {
-                ++index;
                 child.gameObject.SetActive(false);
             }
+            ++index;
         }
     }
     public void PlaceAssetEllements()
