@@ -593,28 +593,29 @@ public class ViewerTests : GameTest
 	[Fact]
 	public void ScrollListsSnapTheNearestItemToTheCentre()
 	{
-		ScrollRect l_Scroll = List(true);
-		ScrollRect_CenterItem l_Center = l_Scroll.gameObject.AddComponent<ScrollRect_CenterItem>();
-		l_Center.m_PID = new ScrollRect_CenterItem.PID(0.2f, 0f, 0f);
-		l_Scroll.onValueChanged.AddListener(l_Center.onValueChanged);
-		Input.SetMouseButton(0, true);
-		Wait(1.6f);
-		l_Scroll.horizontalNormalizedPosition = 0.6f;
-		Program.RunFrames(1);
-		Input.SetMouseButton(0, false);
-		Wait(1f);
-		Assert.Equal(0f, l_Scroll.content.Find("Row/Item2").position.x, 1);
-		ScrollRect l_Column = List(true, true);
-		l_Center = l_Column.gameObject.AddComponent<ScrollRect_CenterItem>();
-		l_Center.m_PID = new ScrollRect_CenterItem.PID(0.2f, 0f, 0f);
-		l_Column.onValueChanged.AddListener(l_Center.onValueChanged);
-		Input.SetMouseButton(0, true);
-		Wait(1.6f);
-		l_Column.verticalNormalizedPosition = 0.4f;
-		Program.RunFrames(1);
-		Input.SetMouseButton(0, false);
-		Wait(1f);
-		Assert.Equal(0f, l_Column.content.Find("Row/Item2").position.y, 1);
+		// A row, then a column: dragged past the middle of the first item, the third comes to the centre.
+		foreach (bool l_Vertical in new[] { false, true })
+		{
+			ScrollRect l_Scroll = List(true, l_Vertical);
+			ScrollRect_CenterItem l_Center = l_Scroll.gameObject.AddComponent<ScrollRect_CenterItem>();
+			l_Center.m_PID = new ScrollRect_CenterItem.PID(0.2f, 0f, 0f);
+			l_Scroll.onValueChanged.AddListener(l_Center.onValueChanged);
+			Input.SetMouseButton(0, true);
+			Wait(1.6f);
+			if (l_Vertical)
+			{
+				l_Scroll.verticalNormalizedPosition = 0.4f;
+			}
+			else
+			{
+				l_Scroll.horizontalNormalizedPosition = 0.6f;
+			}
+			Program.RunFrames(1);
+			Input.SetMouseButton(0, false);
+			Wait(1f);
+			Vector3 l_Item2 = l_Scroll.content.Find("Row/Item2").position;
+			Assert.Equal(0f, l_Vertical ? l_Item2.y : l_Item2.x, 1);
+		}
 
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		ScrollRect l_Pages = List(false);
