@@ -46,7 +46,7 @@ public class SaveScreenshot : MonoBehaviour
 	{
 		m_ImgFilename = ApplicationManager.GetApplicationPersistentDirectory() + "/TempSaveFile.png";
 
-		byte[] re = m_Screenshot.EncodeToPNG ();
+		byte[] l_Bytes = m_Screenshot.EncodeToPNG ();
 
 		bool l_Status = true;
 		if (File.Exists (m_ImgFilename))
@@ -56,7 +56,7 @@ public class SaveScreenshot : MonoBehaviour
 		
 		try
 		{
-		    File.WriteAllBytes (m_ImgFilename, re);
+		    File.WriteAllBytes (m_ImgFilename, l_Bytes);
 		}
 		catch (System.Exception ex)
 		{
@@ -65,7 +65,7 @@ public class SaveScreenshot : MonoBehaviour
 		    l_Status = false;
 		}
 
-		re = null;
+		l_Bytes = null;
 
 		if(l_Status)
 		{

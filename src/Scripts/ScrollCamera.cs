@@ -146,12 +146,12 @@ public class ScrollCamera : MonoBehaviour {
 	{
 		if (m_InTransition) 
 		{
-			Vector3 m_NewPosition = m_SmoothTargetSelector.position;
-			m_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
+			Vector3 l_NewPosition = m_SmoothTargetSelector.position;
+			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
 			
-			transform.position = Vector3.SmoothDamp (transform.position, m_NewPosition, ref m_Velocity, m_SmoothTime);
+			transform.position = Vector3.SmoothDamp (transform.position, l_NewPosition, ref m_Velocity, m_SmoothTime);
 			transform.rotation = Quaternion.Lerp (transform.rotation, m_SmoothTargetSelector.rotation,Time.deltaTime * m_RotationDamping);
-			if (Vector3.Distance (transform.position, m_NewPosition) < 0.05f &&  Quaternion.Angle(transform.rotation , m_SmoothTargetSelector.rotation)  < 0.2f) 
+			if (Vector3.Distance (transform.position, l_NewPosition) < 0.05f &&  Quaternion.Angle(transform.rotation , m_SmoothTargetSelector.rotation)  < 0.2f) 
 				m_InTransition = false;
 		}
 		else if(!m_Moving)
@@ -164,12 +164,12 @@ public class ScrollCamera : MonoBehaviour {
 	{
 		if (m_InTransition) 
 		{
-			Vector3 m_NewPosition = m_SmoothTargetNurture.position;
-			m_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
+			Vector3 l_NewPosition = m_SmoothTargetNurture.position;
+			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
 
-			transform.position = Vector3.SmoothDamp (transform.position, m_NewPosition, ref m_Velocity, m_SmoothTime);
+			transform.position = Vector3.SmoothDamp (transform.position, l_NewPosition, ref m_Velocity, m_SmoothTime);
 			transform.rotation = Quaternion.Lerp (transform.rotation, m_SmoothTargetNurture.rotation,Time.deltaTime * m_RotationDamping);
-			if (Vector3.Distance (transform.position, m_NewPosition) < 0.05f && Quaternion.Angle(transform.rotation,m_SmoothTargetNurture.rotation) < 0.2f )
+			if (Vector3.Distance (transform.position, l_NewPosition) < 0.05f && Quaternion.Angle(transform.rotation,m_SmoothTargetNurture.rotation) < 0.2f )
 				m_InTransition = false;
 		}
 	}
@@ -241,9 +241,9 @@ public class ScrollCamera : MonoBehaviour {
 	
 	private void UpdateSwipe()
 	{
-		Vector3 m_NewPos = GetPosFromIndex(NurtureManager.m_CurrentHorseType);
+		Vector3 l_NewPos = GetPosFromIndex(NurtureManager.m_CurrentHorseType);
 
-		m_Transform.position = Vector3.MoveTowards( m_Transform.position , m_NewPos ,  m_AutoCenterSpeed * Time.deltaTime * Mathf.Clamp(Mathf.Abs(m_Transform.position.x - m_NewPos.x),0, m_CenterMaxSpeedThreshold));
+		m_Transform.position = Vector3.MoveTowards( m_Transform.position , l_NewPos ,  m_AutoCenterSpeed * Time.deltaTime * Mathf.Clamp(Mathf.Abs(m_Transform.position.x - l_NewPos.x),0, m_CenterMaxSpeedThreshold));
 	}
 
 	public void SetInitial(int i_PetPos)

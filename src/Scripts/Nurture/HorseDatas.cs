@@ -19,11 +19,11 @@ public class HorseDatas : ScriptableObject
     public const string DATA_PATH = "HorseData";
     public List<Data> m_Items;
 
-    public Data GetData(HorseType m_Type)
+    public Data GetData(HorseType i_Type)
     {
         for (int l_I = 0; l_I < m_Items.Count; ++l_I)
         {
-            if (m_Type == m_Items[l_I].m_Type)
+            if (i_Type == m_Items[l_I].m_Type)
             {
                 return m_Items[l_I];
             }

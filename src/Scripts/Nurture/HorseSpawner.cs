@@ -30,13 +30,13 @@ public class HorseSpawner : MonoBehaviour
                 m_Type = i_Type;
                 Singleton<GameplayManager>.Instance.m_OnUnlockHorse += UpdateText;
 
-                GameObject ob = l_Item.m_PrefabNurturing.Instantiate(transform.position, Quaternion.Euler(new Vector3(0, 90, 0)));
-                ob.GetComponent<NurtureCharacter>().m_Spawner = this;
-                ob.GetComponent<NurtureCharacter>().m_Mouth = m_Basket;
-                ob.transform.SetParent(gameObject.transform);
+                GameObject l_Horse = l_Item.m_PrefabNurturing.Instantiate(transform.position, Quaternion.Euler(new Vector3(0, 90, 0)));
+                l_Horse.GetComponent<NurtureCharacter>().m_Spawner = this;
+                l_Horse.GetComponent<NurtureCharacter>().m_Mouth = m_Basket;
+                l_Horse.transform.SetParent(gameObject.transform);
 
                 UpdateText();
-                return ob;
+                return l_Horse;
             }
         }
 

@@ -453,9 +453,9 @@ public class NurturingWindow : Window {
         if (go.activeSelf) {
             go.GetComponent<Animator>().SetTrigger(m_OUTTrigger);
 
-            foreach(Transform children in go.GetComponentsInChildren<Transform>()) {
-                if(!(children is RectTransform)) {
-                    StartCoroutine(DisableAfterDelay(children.gameObject, 0.1f));
+            foreach(Transform child in go.GetComponentsInChildren<Transform>()) {
+                if(!(child is RectTransform)) {
+                    StartCoroutine(DisableAfterDelay(child.gameObject, 0.1f));
                 }
             }
 
@@ -525,14 +525,14 @@ public class NurturingWindow : Window {
         }
 
         foreach (BrushDatas.Data brushData in Singleton<GameplayManager>.Instance.BrushDatas.m_Items) {
-            BrushPanel foodPanel = Instantiate(m_BrushPanelPrefab);
-            Transform t_TransformPanel = foodPanel.transform;
+            BrushPanel brushPanel = Instantiate(m_BrushPanelPrefab);
+            Transform t_TransformPanel = brushPanel.transform;
             
             t_TransformPanel.SetParent(m_ScrollRectContent);
             t_TransformPanel.localScale = Vector3.one;
-            foodPanel.InitPanel(brushData, m_ScrollRect);
-            foodPanel.m_OnNotificationClear += CheckNotifications;
-            m_Panels.Add(foodPanel.gameObject);
+            brushPanel.InitPanel(brushData, m_ScrollRect);
+            brushPanel.m_OnNotificationClear += CheckNotifications;
+            m_Panels.Add(brushPanel.gameObject);
             // Fijar posición horizontal a 0.
             m_ScrollRect.horizontalNormalizedPosition = 0.0f;
         }

@@ -44,14 +44,14 @@ public class Fashion : MonoBehaviour
 
     public Vector3 GetPositionOfItemFromType(string type)
     {
-        Vector3 mCacheTranform = new Vector3(0,0,0);
+        Vector3 position = new Vector3(0,0,0);
         foreach (PosInfo info in m_PosInfos)
         {
             if (info.m_PetID == type)
-                mCacheTranform = info.m_Position;
+                position = info.m_Position;
         }
 
-        return mCacheTranform;
+        return position;
 
     } 
 
