@@ -164,7 +164,7 @@ public class NurtureTests : GameTest
 		MoveTo(new Vector3(1000f, 950f), 5);
 		Release();
 		Wait(1f);
-		Assert.Equal(1, NurtureManager.m_CurrentHorseType);
+		Assert.Equal(1, NurtureManager.m_CurrentHorseIndex);
 		Assert.Equal(3f, Camera.main.transform.position.x, 1);
 
 		// A tap on the sky picks the horse in front.
@@ -211,7 +211,7 @@ public class NurtureTests : GameTest
 			Release();
 			Wait(1f);
 		}
-		Assert.Equal(2, NurtureManager.m_CurrentHorseType);
+		Assert.Equal(2, NurtureManager.m_CurrentHorseIndex);
 
 		Tap(s_Horse);
 		Assert.True(AudioManager.Instance.IsPlaying(AudioID_Global.ui_item_locked));

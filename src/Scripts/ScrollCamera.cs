@@ -89,7 +89,7 @@ public class ScrollCamera : MonoBehaviour {
 
 	public bool IsIdle()
 	{
-		return !m_Moving && Mathf.Abs (GetPosFromIndex (NurtureManager.m_CurrentHorseType).x - m_Transform.position.x) < 0.5f;
+		return !m_Moving && Mathf.Abs (GetPosFromIndex (NurtureManager.m_CurrentHorseIndex).x - m_Transform.position.x) < 0.5f;
 	}
 
 	void Update()
@@ -138,7 +138,7 @@ public class ScrollCamera : MonoBehaviour {
 	public Vector3 GetClosest()
 	{
 		m_NewPos = InitialPosition;
-		m_NewPos.x = NurtureManager.m_CurrentHorseType * m_Spacing;
+		m_NewPos.x = NurtureManager.m_CurrentHorseIndex * m_Spacing;
 		return m_NewPos;
 	}
 
@@ -147,7 +147,7 @@ public class ScrollCamera : MonoBehaviour {
 		if (m_InTransition) 
 		{
 			Vector3 l_NewPosition = m_SmoothTargetSelector.position;
-			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
+			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseIndex).x;
 			
 			transform.position = Vector3.SmoothDamp (transform.position, l_NewPosition, ref m_Velocity, m_SmoothTime);
 			transform.rotation = Quaternion.Lerp (transform.rotation, m_SmoothTargetSelector.rotation,Time.deltaTime * m_RotationDamping);
@@ -165,7 +165,7 @@ public class ScrollCamera : MonoBehaviour {
 		if (m_InTransition) 
 		{
 			Vector3 l_NewPosition = m_SmoothTargetNurture.position;
-			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseType).x;
+			l_NewPosition.x = GetPosFromIndex(NurtureManager.m_CurrentHorseIndex).x;
 
 			transform.position = Vector3.SmoothDamp (transform.position, l_NewPosition, ref m_Velocity, m_SmoothTime);
 			transform.rotation = Quaternion.Lerp (transform.rotation, m_SmoothTargetNurture.rotation,Time.deltaTime * m_RotationDamping);
@@ -224,12 +224,12 @@ public class ScrollCamera : MonoBehaviour {
 			l_TotalTime += m_TimePos[i];
 		}
 		
-		int l_InitialPetValue = NurtureManager.m_CurrentHorseType;
+		int l_InitialPetValue = NurtureManager.m_CurrentHorseIndex;
 		m_NurtureManager.UpdateSelection(m_Transform.position.x);
-		if (NurtureManager.m_CurrentHorseType == l_InitialPetValue && Mathf.Abs(l_SpeedX) / l_TotalTime > 2.5f && Mathf.Abs(l_SpeedX) > 0.2f)
-			NurtureManager.Instance.OnSelectHorse(NurtureManager.m_CurrentHorseType + (int)Mathf.Sign(l_SpeedX / l_TotalTime));
-		else if (NurtureManager.m_CurrentHorseType == l_InitialPetValue && Mathf.Abs(l_SpeedX) < 0.3f && l_TotalTime < 0.2f)
-			NurtureManager.Instance.OnSelectHorse(NurtureManager.m_CurrentHorseType);
+		if (NurtureManager.m_CurrentHorseIndex == l_InitialPetValue && Mathf.Abs(l_SpeedX) / l_TotalTime > 2.5f && Mathf.Abs(l_SpeedX) > 0.2f)
+			NurtureManager.Instance.OnSelectHorse(NurtureManager.m_CurrentHorseIndex + (int)Mathf.Sign(l_SpeedX / l_TotalTime));
+		else if (NurtureManager.m_CurrentHorseIndex == l_InitialPetValue && Mathf.Abs(l_SpeedX) < 0.3f && l_TotalTime < 0.2f)
+			NurtureManager.Instance.OnSelectHorse(NurtureManager.m_CurrentHorseIndex);
 		
 		m_TimePos.Clear();
 		m_DeltaPos.Clear();
@@ -241,7 +241,7 @@ public class ScrollCamera : MonoBehaviour {
 	
 	private void UpdateSwipe()
 	{
-		Vector3 l_NewPos = GetPosFromIndex(NurtureManager.m_CurrentHorseType);
+		Vector3 l_NewPos = GetPosFromIndex(NurtureManager.m_CurrentHorseIndex);
 
 		m_Transform.position = Vector3.MoveTowards( m_Transform.position , l_NewPos ,  m_AutoCenterSpeed * Time.deltaTime * Mathf.Clamp(Mathf.Abs(m_Transform.position.x - l_NewPos.x),0, m_CenterMaxSpeedThreshold));
 	}

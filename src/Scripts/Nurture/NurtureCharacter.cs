@@ -153,7 +153,7 @@ public class NurtureCharacter : MonoBehaviour
 
     private void HorseIdle()
     {
-        if (Singleton<GameplayManager>.Instance.m_HorseOrder[NurtureManager.m_CurrentHorseType] != m_Type || Random.Range(0, 2) == 0)
+        if (Singleton<GameplayManager>.Instance.m_HorseOrder[NurtureManager.m_CurrentHorseIndex] != m_Type || Random.Range(0, 2) == 0)
         {
             return;
         }

@@ -6,7 +6,7 @@ using ZenviTro;
 using DaltaZo;
 
 // The nurture (stable) scene: has the stalls spawn the horses in GameplayManager.m_HorseOrder, keeps the stall
-// in front of the camera (m_CurrentHorseType) and the selected horse, turns the camera's swipes and taps into a
+// in front of the camera (m_CurrentHorseIndex) and the selected horse, turns the camera's swipes and taps into a
 // selection, runs the transitions to and from a horse, and raises and completes the horse's wishes.
 public class NurtureManager : Singleton<NurtureManager>
 {
@@ -28,7 +28,7 @@ public class NurtureManager : Singleton<NurtureManager>
     }
 
     // Index of the stall in front of the camera (and of the selected horse while nurturing).
-    public static int m_CurrentHorseType = 0;
+    public static int m_CurrentHorseIndex = 0;
 
     public Action<WishType> m_AddWishCallback;
     public Action m_RemoveWish;
@@ -67,7 +67,7 @@ public class NurtureManager : Singleton<NurtureManager>
 
     public NurtureCharacter CurrentHorse
     {
-        get { return m_CurrentHorseType >= 0 && m_CurrentHorseType < m_Horses.Count ? m_Horses[m_CurrentHorseType] : null; }
+        get { return m_CurrentHorseIndex >= 0 && m_CurrentHorseIndex < m_Horses.Count ? m_Horses[m_CurrentHorseIndex] : null; }
     }
 
     public float ObjectsZPosition
@@ -79,7 +79,7 @@ public class NurtureManager : Singleton<NurtureManager>
     {
         base.Awake();
 
-        m_CurrentHorseType = 0;
+        m_CurrentHorseIndex = 0;
         if (m_ScrollCamera == null)
         {
             m_ScrollCamera = FindObjectOfType<ScrollCamera>();
@@ -92,7 +92,7 @@ public class NurtureManager : Singleton<NurtureManager>
 
         if (m_ScrollCamera != null)
         {
-            m_CurrentHorseType = Mathf.Clamp(m_ScrollCamera.m_StartPet, 0, Mathf.Max(0, m_Horses.Count - 1));
+            m_CurrentHorseIndex = Mathf.Clamp(m_ScrollCamera.m_StartPet, 0, Mathf.Max(0, m_Horses.Count - 1));
             m_ScrollCamera.SetInitial(0);
         }
 
@@ -155,7 +155,7 @@ public class NurtureManager : Singleton<NurtureManager>
         }
 
         float l_Spacing = m_ScrollCamera != null && m_ScrollCamera.m_Spacing > 0f ? m_ScrollCamera.m_Spacing : 1f;
-        m_CurrentHorseType = Mathf.Clamp(Mathf.FloorToInt(i_CameraX / l_Spacing + 0.5f), 0, m_Horses.Count - 1);
+        m_CurrentHorseIndex = Mathf.Clamp(Mathf.FloorToInt(i_CameraX / l_Spacing + 0.5f), 0, m_Horses.Count - 1);
     }
 
     // The current stall again (a tap) picks its horse; another stall (a swipe) only moves the camera there.
@@ -167,9 +167,9 @@ public class NurtureManager : Singleton<NurtureManager>
         }
 
         i_Index = Mathf.Clamp(i_Index, 0, m_Horses.Count - 1);
-        if (i_Index != m_CurrentHorseType)
+        if (i_Index != m_CurrentHorseIndex)
         {
-            m_CurrentHorseType = i_Index;
+            m_CurrentHorseIndex = i_Index;
             return;
         }
 
