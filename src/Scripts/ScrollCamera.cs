@@ -193,8 +193,7 @@ public class ScrollCamera : MonoBehaviour {
 			return;
 		
 		float l_Point = m_Transform.position.x;
-		float l_MouseVec;
-		l_MouseVec = i_Event.pointerCurrentRaycast.worldPosition.x;
+		float l_MouseVec = i_Event.pointerCurrentRaycast.worldPosition.x;
 		
 		float l_Clamp = Mathf.Clamp ( l_Point + (m_LastPoint - l_MouseVec) , m_LimitLeft , m_LimitRight);
 		
@@ -254,9 +253,7 @@ public class ScrollCamera : MonoBehaviour {
 		else
 			l_Value = i_PetPos - m_StartPet;
 	
-		Vector3 l_NewPos = GetPosFromIndex(l_Value);
-
-		m_Transform.position = l_NewPos;
+		m_Transform.position = GetPosFromIndex(l_Value);
 		m_Transform.rotation = m_SmoothTargetSelector.rotation;
 	}
 }
