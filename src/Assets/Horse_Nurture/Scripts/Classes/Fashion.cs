@@ -44,14 +44,14 @@ public class Fashion : MonoBehaviour
 
     public Vector3 GetPositionOfItemFromType(string type)
     {
-        Vector3 position = new Vector3(0,0,0);
+        Vector3 l_Position = new Vector3(0,0,0);
         foreach (PosInfo info in m_PosInfos)
         {
             if (info.m_PetID == type)
-                position = info.m_Position;
+                l_Position = info.m_Position;
         }
 
-        return position;
+        return l_Position;
 
     } 
 
