@@ -419,29 +419,29 @@ public class GameplayManager : Singleton < GameplayManager >
 					switch (data.m_Items[i_Level-2].m_CategoryItem[it])
 					{
 						case "Food":
-							FoodDatas.Data data3 = (FoodDatas.Data)Singleton<GameplayManager>.Instance.FoodDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
-							Singleton<GameplayManager>.Instance.ChangeItemCount(data3, data.m_Items[i_Level-2].m_CountItem[it]);
-							AddNotification(data3.m_ID, "Food");
+							FoodDatas.Data foodData = (FoodDatas.Data)Singleton<GameplayManager>.Instance.FoodDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
+							Singleton<GameplayManager>.Instance.ChangeItemCount(foodData, data.m_Items[i_Level-2].m_CountItem[it]);
+							AddNotification(foodData.m_ID, "Food");
 							break;
 						case "Obstacle":
-							ObstacleDatas.Data Data1 = (ObstacleDatas.Data)Singleton<GameplayManager>.Instance.ObstacleDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
-							Singleton<GameplayManager>.Instance.ChangeItemCount(Data1, data.m_Items[i_Level-2].m_CountItem[it]);
-							AddNotification(Data1.m_ID, "Obstacle");
+							ObstacleDatas.Data obstacleData = (ObstacleDatas.Data)Singleton<GameplayManager>.Instance.ObstacleDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
+							Singleton<GameplayManager>.Instance.ChangeItemCount(obstacleData, data.m_Items[i_Level-2].m_CountItem[it]);
+							AddNotification(obstacleData.m_ID, "Obstacle");
 							break;
 						case "Decoration":
-							DecorationDatas.Data data2 = (DecorationDatas.Data)Singleton<GameplayManager>.Instance.DecorDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
-							Singleton<GameplayManager>.Instance.ChangeItemCount(data2, data.m_Items[i_Level-2].m_CountItem[it]);
-							AddNotification(data2.m_ID, "Decoration");
+							DecorationDatas.Data decorationData = (DecorationDatas.Data)Singleton<GameplayManager>.Instance.DecorDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
+							Singleton<GameplayManager>.Instance.ChangeItemCount(decorationData, data.m_Items[i_Level-2].m_CountItem[it]);
+							AddNotification(decorationData.m_ID, "Decoration");
 							break;
 						case "Fashion":
-							FashionDatas.Data Data4 = (FashionDatas.Data)Singleton<GameplayManager>.Instance.FashionDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
-							Singleton<GameplayManager>.Instance.UnlockObject(Data4);
-							AddNotification(Data4.m_ID, "Fashion");
+							FashionDatas.Data fashionData = (FashionDatas.Data)Singleton<GameplayManager>.Instance.FashionDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
+							Singleton<GameplayManager>.Instance.UnlockObject(fashionData);
+							AddNotification(fashionData.m_ID, "Fashion");
 							break;
 						case "Brush":
-							BrushDatas.Data Data5 = (BrushDatas.Data)Singleton<GameplayManager>.Instance.BrushDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
-							Singleton<GameplayManager>.Instance.UnlockObject(Data5);
-							AddNotification(Data5.m_ID, "Brush");
+							BrushDatas.Data brushData = (BrushDatas.Data)Singleton<GameplayManager>.Instance.BrushDatas.GetData(data.m_Items[i_Level-2].m_IDItem[it]);
+							Singleton<GameplayManager>.Instance.UnlockObject(brushData);
+							AddNotification(brushData.m_ID, "Brush");
 							break;
 						case "Horse3":
 							Singleton<GameplayManager>.Instance.UnlockHorse(2);
@@ -489,11 +489,11 @@ public class GameplayManager : Singleton < GameplayManager >
 		var rewardsIDs = new  List<string>();
 		rewardsIDs = GetMaxLevelFoodIDs(i_Level);
 		int count = 5;
-		foreach (var foodIDs in rewardsIDs)
+		foreach (var foodID in rewardsIDs)
 		{
-				 FoodDatas.Data tempData = (FoodDatas.Data)Singleton<GameplayManager>.Instance.FoodDatas.GetData(foodIDs);
-				AddNotification(tempData.m_ID,"Food");
-				 Singleton<GameplayManager>.Instance.ChangeItemCount(tempData, count);
+				 FoodDatas.Data foodData = (FoodDatas.Data)Singleton<GameplayManager>.Instance.FoodDatas.GetData(foodID);
+				AddNotification(foodData.m_ID,"Food");
+				 Singleton<GameplayManager>.Instance.ChangeItemCount(foodData, count);
 		}
 		
 	}
@@ -584,144 +584,144 @@ public class GameplayManager : Singleton < GameplayManager >
 		m_BrushUnlockLevel = new Dictionary<string, int>();
 		m_Notifications = new Dictionary<string, string>();
 		m_RatedApp = m_MaxLevelPopupShown = m_ShowCurrentLevelLandscapingPopup = m_ShowCurrentLevelNurturingPopup = false;
-		foreach (DecorationDatas.Data data2 in DecorDatas.m_Items)
+		foreach (DecorationDatas.Data decorationData in DecorDatas.m_Items)
 		{
-			if (data2.m_StartingQuantity == 0)
+			if (decorationData.m_StartingQuantity == 0)
 			{
-				foreach (LevelData.Data data3 in m_DataNurturing.m_Items)
+				foreach (LevelData.Data levelData in m_DataNurturing.m_Items)
 				{
-					foreach (string text4 in data3.m_IDItem)
+					foreach (string itemID in levelData.m_IDItem)
 					{
-						if (text4 == data2.m_ID)
+						if (itemID == decorationData.m_ID)
 						{
-							m_DecorationUnlockLevel.Add(data2.m_ID, m_DataNurturing.m_Items.IndexOf(data3) + 2);
+							m_DecorationUnlockLevel.Add(decorationData.m_ID, m_DataNurturing.m_Items.IndexOf(levelData) + 2);
 							break;
 						}
 					}
-					if (m_DecorationUnlockLevel.ContainsKey(data2.m_ID))
+					if (m_DecorationUnlockLevel.ContainsKey(decorationData.m_ID))
 					{
 						break;
 					}
 				}
 			}
-			if (!m_DecorationUnlockLevel.ContainsKey(data2.m_ID))
+			if (!m_DecorationUnlockLevel.ContainsKey(decorationData.m_ID))
 			{
-				m_DecorationUnlockLevel.Add(data2.m_ID, 0);
+				m_DecorationUnlockLevel.Add(decorationData.m_ID, 0);
 			}
-			m_DecorAvailableCounts.Add(data2.m_ID, data2.m_StartingQuantity);
+			m_DecorAvailableCounts.Add(decorationData.m_ID, decorationData.m_StartingQuantity);
 		}
-		foreach (ObstacleDatas.Data data4 in ObstacleDatas.m_Items)
+		foreach (ObstacleDatas.Data obstacleData in ObstacleDatas.m_Items)
 		{
-			if (data4.m_StartingQuantity == 0)
+			if (obstacleData.m_StartingQuantity == 0)
 			{
-				foreach (LevelData.Data data5 in m_DataNurturing.m_Items)
+				foreach (LevelData.Data levelData in m_DataNurturing.m_Items)
 				{
-					foreach (string text6 in data5.m_IDItem)
+					foreach (string itemID in levelData.m_IDItem)
 					{
-						if (text6 == data4.m_ID)
+						if (itemID == obstacleData.m_ID)
 						{
-							m_ObstacleUnlockLevel.Add(data4.m_ID, m_DataNurturing.m_Items.IndexOf(data5) + 2);
+							m_ObstacleUnlockLevel.Add(obstacleData.m_ID, m_DataNurturing.m_Items.IndexOf(levelData) + 2);
 							break;
 						}
 					}
-					if (m_ObstacleUnlockLevel.ContainsKey(data4.m_ID))
+					if (m_ObstacleUnlockLevel.ContainsKey(obstacleData.m_ID))
 					{
 						break;
 					}
 				}
 			}
-			if (!m_ObstacleUnlockLevel.ContainsKey(data4.m_ID))
+			if (!m_ObstacleUnlockLevel.ContainsKey(obstacleData.m_ID))
 			{
-				m_ObstacleUnlockLevel.Add(data4.m_ID, 0);
+				m_ObstacleUnlockLevel.Add(obstacleData.m_ID, 0);
 			}
-			m_ObstacleAvailableCounts.Add(data4.m_ID, data4.m_StartingQuantity);
+			m_ObstacleAvailableCounts.Add(obstacleData.m_ID, obstacleData.m_StartingQuantity);
 		}
-		foreach (FoodDatas.Data data6 in FoodDatas.m_Items)
+		foreach (FoodDatas.Data foodData in FoodDatas.m_Items)
 		{
-			if (data6.m_StartingQuantity == 0)
+			if (foodData.m_StartingQuantity == 0)
 			{
-				foreach (LevelData.Data data7 in m_DataLandscaping.m_Items)
+				foreach (LevelData.Data levelData in m_DataLandscaping.m_Items)
 				{
-					foreach (string text8 in data7.m_IDItem)
+					foreach (string itemID in levelData.m_IDItem)
 					{
-						if (text8 == data6.m_ID)
+						if (itemID == foodData.m_ID)
 						{
-							m_FoodUnlockLevel.Add(data6.m_ID, m_DataLandscaping.m_Items.IndexOf(data7) + 2);
+							m_FoodUnlockLevel.Add(foodData.m_ID, m_DataLandscaping.m_Items.IndexOf(levelData) + 2);
 							break;
 						}
 					}
-					if (m_FoodUnlockLevel.ContainsKey(data6.m_ID))
+					if (m_FoodUnlockLevel.ContainsKey(foodData.m_ID))
 					{
 						break;
 					}
 				}
 			}
-			if (!m_FoodUnlockLevel.ContainsKey(data6.m_ID))
+			if (!m_FoodUnlockLevel.ContainsKey(foodData.m_ID))
 			{
-				m_FoodUnlockLevel.Add(data6.m_ID, 0);
+				m_FoodUnlockLevel.Add(foodData.m_ID, 0);
 			}
-			m_FoodAvailableCounts.Add(data6.m_ID, data6.m_StartingQuantity);
+			m_FoodAvailableCounts.Add(foodData.m_ID, foodData.m_StartingQuantity);
 		}
-		foreach (BrushDatas.Data data8 in BrushDatas.m_Items)
+		foreach (BrushDatas.Data brushData in BrushDatas.m_Items)
 		{
-			foreach (LevelData.Data data9 in m_DataLandscaping.m_Items)
+			foreach (LevelData.Data levelData in m_DataLandscaping.m_Items)
 			{
-				foreach (string text9 in data9.m_IDItem)
+				foreach (string itemID in levelData.m_IDItem)
 				{
-					if (text9 == data8.m_ID)
+					if (itemID == brushData.m_ID)
 					{
-						m_BrushUnlockLevel.Add(data8.m_ID, m_DataLandscaping.m_Items.IndexOf(data9) + 2);
+						m_BrushUnlockLevel.Add(brushData.m_ID, m_DataLandscaping.m_Items.IndexOf(levelData) + 2);
 						break;
 					}
 				}
-				if (m_BrushUnlockLevel.ContainsKey(data8.m_ID))
+				if (m_BrushUnlockLevel.ContainsKey(brushData.m_ID))
 				{
 					break;
 				}
 			}
-			if (!m_BrushUnlockLevel.ContainsKey(data8.m_ID))
+			if (!m_BrushUnlockLevel.ContainsKey(brushData.m_ID))
 			{
-				m_BrushUnlockLevel.Add(data8.m_ID, 0);
+				m_BrushUnlockLevel.Add(brushData.m_ID, 0);
 			}
 		}
-		foreach (FashionDatas.Data data10 in FashionDatas.m_Items)
+		foreach (FashionDatas.Data fashionData in FashionDatas.m_Items)
 		{
-			foreach (LevelData.Data data11 in m_DataLandscaping.m_Items)
+			foreach (LevelData.Data levelData in m_DataLandscaping.m_Items)
 			{
-				foreach (string text10 in data11.m_IDItem)
+				foreach (string itemID in levelData.m_IDItem)
 				{
-					if (text10 == data10.m_ID)
+					if (itemID == fashionData.m_ID)
 					{
-						m_FashionUnlockLevel.Add(data10.m_ID, m_DataLandscaping.m_Items.IndexOf(data11) + 2);
+						m_FashionUnlockLevel.Add(fashionData.m_ID, m_DataLandscaping.m_Items.IndexOf(levelData) + 2);
 						break;
 					}
 				}
-				if (m_FashionUnlockLevel.ContainsKey(data10.m_ID))
+				if (m_FashionUnlockLevel.ContainsKey(fashionData.m_ID))
 				{
 					break;
 				}
 			}
-			if (!m_FashionUnlockLevel.ContainsKey(data10.m_ID))
+			if (!m_FashionUnlockLevel.ContainsKey(fashionData.m_ID))
 			{
-				m_FashionUnlockLevel.Add(data10.m_ID, 0);
+				m_FashionUnlockLevel.Add(fashionData.m_ID, 0);
 			}
 		}
-		int num = 0;
-		int num2 = 0;
-		foreach (HorseDatas.Data data12 in HorseDatas.m_Items)
+		int horse3UnlockLevel = 0;
+		int horse4UnlockLevel = 0;
+		foreach (HorseDatas.Data horseData in HorseDatas.m_Items)
 		{
-			foreach (LevelData.Data data13 in m_DataLandscaping.m_Items)
+			foreach (LevelData.Data levelData in m_DataLandscaping.m_Items)
 			{
-				foreach (string text13 in data13.m_CategoryItem)
+				foreach (string category in levelData.m_CategoryItem)
 				{
-					if (text13 == "Horse3")
+					if (category == "Horse3")
 					{
-						num = m_DataLandscaping.m_Items.IndexOf(data13) + 2;
+						horse3UnlockLevel = m_DataLandscaping.m_Items.IndexOf(levelData) + 2;
 						break;
 					}
-					if (text13 == "Horse4")
+					if (category == "Horse4")
 					{
-						num2 = m_DataLandscaping.m_Items.IndexOf(data13) + 2;
+						horse4UnlockLevel = m_DataLandscaping.m_Items.IndexOf(levelData) + 2;
 						break;
 					}
 				}
@@ -739,11 +739,11 @@ public class GameplayManager : Singleton < GameplayManager >
 			},
 			{
 				(int)m_HorseOrder[2],
-				num
+				horse3UnlockLevel
 			},
 			{
 				(int)m_HorseOrder[3],
-				num2
+				horse4UnlockLevel
 			}
 		};
 		m_Fashion = new Dictionary<int, FashionSaveGame>
@@ -841,9 +841,9 @@ public class GameplayManager : Singleton < GameplayManager >
 		public void AddExperience(int i_Experience)
 		{
 			this.m_Experience += i_Experience;
-			int num = Singleton<LandscapingManager>.Exists()? GameplayManager.Instance.m_DataLandscaping.m_Items.Count + 1 :GameplayManager.Instance.m_DataNurturing.m_Items.Count + 1;
-			int num2 =GameplayManager.Instance.GetThresholdForLevel(Mathf.Clamp(this.m_Level + 1, 0, num));
-			while (this.m_Experience >= num2)
+			int maxLevel = Singleton<LandscapingManager>.Exists()? GameplayManager.Instance.m_DataLandscaping.m_Items.Count + 1 :GameplayManager.Instance.m_DataNurturing.m_Items.Count + 1;
+			int threshold =GameplayManager.Instance.GetThresholdForLevel(Mathf.Clamp(this.m_Level + 1, 0, maxLevel));
+			while (this.m_Experience >= threshold)
 			{
 				if (Singleton<LandscapingManager>.Exists())
 				{
@@ -854,12 +854,12 @@ public class GameplayManager : Singleton < GameplayManager >
 					GameplayManager.Instance.m_ShowCurrentLevelNurturingPopup = true;
 				}
 				this.m_Level++;
-				this.m_Experience -= num2;
-				num2 =GameplayManager.Instance.GetThresholdForLevel(Mathf.Clamp(this.m_Level + 1, 0, num));
+				this.m_Experience -= threshold;
+				threshold =GameplayManager.Instance.GetThresholdForLevel(Mathf.Clamp(this.m_Level + 1, 0, maxLevel));
 			}
 			if (this.m_OnAddedExperience != null)
 			{
-				this.m_OnAddedExperience(this.m_Level, ((float)this.m_Experience) / ((float)num2));
+				this.m_OnAddedExperience(this.m_Level, ((float)this.m_Experience) / ((float)threshold));
 			}
 		}
 		public int m_Level = 1;
