@@ -20,26 +20,26 @@ public class PlayAnimation : MonoBehaviour
 
 			if(m_Anim != null)
 			{
-				var clip = new List<AnimationClip>();
+				var clips = new List<AnimationClip>();
 				
 				foreach (AnimationState state in m_Anim)
-					clip.Add(state.clip);
+					clips.Add(state.clip);
 				
-				if(clip.Count < 1)
+				if(clips.Count < 1)
 				{
 					return;
 				}
 
-				m_AnimIn = clip[0];
+				m_AnimIn = clips[0];
 				
-				if(clip.Count >= 3)
+				if(clips.Count >= 3)
 				{
-					m_AnimIdle = clip[1];
-					m_AnimOut = clip[2];
+					m_AnimIdle = clips[1];
+					m_AnimOut = clips[2];
 				}
-				else if(clip.Count == 2)
+				else if(clips.Count == 2)
 				{
-					m_AnimOut = clip[1];
+					m_AnimOut = clips[1];
 				}
 			}
 		}

@@ -145,9 +145,9 @@ public class ScrollRectHelper : ScrollHelper
 
         foreach (Transform child in m_ScrollRect.content.transform)
         {
-            LayoutElement garbage = child.GetComponent<LayoutElement>();
-            if (garbage != null && !garbage.ignoreLayout)
-                layouts.Add(garbage);
+            LayoutElement layout = child.GetComponent<LayoutElement>();
+            if (layout != null && !layout.ignoreLayout)
+                layouts.Add(layout);
         }
         if (m_EnableDots && m_LastElementCount != layouts.Count)
         {
@@ -196,7 +196,7 @@ public class ScrollRectHelper : ScrollHelper
         float targetViewportPos = 0;
         float refPanelDist = 0;
         float distRatio = 0;
-        float auxFloat = 0;
+        float nextPanelDist = 0;
 
         // define the direction of our bounds checks
         if(m_ScrollRect.horizontal)
@@ -220,7 +220,7 @@ public class ScrollRectHelper : ScrollHelper
         }
 
         refPanelDist = Vector3.Distance(m_Panels[i_PanelRef].position, m_Panels[Mathf.Clamp(i_PanelRef - 1, 0, m_Panels.Count - 1)].position);
-        auxFloat = Vector3.Distance(m_Panels[i_PanelRef].position, m_Panels[Mathf.Clamp(i_PanelRef + 1, 0, m_Panels.Count - 1)].position);
+        nextPanelDist = Vector3.Distance(m_Panels[i_PanelRef].position, m_Panels[Mathf.Clamp(i_PanelRef + 1, 0, m_Panels.Count - 1)].position);
 
         // Are we in positive coords?
         if (targetViewportPos >= 0)
@@ -232,10 +232,10 @@ public class ScrollRectHelper : ScrollHelper
         }
         else
         {
-            if (auxFloat == 0)
+            if (nextPanelDist == 0)
                 return i_PanelRef;
 
-            distRatio = Mathf.Abs(targetViewportPos) / auxFloat;
+            distRatio = Mathf.Abs(targetViewportPos) / nextPanelDist;
         }
 
         // check if target being compared is too large for refpanel

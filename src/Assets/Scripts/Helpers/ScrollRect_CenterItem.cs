@@ -102,8 +102,8 @@ public class ScrollRect_CenterItem : MonoBehaviour {
         m_WaitInit = true;
     }
     public int GetCurrentItem() {
-        float data = 1 / (float)m_Panels.Count;
-        float item = (m_Horizontal ? m_LastPos.x : 1 - m_LastPos.y) / data;
+        float itemSize = 1 / (float)m_Panels.Count;
+        float item = (m_Horizontal ? m_LastPos.x : 1 - m_LastPos.y) / itemSize;
         int val = (int)item;
         if (val > m_Panels.Count - 1) {
             val = m_Panels.Count - 1;

@@ -48,14 +48,14 @@ namespace ZenviTro
 			m_DontDestroyOnLoad = true;
 			base.Awake();
 			
-			GameObject temp = Resources.Load<GameObject>("Windows");
-			if (temp != null)
+			GameObject rootPrefab = Resources.Load<GameObject>("Windows");
+			if (rootPrefab != null)
 			{
-				GameObject obj = GameObject.Instantiate(temp) as GameObject;
-				obj.name = temp.name;
-				GameObject.DontDestroyOnLoad(obj);
+				GameObject root = GameObject.Instantiate(rootPrefab) as GameObject;
+				root.name = rootPrefab.name;
+				GameObject.DontDestroyOnLoad(root);
 				
-				m_WindowRoot = obj.GetComponent<RectTransform>();
+				m_WindowRoot = root.GetComponent<RectTransform>();
 				m_RootCanvas = m_WindowRoot.GetComponent<Canvas>();
 				m_CameraUI = m_RootCanvas.worldCamera;
 				
