@@ -256,9 +256,7 @@ public class ScrollRectHelper : ScrollHelper
     {
         if (i_Panel < m_Panels.Count)
         {
-            Vector3 targetPos = GetPos(i_Panel);
-
-            m_TargetScrollPosition = targetPos;
+            m_TargetScrollPosition = GetPos(i_Panel);
         }
     }
     private void SetPanelInternal(int i_Panel, bool i_Instant = true)

@@ -157,7 +157,6 @@ public class GameplayManager : Singleton < GameplayManager >
 			{
 				if (m_DataLandscaping.m_Items[l].m_CategoryItem[i] == "Food")
 				{
-					var nameOfTheFood = m_DataLandscaping.m_Items[l].m_IDItem[i];
 					if(!m_MaxLevelFoodOrder.Contains(m_DataLandscaping.m_Items[l].m_IDItem[i]))
 					{
 						m_MaxLevelFoodOrder.Add(m_DataLandscaping.m_Items[l].m_IDItem[i]);
