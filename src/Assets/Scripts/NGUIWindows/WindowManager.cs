@@ -51,7 +51,7 @@ namespace ZenviTro
 			GameObject rootPrefab = Resources.Load<GameObject>("Windows");
 			if (rootPrefab != null)
 			{
-				GameObject root = GameObject.Instantiate(rootPrefab) as GameObject;
+				GameObject root = GameObject.Instantiate(rootPrefab);
 				root.name = rootPrefab.name;
 				GameObject.DontDestroyOnLoad(root);
 				
