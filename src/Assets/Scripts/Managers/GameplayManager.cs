@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.CrashLog;
 using UnityEngine.UI;
 using RenneVan;
 public class GameplayManager : Singleton < GameplayManager >
