@@ -353,20 +353,20 @@ public class AudioEvent : AudioEventBase
         {
             
 
-            GameObject obj = Singleton<PoolManager>.Instance.GetObjectForType(m_EventName, m_TargetTransform.position, m_TargetTransform.rotation, true);
+            GameObject clone = Singleton<PoolManager>.Instance.GetObjectForType(m_EventName, m_TargetTransform.position, m_TargetTransform.rotation, true);
 
-            if (obj == null) {
-                obj = Singleton<PoolManager>.Instance.GetUsePoolFirstObject(m_EventName);
-                if (obj != null) {
-                    obj.GetComponent<AudioEvent>().ForceStop();
+            if (clone == null) {
+                clone = Singleton<PoolManager>.Instance.GetUsePoolFirstObject(m_EventName);
+                if (clone != null) {
+                    clone.GetComponent<AudioEvent>().ForceStop();
                 }
-                obj = Singleton<PoolManager>.Instance.GetObjectForType(m_EventName, m_TargetTransform.position, m_TargetTransform.rotation, true);
+                clone = Singleton<PoolManager>.Instance.GetObjectForType(m_EventName, m_TargetTransform.position, m_TargetTransform.rotation, true);
             }
             
-            if ( obj != null ) {
-                AudioEvent audioClone = obj.GetComponent<AudioEvent>();
+            if ( clone != null ) {
+                AudioEvent audioClone = clone.GetComponent<AudioEvent>();
                 audioClone.Mute(m_MySource.mute);
-                obj.transform.SetParent(transform);
+                clone.transform.SetParent(transform);
                 if (i_StartTime.HasValue) {
                     audioClone.PlayAtTime(i_Transform, i_StartTime.Value);
                 } else {
@@ -383,10 +383,10 @@ public class AudioEvent : AudioEventBase
     {
         if (m_Clone == false && m_AllowMultipleAudio)
         {
-            GameObject[] objs = Singleton<PoolManager>.Instance.GetUsePoolObject(m_EventName);
-            if (objs != null)
+            GameObject[] clones = Singleton<PoolManager>.Instance.GetUsePoolObject(m_EventName);
+            if (clones != null)
             {
-                foreach (GameObject go in objs)
+                foreach (GameObject go in clones)
                 {
                     go.GetComponent<AudioEvent>().Stop();
                 }
