@@ -38,8 +38,7 @@ namespace RenneVan
 
         void Update()
         {
-            float deltaTime = Time.deltaTime;
-            m_Timer += deltaTime;
+            m_Timer += Time.deltaTime;
             while (m_CurrentIndex < m_AudioEventList.Count)
             {
                 AudioEventCollection nextAudioEvent = m_AudioEventList[m_CurrentIndex];

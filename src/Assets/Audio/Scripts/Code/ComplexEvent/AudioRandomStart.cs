@@ -31,8 +31,7 @@ namespace RenneVan
 
         protected void Update()
         {
-            float deltaTime = Time.deltaTime;
-            m_TimeToStart -= deltaTime;
+            m_TimeToStart -= Time.deltaTime;
             if (m_TimeToStart <= 0)
             {
                 m_TimeToStart = m_StartTime + UnityEngine.Random.Range(0.0f, m_RandomPart);
