@@ -313,7 +313,7 @@ namespace RenneVan
                                     }
                                     else
                                     {
-                                        playingAudioData2.m_AudioEvent = (AudioEvent)Instantiate(playingAudioData1.m_AudioEvent);
+                                        playingAudioData2.m_AudioEvent = Instantiate(playingAudioData1.m_AudioEvent);
                                         playingAudioData2.m_AudioEvent.gameObject.transform.parent = transform;
                                         playingAudioData2.m_AudioEvent.m_Clone = false;                 
                                     }                  
