@@ -345,7 +345,7 @@ namespace RenneVan
 
             int indexString = 0;
             int indexAudioEditor = 0;          
-            int indexTmp = 13;
+            int indexInt = 13;
             int indexFloat = 7;
             int nbAudioBuffer = m_BufferInt [6];
             int nbTracks = m_BufferInt [0];
@@ -371,9 +371,9 @@ namespace RenneVan
                 m_ListAudioBuffer.Add(new AudioBuffer(path, audioEvent));
                 int indexAudioBuffer = m_ListAudioBuffer.Count - 1;
 
-                nbSegment = m_BufferInt[indexTmp++];
+                nbSegment = m_BufferInt[indexInt++];
                 ++indexFloat;
-                ++indexTmp; //connected
+                ++indexInt; //connected
             
                 float startTimeClip;
                 float endTimeClip;
@@ -385,7 +385,7 @@ namespace RenneVan
                     startTimeClip = m_BufferFloat[indexFloat++];
                     endTimeClip = m_BufferFloat[indexFloat++];
 
-                    ++indexTmp;
+                    ++indexInt;
 
                     m_ListAudioBuffer[indexAudioBuffer].m_ListSegment.Add(new Segment(startTimeClip, endTimeClip));
                 }
@@ -396,27 +396,27 @@ namespace RenneVan
                 m_ListTrack.Add(new Track());
                 int indexTrack = m_ListTrack.Count - 1;
 
-                nbRefSegment = m_BufferInt[indexTmp++];
-                ++indexTmp;
-                ++indexTmp;
+                nbRefSegment = m_BufferInt[indexInt++];
+                ++indexInt;
+                ++indexInt;
 
                 int refIndexAudioBuffer;
-                int refSegment;
+                int refIndexSegment;
                 float refStartTrack;
                 bool isLinkRight;
 
                 for (int l = 0; l < nbRefSegment; ++l)
                 {
-                    refIndexAudioBuffer = m_BufferInt[indexTmp++];
-                    refSegment = m_BufferInt[indexTmp++];
+                    refIndexAudioBuffer = m_BufferInt[indexInt++];
+                    refIndexSegment = m_BufferInt[indexInt++];
 
                     refStartTrack = m_BufferFloat[indexFloat++];
                     ++indexFloat;
-                    isLinkRight = m_BufferInt[indexTmp++] == 1 ? true : false;
+                    isLinkRight = m_BufferInt[indexInt++] == 1 ? true : false;
 
-                    ++indexTmp;
+                    ++indexInt;
 
-                    m_ListTrack[indexTrack].m_ListRefSegment.Add(new RefSegment(m_ListAudioBuffer[refIndexAudioBuffer], m_ListAudioBuffer[refIndexAudioBuffer].m_ListSegment[refSegment], refStartTrack, isLinkRight));
+                    m_ListTrack[indexTrack].m_ListRefSegment.Add(new RefSegment(m_ListAudioBuffer[refIndexAudioBuffer], m_ListAudioBuffer[refIndexAudioBuffer].m_ListSegment[refIndexSegment], refStartTrack, isLinkRight));
                 }
             }
 
