@@ -127,15 +127,15 @@ namespace RenneVan
             return false;
         }
 
-        public void GetParamMinMaxValues( ModifiableAudioParameter m_Param )
+        public void GetParamMinMaxValues( ModifiableAudioParameter i_Param )
         {
             float[] values;
-            string[] typeAndTime = m_Param.m_Name.Split('_');
+            string[] typeAndTime = i_Param.m_Name.Split('_');
 
             if (m_ParameterTypes.TryGetValue(typeAndTime[0], out values))
             {
-                m_Param.m_MinValue = values[0];
-                m_Param.m_MaxValue = values[1];
+                i_Param.m_MinValue = values[0];
+                i_Param.m_MaxValue = values[1];
             }
             else
             {
