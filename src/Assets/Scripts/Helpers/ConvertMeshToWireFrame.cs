@@ -23,7 +23,7 @@ public class ConvertMeshWireFrame
 
         public Color GetColor(int i_Index)
         {
-            return (Color)colors[i_Index];
+            return colors[i_Index];
         }
 
         public void SetColor(int i_Index, float i_R, float i_G, float i_B, float i_A)
@@ -92,17 +92,17 @@ public class ConvertMeshWireFrame
             m_TriangleGroup = i_TriangleGroup;
             m_IsTop = i_IsTop;
             m_IsVisited = true;
-            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom ? true : false) : null;
+            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom) : null;
             m_Right = i_Right != null ? new InfoTriangleRing(i_Right, !m_IsTop, true) : null;
-            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom ? true : false) : null;
+            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom) : null;
             m_Left = i_Left != null ? new InfoTriangleRing(i_Left, !m_IsTop, true) : null;
         }
         
         public void SetInfoTriangleRing(MyTriangleGroup i_Top, MyTriangleGroup i_Right, MyTriangleGroup i_Bottom, MyTriangleGroup i_Left,  bool i_IsVisitedTopBottom = false)
         {
-            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom ? true : false) : null;
+            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom) : null;
             m_Right = i_Right != null ? new InfoTriangleRing(i_Right, !m_IsTop, true) : null;
-            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom ? true : false) : null;
+            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom) : null;
             m_Left = i_Left != null ? new InfoTriangleRing(i_Left, !m_IsTop, true) : null;
         }
     }
