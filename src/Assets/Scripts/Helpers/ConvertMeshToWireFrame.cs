@@ -1243,7 +1243,7 @@ public class ConvertMeshWireFrame
         }
 
         for(int i = 0; i < i_Mesh.vertices.Length + l_Changed; i++) { 
-            i_MeshChange.colors.Add(new Color(0.0f,0.0f,0.0f,0.0f));
+            i_MeshChange.colors.Add(m_ColorZero);
         }
 
         for(int i = 0; i < l_Changed; i++) {
@@ -1330,7 +1330,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex0].x, i_MeshChange.verts[l_CurrVertex0].y, i_MeshChange.verts[l_CurrVertex0].z));
 
-                i_MeshChange.colors.Add(new Color(1.0f,0.0f,0.0f,1.0f));
+                i_MeshChange.colors.Add(m_Red);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex0].x,i_MeshChange.uv1[l_CurrVertex0].y));
@@ -1374,7 +1374,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex1].x, i_MeshChange.verts[l_CurrVertex1].y, i_MeshChange.verts[l_CurrVertex1].z));
 
-                i_MeshChange.colors.Add(new Color(0.0f,1.0f,0.0f,1.0f));
+                i_MeshChange.colors.Add(m_Green);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex1].x,i_MeshChange.uv1[l_CurrVertex1].y));
@@ -1418,7 +1418,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex2].x, i_MeshChange.verts[l_CurrVertex2].y, i_MeshChange.verts[l_CurrVertex2].z));
 
-                i_MeshChange.colors.Add(new Color(0.0f,0.0f,1.0f,1.0f));
+                i_MeshChange.colors.Add(m_Blue);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex2].x,i_MeshChange.uv1[l_CurrVertex2].y));
@@ -1464,7 +1464,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
 
-        i_MeshChange.colors.Add(new Color(1.0f, 0.0f, 0.0f, 1.0f));
+        i_MeshChange.colors.Add(m_Red);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
@@ -1505,7 +1505,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
 
-        i_MeshChange.colors.Add(new Color(0.0f,1.0f,0.0f,1.0f));
+        i_MeshChange.colors.Add(m_Green);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
@@ -1545,7 +1545,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
         
-        i_MeshChange.colors.Add(new Color(0.0f,0.0f,1.0f,1.0f));
+        i_MeshChange.colors.Add(m_Blue);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
