@@ -310,9 +310,9 @@ public class AssetViewerWindow : MonoBehaviour
 
     public void OnClickWireFrame(bool isOn)
     {
-        foreach (AssetEllements i in m_AssetViewerManager.ListAssetEllements)
+        foreach (AssetEllements element in m_AssetViewerManager.ListAssetEllements)
         {
-            i.ShowWireMeshShader(isOn);
+            element.ShowWireMeshShader(isOn);
         }
     }
 
@@ -322,30 +322,30 @@ public class AssetViewerWindow : MonoBehaviour
         {
             m_WireMaterial.SetFloat("_V_WIRE_Alpha", 0.2f);
 
-            foreach (AssetEllements i in m_AssetViewerManager.ListAssetEllements)
+            foreach (AssetEllements element in m_AssetViewerManager.ListAssetEllements)
             {
-                i.ShowMeshShader(false);
+                element.ShowMeshShader(false);
             }
 
-            foreach (AssetEllements i in m_AssetViewerManager.ListAssetEllements)
+            foreach (AssetEllements element in m_AssetViewerManager.ListAssetEllements)
             {
-                i.ShowWireMeshShader(true);
+                element.ShowWireMeshShader(true);
             }
         }
         else
         {
             m_WireMaterial.SetFloat("_V_WIRE_Alpha", 0f);
 
-            foreach (AssetEllements i in m_AssetViewerManager.ListAssetEllements)
+            foreach (AssetEllements element in m_AssetViewerManager.ListAssetEllements)
             {
-                i.ShowMeshShader(true);
+                element.ShowMeshShader(true);
             }
 
             if (m_ToggleWire.isOn == false)
             {
-                foreach (AssetEllements i in m_AssetViewerManager.ListAssetEllements)
+                foreach (AssetEllements element in m_AssetViewerManager.ListAssetEllements)
                 {
-                    i.ShowWireMeshShader(false);
+                    element.ShowWireMeshShader(false);
                 }
             }
         }

@@ -17,10 +17,10 @@ public class AssetbundleForScene : ScriptableObject
 
 		public string m_Method;
 
-		public DynamicCall(Type type, MethodInfo methodName)
+		public DynamicCall(Type type, MethodInfo method)
 		{
 			m_TypeName = type.AssemblyQualifiedName;
-			m_Method = methodName.Name;
+			m_Method = method.Name;
 		}
 
 		public List<string> GetAssetbundleNames()
@@ -35,9 +35,9 @@ public class AssetbundleForScene : ScriptableObject
 	public List<string> GetAllAssetbundleNames()
 	{
 		List<string> list = new List<string>();
-		foreach (DynamicCall m_DynamicCall in m_DynamicCalls)
+		foreach (DynamicCall dynamicCall in m_DynamicCalls)
 		{
-			list.AddRange(m_DynamicCall.GetAssetbundleNames());
+			list.AddRange(dynamicCall.GetAssetbundleNames());
 		}
 		list.AddRange(m_AssetbundleNames);
 		return list;

@@ -330,12 +330,12 @@ public class ConvertMeshWireFrame
             }
             else {
 
-                List<Matrix4x4> i_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
+                List<Matrix4x4> l_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
 
                 i_SkinnedMeshRenderer.sharedMesh = SkinningWireMeshCombine(false);
 
-                if(i_Bindposes != null || i_Bindposes.Count > 0) {
-                    i_SkinnedMeshRenderer.sharedMesh.bindposes = i_Bindposes.ToArray();
+                if(l_Bindposes != null || l_Bindposes.Count > 0) {
+                    i_SkinnedMeshRenderer.sharedMesh.bindposes = l_Bindposes.ToArray();
                 }
 
                 Debug.Log("");
@@ -348,11 +348,11 @@ public class ConvertMeshWireFrame
                 i_MeshFilter.mesh = m_ListSubMesh[0];
             }
             else {
-                List<Matrix4x4> i_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
+                List<Matrix4x4> l_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
                 i_SkinnedMeshRenderer.sharedMesh = m_ListSubMesh[0];
 
-                if(i_Bindposes != null || i_Bindposes.Count > 0) {
-                    i_SkinnedMeshRenderer.sharedMesh.bindposes = i_Bindposes.ToArray();
+                if(l_Bindposes != null || l_Bindposes.Count > 0) {
+                    i_SkinnedMeshRenderer.sharedMesh.bindposes = l_Bindposes.ToArray();
                 }
             }
         }
