@@ -582,9 +582,7 @@ public class AssetViewerManager : MonoBehaviour
     }
     public void PlaceAssetEllements()
     {
-        AssetViewerSettings.SelectOrder oder = (AssetViewerSettings.SelectOrder)m_AssetViewerSettings.m_SelectOrder;
-
-        switch (oder)
+        switch ((AssetViewerSettings.SelectOrder)m_AssetViewerSettings.m_SelectOrder)
         {
             case AssetViewerSettings.SelectOrder.NAME:
                 m_ListAssetEllements.Sort(SortByName);
