@@ -23,7 +23,7 @@ public class ConvertMeshWireFrame
 
         public Color GetColor(int i_Index)
         {
-            return (Color)colors[i_Index];
+            return colors[i_Index];
         }
 
         public void SetColor(int i_Index, float i_R, float i_G, float i_B, float i_A)
@@ -92,17 +92,17 @@ public class ConvertMeshWireFrame
             m_TriangleGroup = i_TriangleGroup;
             m_IsTop = i_IsTop;
             m_IsVisited = true;
-            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom ? true : false) : null;
+            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom) : null;
             m_Right = i_Right != null ? new InfoTriangleRing(i_Right, !m_IsTop, true) : null;
-            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom ? true : false) : null;
+            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom) : null;
             m_Left = i_Left != null ? new InfoTriangleRing(i_Left, !m_IsTop, true) : null;
         }
         
         public void SetInfoTriangleRing(MyTriangleGroup i_Top, MyTriangleGroup i_Right, MyTriangleGroup i_Bottom, MyTriangleGroup i_Left,  bool i_IsVisitedTopBottom = false)
         {
-            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom ? true : false) : null;
+            m_Top = i_Top != null ? new InfoTriangleRing(i_Top, false, i_IsVisitedTopBottom) : null;
             m_Right = i_Right != null ? new InfoTriangleRing(i_Right, !m_IsTop, true) : null;
-            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom ? true : false) : null;
+            m_Bottom = i_Bottom != null ? new InfoTriangleRing(i_Bottom, true, i_IsVisitedTopBottom) : null;
             m_Left = i_Left != null ? new InfoTriangleRing(i_Left, !m_IsTop, true) : null;
         }
     }
@@ -330,12 +330,12 @@ public class ConvertMeshWireFrame
             }
             else {
 
-                List<Matrix4x4> i_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
+                List<Matrix4x4> l_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
 
                 i_SkinnedMeshRenderer.sharedMesh = SkinningWireMeshCombine(false);
 
-                if(i_Bindposes != null || i_Bindposes.Count > 0) {
-                    i_SkinnedMeshRenderer.sharedMesh.bindposes = i_Bindposes.ToArray();
+                if(l_Bindposes != null || l_Bindposes.Count > 0) {
+                    i_SkinnedMeshRenderer.sharedMesh.bindposes = l_Bindposes.ToArray();
                 }
 
                 Debug.Log("");
@@ -348,11 +348,11 @@ public class ConvertMeshWireFrame
                 i_MeshFilter.mesh = m_ListSubMesh[0];
             }
             else {
-                List<Matrix4x4> i_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
+                List<Matrix4x4> l_Bindposes = new List<Matrix4x4>(i_SkinnedMeshRenderer.sharedMesh.bindposes);
                 i_SkinnedMeshRenderer.sharedMesh = m_ListSubMesh[0];
 
-                if(i_Bindposes != null || i_Bindposes.Count > 0) {
-                    i_SkinnedMeshRenderer.sharedMesh.bindposes = i_Bindposes.ToArray();
+                if(l_Bindposes != null || l_Bindposes.Count > 0) {
+                    i_SkinnedMeshRenderer.sharedMesh.bindposes = l_Bindposes.ToArray();
                 }
             }
         }
@@ -1243,7 +1243,7 @@ public class ConvertMeshWireFrame
         }
 
         for(int i = 0; i < i_Mesh.vertices.Length + l_Changed; i++) { 
-            i_MeshChange.colors.Add(new Color(0.0f,0.0f,0.0f,0.0f));
+            i_MeshChange.colors.Add(m_ColorZero);
         }
 
         for(int i = 0; i < l_Changed; i++) {
@@ -1330,7 +1330,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex0].x, i_MeshChange.verts[l_CurrVertex0].y, i_MeshChange.verts[l_CurrVertex0].z));
 
-                i_MeshChange.colors.Add(new Color(1.0f,0.0f,0.0f,1.0f));
+                i_MeshChange.colors.Add(m_Red);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex0].x,i_MeshChange.uv1[l_CurrVertex0].y));
@@ -1374,7 +1374,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex1].x, i_MeshChange.verts[l_CurrVertex1].y, i_MeshChange.verts[l_CurrVertex1].z));
 
-                i_MeshChange.colors.Add(new Color(0.0f,1.0f,0.0f,1.0f));
+                i_MeshChange.colors.Add(m_Green);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex1].x,i_MeshChange.uv1[l_CurrVertex1].y));
@@ -1418,7 +1418,7 @@ public class ConvertMeshWireFrame
 
                 i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_CurrVertex2].x, i_MeshChange.verts[l_CurrVertex2].y, i_MeshChange.verts[l_CurrVertex2].z));
 
-                i_MeshChange.colors.Add(new Color(0.0f,0.0f,1.0f,1.0f));
+                i_MeshChange.colors.Add(m_Blue);
 
                 if(i_MeshChange.uv1 != null) {
                     i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_CurrVertex2].x,i_MeshChange.uv1[l_CurrVertex2].y));
@@ -1464,7 +1464,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
 
-        i_MeshChange.colors.Add(new Color(1.0f, 0.0f, 0.0f, 1.0f));
+        i_MeshChange.colors.Add(m_Red);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
@@ -1505,7 +1505,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
 
-        i_MeshChange.colors.Add(new Color(0.0f,1.0f,0.0f,1.0f));
+        i_MeshChange.colors.Add(m_Green);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
@@ -1545,7 +1545,7 @@ public class ConvertMeshWireFrame
 
         i_MeshChange.verts.Add(new Vector3(i_MeshChange.verts[l_IndexNewVertex].x, i_MeshChange.verts[l_IndexNewVertex].y, i_MeshChange.verts[l_IndexNewVertex].z));
         
-        i_MeshChange.colors.Add(new Color(0.0f,0.0f,1.0f,1.0f));
+        i_MeshChange.colors.Add(m_Blue);
         
         if(i_MeshChange.uv1 != null) {
             i_MeshChange.uv1.Add(new Vector2(i_MeshChange.uv1[l_IndexNewVertex].x,i_MeshChange.uv1[l_IndexNewVertex].y));
