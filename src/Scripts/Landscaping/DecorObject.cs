@@ -164,7 +164,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
             Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_item_snaptofinger, null);
             Singleton<LandscapingManager>.Instance.RemoveDecor(this.m_OriginalCell, false);
             Singleton<GridController>.Instance.ChangeCellFeedback(true);
-            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
         }
     }
 
@@ -188,7 +188,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
         {
             case DropState.Able:
                 base.transform.position = this.GetOffsettedWorldPlacement(i_Cell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddDecor(this, this.m_Data, i_Cell);
                 if (this.m_Data.m_SFX != "NONE")
                 {
@@ -198,7 +198,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
                 return;
             case DropState.Replace:
                 base.transform.position = this.GetOffsettedWorldPlacement(this.m_OriginalCell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddDecor(this, this.m_Data, this.m_OriginalCell);
                 if (this.m_Data.m_SFX != "NONE")
                 {
@@ -218,7 +218,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
                 else
                 {
                     Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_obstacle_invalidplacement, null);
-                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 }
                 if (this.m_WasPlaced)
                 {

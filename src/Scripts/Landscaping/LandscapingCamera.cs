@@ -189,13 +189,13 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	private void InitiateStateMachine()
 	{
-		this.m_SM.AddState(0);
-		this.m_SM.AddState(1);
-		this.m_SM.AddState(2);
-		this.m_SM.AddCallback(0, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateNormal));
-		this.m_SM.AddCallback(1, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateFollow));
-		this.m_SM.AddCallback(2, StateMachine.CallbackType.FIXED_UPDATE, new StateMachine.StateMachineCallback(this.FixedUpdateTransition));
-		this.m_SM.SetState(0);
+		this.m_SM.AddState((int)LandscapingCamera.States.Normal);
+		this.m_SM.AddState((int)LandscapingCamera.States.FollowHorse);
+		this.m_SM.AddState((int)LandscapingCamera.States.Transition);
+		this.m_SM.AddCallback((int)LandscapingCamera.States.Normal, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateNormal));
+		this.m_SM.AddCallback((int)LandscapingCamera.States.FollowHorse, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateFollow));
+		this.m_SM.AddCallback((int)LandscapingCamera.States.Transition, StateMachine.CallbackType.FIXED_UPDATE, new StateMachine.StateMachineCallback(this.FixedUpdateTransition));
+		this.m_SM.SetState((int)LandscapingCamera.States.Normal);
 	}
 
 	private void Start()
@@ -245,7 +245,7 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	public void ChangeState(LandscapingCamera.States i_State)
 	{
-		if (i_State == LandscapingCamera.States.Transition && this.m_SM.CurrentState == 0)
+		if (i_State == LandscapingCamera.States.Transition && this.m_SM.CurrentState == (int)LandscapingCamera.States.Normal)
 		{
 			return;
 		}
@@ -368,7 +368,7 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 	private void PointerDown(PointerEventData i_Data)
 	{
 		this.m_DoImpulse = false;
-		if (this.m_SM.CurrentState == 1)
+		if (this.m_SM.CurrentState == (int)LandscapingCamera.States.FollowHorse)
 		{
 			this.m_PreviousPoint = this.GetWorldPos(i_Data);
 			this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
@@ -394,7 +394,7 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			this.m_Pointers.Add(i_Data);
 			this.m_Moving = false;
 		}
-		if (this.m_SM.CurrentState == 1)
+		if (this.m_SM.CurrentState == (int)LandscapingCamera.States.FollowHorse)
 		{
 			this.m_PreviousPoint = this.GetWorldPos(this.m_Pointers[0]);
 			this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
@@ -417,9 +417,9 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		}
 		this.m_TotalImpulse = this.m_LastMovementDeltas;
 		this.m_TotalImpulse *= this.m_ImpulseMultiplier;
-		if ((double)this.m_TotalImpulse.sqrMagnitude >= 2500.0)
+		if (this.m_TotalImpulse.sqrMagnitude >= m_MagnitudeMax)
 		{
-			this.m_TotalImpulse = this.m_TotalImpulse.normalized * Mathf.Sqrt(2500f);
+			this.m_TotalImpulse = this.m_TotalImpulse.normalized * Mathf.Sqrt(m_MagnitudeMax);
 		}
 		this.m_LastMovementDeltas = Vector3.zero;
 		this.m_DoImpulse = true;

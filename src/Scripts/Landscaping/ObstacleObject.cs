@@ -37,7 +37,7 @@ public class ObstacleObject : LandscapingObject<ObstacleDatas.Data>
             Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_item_snaptofinger, null);
             Singleton<LandscapingManager>.Instance.RemoveObstacle(this.m_OriginalCell, false);
             Singleton<GridController>.Instance.ChangeCellFeedback(true);
-            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
         }
     }
 
@@ -63,7 +63,7 @@ public class ObstacleObject : LandscapingObject<ObstacleDatas.Data>
                     Singleton<LandscapingManager>.Instance.RemoveObstacle(i_Cell, true);
                 }
                 base.transform.position = Singleton<GridController>.Instance.CellToWorldPos(i_Cell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddObstacle(this, m_Data, i_Cell);
                 if (this.m_Data.m_SFX != "NONE")
                 {
@@ -80,7 +80,7 @@ public class ObstacleObject : LandscapingObject<ObstacleDatas.Data>
                 break;
             case DropState.Replace:
                 base.transform.position = Singleton<GridController>.Instance.CellToWorldPos(this.m_OriginalCell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddObstacle(this, m_Data, this.m_OriginalCell);
                 if (CheckCellRotation(this.m_OriginalCell, ref this.m_CurrentTangent))
                 {
@@ -103,7 +103,7 @@ public class ObstacleObject : LandscapingObject<ObstacleDatas.Data>
                 else
                 {
                     Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_obstacle_invalidplacement, null);
-                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 }
                 if (this.m_WasPlaced)
                 {
