@@ -153,8 +153,8 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     protected override Vector3 GetPositionOffset(Vector3 i_Position)
     {
-        return i_Position + Vector3.left * (float)(GridController.m_TileSize / 2f) * (float)(this.m_Data.m_TileSizeX - 1)
-            + Vector3.back * (float)(GridController.m_TileSize / 2f) * (float)(this.m_Data.m_TileSizeY - 1);
+        return i_Position + Vector3.left * (GridController.m_TileSize / 2f) * (this.m_Data.m_TileSizeX - 1)
+            + Vector3.back * (GridController.m_TileSize / 2f) * (this.m_Data.m_TileSizeY - 1);
     }
 
     protected override void StartMoving(bool i_WasPlaced)
@@ -248,8 +248,8 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
     private Vector3 GetOffsettedWorldPlacement(Cell i_Cell)
     {
         Vector3 vector = Singleton<GridController>.Instance.CellToWorldPos(i_Cell);
-        vector.x += (float)(this.m_Data.m_TileSizeX - 1) * (float)GridController.m_TileSize / 2f;
-        vector.z += (float)(this.m_Data.m_TileSizeY - 1) * (float)GridController.m_TileSize / 2f;
+        vector.x += (this.m_Data.m_TileSizeX - 1) * GridController.m_TileSize / 2f;
+        vector.z += (this.m_Data.m_TileSizeY - 1) * GridController.m_TileSize / 2f;
         return vector;
     }
 

@@ -200,8 +200,8 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	private void Start()
 	{
-		float num = (float)GridController.m_TileSize * (float)GridController.m_GridWidth;
-		float d = (float)GridController.m_TileSize * (float)GridController.m_GridHeight;
+		float num = GridController.m_TileSize * GridController.m_GridWidth;
+		float d = GridController.m_TileSize * GridController.m_GridHeight;
 		float x;
 		float z;
 		float x2;

@@ -19,7 +19,7 @@ public class PaulaSpawner : MonoBehaviour
     public void Start()
     {
         int index = UnityEngine.Random.Range(0, this.m_SpawnPoints.Count);
-        m_Paula = ((GameObject)UnityEngine.Object.Instantiate(this.m_PaulaPrefab, this.m_SpawnPoints[index].position, Quaternion.Euler(-30f, 230f, 0f))).GetComponent<Animator>();
+        m_Paula = UnityEngine.Object.Instantiate(this.m_PaulaPrefab, this.m_SpawnPoints[index].position, Quaternion.Euler(-30f, 230f, 0f)).GetComponent<Animator>();
         m_Paula.transform.localScale = Vector3.one;
         m_Paula.GetComponent<FingerInput>().Tap_Evt += Singleton<LandscapingManager>.Instance.TapPaula;
         Singleton<LandscapingCamera>.Instance.SetInput(m_Paula.GetComponent<FingerInput>());
