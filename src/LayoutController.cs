@@ -275,7 +275,7 @@ public class GridController : Singleton<GridController>
 			{
 				for(int j = 0; j < m_GridHeight; j++)
 				{
-					m_SerializedCell_Revert[m_GridWidth * i + j] = m_AllNodes[i, j].m_Type == GridType.Track ? true : false;
+					m_SerializedCell_Revert[m_GridWidth * i + j] = m_AllNodes[i, j].m_Type == GridType.Track;
 				}
 			}
 		}

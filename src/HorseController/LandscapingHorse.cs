@@ -230,8 +230,7 @@ public class LandscapingHorse : MonoBehaviour
 
 		if (!m_Haling)
 		{
-			float i_AngleData = 0.0f;
-			i_AngleData = Vector3.Angle(this.transform.forward, m_Agent.steeringTarget - this.transform.position);
+			float i_AngleData = Vector3.Angle(this.transform.forward, m_Agent.steeringTarget - this.transform.position);
 			if (Vector3.Cross(this.transform.forward, m_Agent.steeringTarget - this.transform.position).y < 0)
 			{
 				i_AngleData = -i_AngleData;
@@ -588,7 +587,7 @@ public class LandscapingHorse : MonoBehaviour
 		m_EndOfTrack = true;
 		m_InitiateRandom = true;
 		m_Agent.acceleration = 10000;
-		m_Agent.speed = m_Speed * 1;
+		m_Agent.speed = m_Speed;
 
 		if (m_WishActivated == true) {
 			GameplayManager.Instance.GainExperience(m_TrackExpSum + LandscapingManager.Instance.m_AddedExpOnTrackWish);

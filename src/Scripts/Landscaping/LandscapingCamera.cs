@@ -140,8 +140,8 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		base.Awake();
 		this.m_Transform = base.transform;
 		this.m_PhysicsRaycaster = base.GetComponent<PhysicsRaycaster>();
-		this.m_Input.BeginDrag_Evt += new Action<PointerEventData>(this.DragStart);
-		this.m_Input.EndDrag_Evt += new Action<PointerEventData>(this.DragEnd);
+		this.m_Input.BeginDrag_Evt += this.DragStart;
+		this.m_Input.EndDrag_Evt += this.DragEnd;
 		if (this.m_CameraType == LandscapingCamera.CameraType.Perspective)
 		{
 			this.m_CurrentZoom = this.m_InitialZoomPerspective;
@@ -168,16 +168,16 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	public void SetInput(FingerInput i_Input)
 	{
-		i_Input.BeginDrag_Evt += new Action<PointerEventData>(this.DragStart);
-		i_Input.EndDrag_Evt += new Action<PointerEventData>(this.DragEnd);
-		i_Input.Down_Evt += new Action<PointerEventData>(this.PointerDown);
+		i_Input.BeginDrag_Evt += this.DragStart;
+		i_Input.EndDrag_Evt += this.DragEnd;
+		i_Input.Down_Evt += this.PointerDown;
 	}
 
 	public void RemoveInput(FingerInput i_Input)
 	{
-		i_Input.BeginDrag_Evt -= new Action<PointerEventData>(this.DragStart);
-		i_Input.EndDrag_Evt -= new Action<PointerEventData>(this.DragEnd);
-		i_Input.Down_Evt -= new Action<PointerEventData>(this.PointerDown);
+		i_Input.BeginDrag_Evt -= this.DragStart;
+		i_Input.EndDrag_Evt -= this.DragEnd;
+		i_Input.Down_Evt -= this.PointerDown;
 	}
 
 	public enum States
@@ -192,9 +192,9 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		this.m_SM.AddState((int)LandscapingCamera.States.Normal);
 		this.m_SM.AddState((int)LandscapingCamera.States.FollowHorse);
 		this.m_SM.AddState((int)LandscapingCamera.States.Transition);
-		this.m_SM.AddCallback((int)LandscapingCamera.States.Normal, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateNormal));
-		this.m_SM.AddCallback((int)LandscapingCamera.States.FollowHorse, StateMachine.CallbackType.LATE_UPDATE, new StateMachine.StateMachineCallback(this.LateUpdateFollow));
-		this.m_SM.AddCallback((int)LandscapingCamera.States.Transition, StateMachine.CallbackType.FIXED_UPDATE, new StateMachine.StateMachineCallback(this.FixedUpdateTransition));
+		this.m_SM.AddCallback((int)LandscapingCamera.States.Normal, StateMachine.CallbackType.LATE_UPDATE, this.LateUpdateNormal);
+		this.m_SM.AddCallback((int)LandscapingCamera.States.FollowHorse, StateMachine.CallbackType.LATE_UPDATE, this.LateUpdateFollow);
+		this.m_SM.AddCallback((int)LandscapingCamera.States.Transition, StateMachine.CallbackType.FIXED_UPDATE, this.FixedUpdateTransition);
 		this.m_SM.SetState((int)LandscapingCamera.States.Normal);
 	}
 
@@ -227,8 +227,8 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		this.m_CurrentBounds = new Bounds(this.m_MinBounds.center, this.m_MinBounds.size);
 		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
 		this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
-		this.m_Input.Down_Evt += new Action<PointerEventData>(this.PointerDown);
-		LandscapingManager.Instance.m_OnStateChanged += new Action<InteractionState, DrawState>(this.StateChanged);
+		this.m_Input.Down_Evt += this.PointerDown;
+		LandscapingManager.Instance.m_OnStateChanged += this.StateChanged;
 	}
 
 	public void SetCurrentZoomToRaceHeight()
@@ -258,7 +258,7 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 	{
 		if (LandscapingManager.Exists())
 		{
-			LandscapingManager.Instance.m_OnStateChanged -= new Action<InteractionState, DrawState>(this.StateChanged);
+			LandscapingManager.Instance.m_OnStateChanged -= this.StateChanged;
 		}
 		base.OnDestroy();
 	}
@@ -437,15 +437,11 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			position.y = base.transform.position.y;
 			float size = Mathf.SmoothDamp(this.MainCam.orthographicSize, this.m_Zoom, ref this.m_SizeVelocity, this.m_SmoothTime);
 			base.transform.position = Vector3.SmoothDamp(base.transform.position, position, ref this.m_Velocity, this.m_SmoothTime);
-			using (List<Camera>.Enumerator enumerator = this.m_Cameras.GetEnumerator())
+			foreach (Camera current in this.m_Cameras)
 			{
-				while (enumerator.MoveNext())
-				{
-					Camera current = enumerator.Current;
-					current.orthographicSize = size;
-				}
-				return;
+				current.orthographicSize = size;
 			}
+			return;
 		}
 		Vector3 zero = Vector3.zero;
 		zero.y = this.m_Height;
@@ -453,13 +449,9 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		RaycastHit raycastHit;
 		if (Physics.Raycast(this.m_Target.position, this.m_OrientationRaycast, out raycastHit, 1000f, this.m_MaskRaycast))
 		{
-			using (List<Camera>.Enumerator enumerator2 = this.m_Cameras.GetEnumerator())
+			foreach (Camera current2 in this.m_Cameras)
 			{
-				while (enumerator2.MoveNext())
-				{
-					Camera current2 = enumerator2.Current;
-					current2.transform.position = Vector3.Lerp(current2.transform.position, raycastHit.point, Time.deltaTime * 5f);
-				}
+				current2.transform.position = Vector3.Lerp(current2.transform.position, raycastHit.point, Time.deltaTime * 5f);
 			}
 		}
 	}

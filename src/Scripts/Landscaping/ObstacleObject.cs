@@ -127,7 +127,7 @@ public class ObstacleObject : LandscapingObject<ObstacleDatas.Data>
 
     public static bool CanPlaceRotation(int i_X, int i_Y)
     {
-        return !(InPath(Singleton<GridController>.Instance.GetCell(i_X, i_Y)) == null);
+        return InPath(Singleton<GridController>.Instance.GetCell(i_X, i_Y)) != null;
     }
 
     public static bool CheckCellRotation(Cell i_Cell, ref Vector3 i_Tangent)
