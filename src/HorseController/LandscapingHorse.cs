@@ -184,9 +184,7 @@ public class LandscapingHorse : MonoBehaviour
 		m_TimerBetweenMoves -= Time.deltaTime;
 		if (m_CurrentPath.Count > 0 || m_TimerBetweenMoves >= 0 || m_RandomingAPosition == true)
 			return;
-		int i_RandomValue;
-		i_RandomValue = UnityEngine.Random.Range(0, m_HorseChanceToMove);
-		if (i_RandomValue == 1)
+		if (UnityEngine.Random.Range(0, m_HorseChanceToMove) == 1)
 		{
 			SetDestination();
 		}

@@ -530,13 +530,12 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			if (this.m_Moving)
 			{
 				Vector3 position = this.m_Transform.position;
-				Vector3 vector = worldPos;
-				Vector3 vector2 = position + (this.m_PreviousPoint - vector);
+				Vector3 vector2 = position + (this.m_PreviousPoint - worldPos);
 				vector2 = this.ClosestPoint(vector2);
 				vector2.y = this.m_Transform.position.y;
 				this.m_LastMovementDeltas += vector2 - position;
 				this.m_Transform.position = vector2;
-				this.m_PreviousPoint = vector + (vector2 - position);
+				this.m_PreviousPoint = worldPos + (vector2 - position);
 			}
 			else
 			{

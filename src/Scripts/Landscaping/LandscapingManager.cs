@@ -244,8 +244,7 @@ public class LandscapingManager : Singleton<LandscapingManager>
 
 					for (int i = 0; i < decorationKeys.Length; ++i)
 					{
-						Cell cell = decorationKeys[i];
-						RemoveDecor(cell, true);
+						RemoveDecor(decorationKeys[i], true);
 					}
 					m_Decorations.Clear();
 					m_DecorList = new Dictionary<Cell, string>(m_DecorList_Revert);
@@ -257,8 +256,7 @@ public class LandscapingManager : Singleton<LandscapingManager>
 
 					for (int i = 0; i < obstacleKeys.Length; ++i)
 					{
-						Cell cell = obstacleKeys[i];
-						RemoveObstacle(cell, true);
+						RemoveObstacle(obstacleKeys[i], true);
 					}
 
 					m_Obstacles.Clear();

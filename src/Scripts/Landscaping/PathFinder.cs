@@ -178,10 +178,7 @@ public class PathFinder {
         m_PullRight = !m_PullRight;
         GridCell furthest = FurthestPoint(i_HorsePosition, i_StartNode);
         GridCell start = new GridCell(furthest.x - (i_HorsePosition.x - furthest.x), furthest.y - (i_HorsePosition.y - furthest.y));
-        List<GridCell> result = LoopNeighbours(start, furthest);
-        if (result.Count == 0)
-            return result;
-        return result;
+        return LoopNeighbours(start, furthest);
     }
 
     private GridCell FurthestPoint(GridCell i_OriginalPosition, GridCell i_Root) {
