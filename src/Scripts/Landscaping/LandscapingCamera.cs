@@ -158,9 +158,9 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		else
 		{
 			this.m_CurrentZoom = this.m_InitialZoom;
-			foreach (Camera current2 in this.m_Cameras)
+			foreach (Camera current in this.m_Cameras)
 			{
-				current2.orthographicSize = this.m_CurrentZoom;
+				current.orthographicSize = this.m_CurrentZoom;
 			}
 		}
 		this.InitiateStateMachine();
@@ -200,29 +200,29 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	private void Start()
 	{
-		float num = GridController.m_TileSize * GridController.m_GridWidth;
-		float d = GridController.m_TileSize * GridController.m_GridHeight;
-		float x;
-		float z;
-		float x2;
-		float z2;
+		float gridSizeX = GridController.m_TileSize * GridController.m_GridWidth;
+		float gridSizeZ = GridController.m_TileSize * GridController.m_GridHeight;
+		float minSizeX;
+		float minSizeZ;
+		float maxSizeX;
+		float maxSizeZ;
 		if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
 		{
-			x = num + this.m_OutsideVisible - this.m_ZoomMin;
-			z = d + (this.m_OutsideVisible - this.m_ZoomMin) * ((float)Screen.width / (float)Screen.height);
-			x2 = num + this.m_OutsideVisible - this.m_ZoomMax;
-			z2 = d + (this.m_OutsideVisible - this.m_ZoomMax) * ((float)Screen.width / (float)Screen.height);
-			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisible.x, this.m_Transform.position.y, this.m_OffsetVisible.y), new Vector3(x, 0f, z));
-			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisible.x / 50f, this.m_Transform.position.y, this.m_OffsetVisible.y / 50f), new Vector3(x2, 0f, z2));
+			minSizeX = gridSizeX + this.m_OutsideVisible - this.m_ZoomMin;
+			minSizeZ = gridSizeZ + (this.m_OutsideVisible - this.m_ZoomMin) * ((float)Screen.width / (float)Screen.height);
+			maxSizeX = gridSizeX + this.m_OutsideVisible - this.m_ZoomMax;
+			maxSizeZ = gridSizeZ + (this.m_OutsideVisible - this.m_ZoomMax) * ((float)Screen.width / (float)Screen.height);
+			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisible.x, this.m_Transform.position.y, this.m_OffsetVisible.y), new Vector3(minSizeX, 0f, minSizeZ));
+			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisible.x / 50f, this.m_Transform.position.y, this.m_OffsetVisible.y / 50f), new Vector3(maxSizeX, 0f, maxSizeZ));
 		}
 		else
 		{
-			x = num + this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f;
-			z = d + (this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f) * ((float)Screen.width / (float)Screen.height);
-			x2 = num + this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f;
-			z2 = d + (this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f) * ((float)Screen.width / (float)Screen.height);
-			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x / 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y / 2f), new Vector3(x, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, z));
-			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x * 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y * 2f), new Vector3(x2 * 0.62f, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, z2 * 0.62f));
+			minSizeX = gridSizeX + this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f;
+			minSizeZ = gridSizeZ + (this.m_OutsideVisiblePerspective - this.m_ZoomMinPerspective / 10f) * ((float)Screen.width / (float)Screen.height);
+			maxSizeX = gridSizeX + this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f;
+			maxSizeZ = gridSizeZ + (this.m_OutsideVisiblePerspective - this.m_ZoomMaxPerspective / 4f) * ((float)Screen.width / (float)Screen.height);
+			this.m_MinBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x / 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y / 2f), new Vector3(minSizeX, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, minSizeZ));
+			this.m_MaxBounds = new Bounds(new Vector3(this.m_OffsetVisiblePerspective.x * 2f, this.m_ZoomMinPerspective + (this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective) / 2f, this.m_OffsetVisiblePerspective.y * 2f), new Vector3(maxSizeX * 0.62f, this.m_ZoomMaxPerspective - this.m_ZoomMinPerspective, maxSizeZ * 0.62f));
 		}
 		this.m_CurrentBounds = new Bounds(this.m_MinBounds.center, this.m_MinBounds.size);
 		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
@@ -276,10 +276,10 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	public void Move(Vector2 i_Move)
 	{
-		Vector3 b = Quaternion.Euler(0f, 45f, 0f) * new Vector3(i_Move.x, 0f, i_Move.y) * this.m_UIMoveSpeed;
-		Vector3 i_Position = this.m_Transform.position + b;
-		i_Position = this.ClosestPoint(i_Position);
-		this.m_Transform.position = i_Position;
+		Vector3 delta = Quaternion.Euler(0f, 45f, 0f) * new Vector3(i_Move.x, 0f, i_Move.y) * this.m_UIMoveSpeed;
+		Vector3 position = this.m_Transform.position + delta;
+		position = this.ClosestPoint(position);
+		this.m_Transform.position = position;
 	}
 
 	public void SetZoom(float i_Percentage)
@@ -295,18 +295,18 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		else
 		{
 			this.m_CurrentZoom = Mathf.Lerp(this.m_ZoomMinPerspective, this.m_ZoomMaxPerspective, i_Percentage);
-			Vector3 vector = this.m_Transform.position;
-			vector.y = this.m_CurrentZoom;
-			vector += (Vector3.right * (vector.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector.y - this.m_Transform.position.y) * -0.5f);
-			if (this.m_Transform.position.y > vector.y)
+			Vector3 zoomPosition = this.m_Transform.position;
+			zoomPosition.y = this.m_CurrentZoom;
+			zoomPosition += (Vector3.right * (zoomPosition.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (zoomPosition.y - this.m_Transform.position.y) * -0.5f);
+			if (this.m_Transform.position.y > zoomPosition.y)
 			{
 				this.HandleZoomSound(true);
 			}
-			else if (this.m_Transform.position.y < vector.y)
+			else if (this.m_Transform.position.y < zoomPosition.y)
 			{
 				this.HandleZoomSound(false);
 			}
-			this.m_Transform.position = vector;
+			this.m_Transform.position = zoomPosition;
 		}
 		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, i_Percentage);
 		this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, i_Percentage);
@@ -410,7 +410,7 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		{
 			return;
 		}
-		int count = this.m_Pointers.Count;
+		int previousCount = this.m_Pointers.Count;
 		if (this.m_Pointers.Contains(i_Data))
 		{
 			this.m_Pointers.Remove(i_Data);
@@ -424,9 +424,9 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		this.m_LastMovementDeltas = Vector3.zero;
 		this.m_DoImpulse = true;
 		this.m_TimerMagnitude = 0f;
-		int count2 = this.m_Pointers.Count;
-		this.m_Moving = (count2 == 1 && count == 1);
-		this.m_Zooming = (count2 >= 2 && count >= 2);
+		int currentCount = this.m_Pointers.Count;
+		this.m_Moving = (currentCount == 1 && previousCount == 1);
+		this.m_Zooming = (currentCount >= 2 && previousCount >= 2);
 	}
 
 	private void LateUpdateFollow()
@@ -443,15 +443,15 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			}
 			return;
 		}
-		Vector3 zero = Vector3.zero;
-		zero.y = this.m_Height;
-		this.m_DummyRaycastY.transform.position = zero;
+		Vector3 dummyPosition = Vector3.zero;
+		dummyPosition.y = this.m_Height;
+		this.m_DummyRaycastY.transform.position = dummyPosition;
 		RaycastHit raycastHit;
 		if (Physics.Raycast(this.m_Target.position, this.m_OrientationRaycast, out raycastHit, 1000f, this.m_MaskRaycast))
 		{
-			foreach (Camera current2 in this.m_Cameras)
+			foreach (Camera current in this.m_Cameras)
 			{
-				current2.transform.position = Vector3.Lerp(current2.transform.position, raycastHit.point, Time.deltaTime * 5f);
+				current.transform.position = Vector3.Lerp(current.transform.position, raycastHit.point, Time.deltaTime * 5f);
 			}
 		}
 	}
@@ -467,12 +467,12 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 		}
 		else
 		{
-			Vector3 vector = this.m_Transform.position;
-			vector.y = this.m_CurrentZoom;
-			vector += (Vector3.right * (vector.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector.y - this.m_Transform.position.y) * -0.5f);
-			foreach (Camera current2 in this.m_Cameras)
+			Vector3 zoomPosition = this.m_Transform.position;
+			zoomPosition.y = this.m_CurrentZoom;
+			zoomPosition += (Vector3.right * (zoomPosition.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (zoomPosition.y - this.m_Transform.position.y) * -0.5f);
+			foreach (Camera current in this.m_Cameras)
 			{
-				current2.transform.position = Vector3.Lerp(current2.transform.position, vector, Time.deltaTime * 3f);
+				current.transform.position = Vector3.Lerp(current.transform.position, zoomPosition, Time.deltaTime * 3f);
 			}
 		}
 		this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
@@ -530,12 +530,12 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			if (this.m_Moving)
 			{
 				Vector3 position = this.m_Transform.position;
-				Vector3 vector2 = position + (this.m_PreviousPoint - worldPos);
-				vector2 = this.ClosestPoint(vector2);
-				vector2.y = this.m_Transform.position.y;
-				this.m_LastMovementDeltas += vector2 - position;
-				this.m_Transform.position = vector2;
-				this.m_PreviousPoint = worldPos + (vector2 - position);
+				Vector3 newPosition = position + (this.m_PreviousPoint - worldPos);
+				newPosition = this.ClosestPoint(newPosition);
+				newPosition.y = this.m_Transform.position.y;
+				this.m_LastMovementDeltas += newPosition - position;
+				this.m_Transform.position = newPosition;
+				this.m_PreviousPoint = worldPos + (newPosition - position);
 			}
 			else
 			{
@@ -549,11 +549,11 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 			this.m_TotalImpulse = Vector3.zero;
 			if (this.m_Zooming)
 			{
-				float num = Vector3.Distance(this.m_Pointers[0].pointerCurrentRaycast.screenPosition, this.m_Pointers[1].pointerCurrentRaycast.screenPosition);
-				float num2 = (this.m_PreviousDistance - num) * this.m_ZoomSpeed;
+				float distance = Vector3.Distance(this.m_Pointers[0].pointerCurrentRaycast.screenPosition, this.m_Pointers[1].pointerCurrentRaycast.screenPosition);
+				float zoomDelta = (this.m_PreviousDistance - distance) * this.m_ZoomSpeed;
 				if (this.m_CameraType == LandscapingCamera.CameraType.Ortographic)
 				{
-					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + num2, this.m_ZoomMin, this.m_ZoomMax);
+					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + zoomDelta, this.m_ZoomMin, this.m_ZoomMax);
 					foreach (Camera current in this.m_Cameras)
 					{
 						current.orthographicSize = this.m_CurrentZoom;
@@ -561,21 +561,21 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 				}
 				else
 				{
-					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + num2, this.m_ZoomMinPerspective, this.m_ZoomMaxPerspective);
-					Vector3 vector3 = this.m_Transform.position;
-					vector3.y = this.m_CurrentZoom;
-					vector3 += (Vector3.right * (vector3.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (vector3.y - this.m_Transform.position.y) * -0.5f);
-					if (this.m_Transform.position.y > vector3.y)
+					this.m_CurrentZoom = Mathf.Clamp(this.m_CurrentZoom + zoomDelta, this.m_ZoomMinPerspective, this.m_ZoomMaxPerspective);
+					Vector3 zoomPosition = this.m_Transform.position;
+					zoomPosition.y = this.m_CurrentZoom;
+					zoomPosition += (Vector3.right * (zoomPosition.y - this.m_Transform.transform.position.y) * -0.5f + Vector3.forward * (zoomPosition.y - this.m_Transform.position.y) * -0.5f);
+					if (this.m_Transform.position.y > zoomPosition.y)
 					{
 						this.HandleZoomSound(true);
 					}
-					else if (this.m_Transform.position.y < vector3.y)
+					else if (this.m_Transform.position.y < zoomPosition.y)
 					{
 						this.HandleZoomSound(false);
 					}
-					this.m_Transform.position = vector3;
+					this.m_Transform.position = zoomPosition;
 				}
-				this.m_PreviousDistance = num;
+				this.m_PreviousDistance = distance;
 				this.m_CurrentBounds.center = Vector3.Lerp(this.m_MinBounds.center, this.m_MaxBounds.center, this.GetZoom());
 				this.m_CurrentBounds.size = Vector3.Lerp(this.m_MinBounds.size, this.m_MaxBounds.size, this.GetZoom());
 				this.m_Transform.position = this.ClosestPoint(this.m_Transform.position);
@@ -601,35 +601,35 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	private Vector3 GetWorldPos(PointerEventData i_EventData)
 	{
-		Vector3 vector = Vector3.zero;
-		GameObject gameObject = i_EventData.pointerCurrentRaycast.gameObject;
+		Vector3 worldPosition = Vector3.zero;
+		GameObject hitObject = i_EventData.pointerCurrentRaycast.gameObject;
 		if (i_EventData.pointerCurrentRaycast.module != this.m_PhysicsRaycaster)
 		{
 			this.m_RaycastResults.Clear();
 			this.m_PhysicsRaycaster.Raycast(i_EventData, this.m_RaycastResults);
 			if (this.m_RaycastResults.Count > 0)
 			{
-				gameObject = this.m_RaycastResults[0].gameObject;
-				vector = this.m_RaycastResults[0].worldPosition;
+				hitObject = this.m_RaycastResults[0].gameObject;
+				worldPosition = this.m_RaycastResults[0].worldPosition;
 			}
 			else
 			{
-				vector = i_EventData.pointerCurrentRaycast.worldPosition;
+				worldPosition = i_EventData.pointerCurrentRaycast.worldPosition;
 			}
 		}
 		else
 		{
-			vector = i_EventData.pointerCurrentRaycast.worldPosition;
+			worldPosition = i_EventData.pointerCurrentRaycast.worldPosition;
 		}
-		if (gameObject == null)
+		if (hitObject == null)
 		{
 			return this.m_PreviousPoint;
 		}
-		if (gameObject.layer == LayerMask.NameToLayer("Horse") || gameObject.layer == LayerMask.NameToLayer("Decoration"))
+		if (hitObject.layer == LayerMask.NameToLayer("Horse") || hitObject.layer == LayerMask.NameToLayer("Decoration"))
 		{
-			return this.CheckWorldPositionFromHorse(vector);
+			return this.CheckWorldPositionFromHorse(worldPosition);
 		}
-		return vector;
+		return worldPosition;
 	}
 
 	private Vector3 CheckWorldPositionFromHorse(Vector3 i_WorldPosition)
