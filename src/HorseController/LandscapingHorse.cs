@@ -990,19 +990,19 @@ public class LandscapingHorse : MonoBehaviour
 	{
 		float i_AngleData;
 		Vector3 i_CrossPoint;
-		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckPrev, 0, m_CurrentPath.Count - 1);
-		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
+		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckPrev, 0, m_CurrentPath.Count - 1);
+		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
 		if (m_CurrentPathIndex + i_CheckNext >= m_CurrentPath.Count - 1) {
-			i_AngleData = Vector3.Angle(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_NextOne]);
-			i_CrossPoint = Vector3.Cross(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_NextOne]);
+			i_AngleData = Vector3.Angle(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_PrevOne]);
+			i_CrossPoint = Vector3.Cross(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_PrevOne]);
 		} else {
-			i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_PrevOne] - m_CurrentPath[i_NextOne]);
-			i_CrossPoint = Vector3.Cross(this.transform.forward, m_CurrentPath[i_PrevOne] - m_CurrentPath[i_NextOne]);
+			i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_NextOne] - m_CurrentPath[i_PrevOne]);
+			i_CrossPoint = Vector3.Cross(this.transform.forward, m_CurrentPath[i_NextOne] - m_CurrentPath[i_PrevOne]);
 		}
 
 		if (i_ShortenPath && i_AngleData >= 92 && !m_RotationShortened) {
 			m_RotationShortened = true;
-			m_CurrentPathIndex = i_PrevOne + 2;
+			m_CurrentPathIndex = i_NextOne + 2;
 			m_CurrentPathIndex = Mathf.Clamp(m_CurrentPathIndex, 0, m_CurrentPath.Count - 1);
 		}
 		if (i_CrossPoint.y < 0)
@@ -1014,9 +1014,9 @@ public class LandscapingHorse : MonoBehaviour
 
 	float FindPathTendencyAverage(Vector3 i_CheckPrev, int i_CheckNext)
 	{
-		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
-		float i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_PrevOne] - i_CheckPrev);
-		if (Vector3.Cross(this.transform.forward, m_CurrentPath[i_PrevOne] - i_CheckPrev).y < 0)
+		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
+		float i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_NextOne] - i_CheckPrev);
+		if (Vector3.Cross(this.transform.forward, m_CurrentPath[i_NextOne] - i_CheckPrev).y < 0)
 		{
 			i_AngleData = -i_AngleData;
 		}

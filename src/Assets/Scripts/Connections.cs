@@ -470,9 +470,9 @@ public class TrackPath
 				else
 				{
 					m_Spline.EvaluatePositions(ref points, iEnd, iStart);
-					List<Vector3> thing = new List<Vector3>(points);	
-					thing.Reverse();
-					return thing;
+					List<Vector3> reversed = new List<Vector3>(points);	
+					reversed.Reverse();
+					return reversed;
 				}
 			}
 		}

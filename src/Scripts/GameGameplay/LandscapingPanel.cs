@@ -65,9 +65,9 @@ public abstract class LandscapingPanel<T, O> : BasePanel where T : LandscapingDa
 
         if (m_Data.m_3DIcon)
         {
-            O obstacle = m_Data.m_Prefab.Instantiate<O>(Vector3.zero, Quaternion.identity);
+            O iconObject = m_Data.m_Prefab.Instantiate<O>(Vector3.zero, Quaternion.identity);
 
-            IconInfo iconInfo = obstacle.GetComponent<IconInfo>();
+            IconInfo iconInfo = iconObject.GetComponent<IconInfo>();
 
             if (iconInfo != null)
             {
@@ -75,12 +75,12 @@ public abstract class LandscapingPanel<T, O> : BasePanel where T : LandscapingDa
             }
             else
             {
-                Debug.LogError("Object must have the IconInfo Component : " + obstacle);
+                Debug.LogError("Object must have the IconInfo Component : " + iconObject);
             }
          
-            obstacle.gameObject.SetActive(false);
+            iconObject.gameObject.SetActive(false);
 
-            StartCoroutine(EnableAfterDelay(obstacle.gameObject, .07f));
+            StartCoroutine(EnableAfterDelay(iconObject.gameObject, .07f));
         }
         else
         {

@@ -21,7 +21,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
     public int m_SizeXIfStatic;
     public int m_SizeYIfStatic;
 
-    private string m_CompareString = "None";
+    private string m_NoFoodID = "None";
     private FingerInput m_Input;
     private Vector3 m_ParentPosition;
     private bool m_Subscribed;
@@ -62,7 +62,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     protected override void Update()
     {
-        if (this.m_WasPlaced && !this.m_NotificationPending && this.m_Data.m_IDFood != this.m_CompareString)
+        if (this.m_WasPlaced && !this.m_NotificationPending && this.m_Data.m_IDFood != this.m_NoFoodID)
         {
             if (this.m_InitiateRandom)
             {
@@ -91,7 +91,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     public void CollectReady()
     {
-        if (this.m_Data == null || this.m_Data.m_IDFood == this.m_CompareString)
+        if (this.m_Data == null || this.m_Data.m_IDFood == this.m_NoFoodID)
         {
             return;
         }

@@ -144,9 +144,9 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
             }
         }
         Cell cell = Singleton<GridController>.Instance.WorldPosToCell(this.GetPositionOffset(base.transform.position));
-        DropState i_DropState = this.GetState(i_Data, cell);
+        DropState dropState = this.GetState(i_Data, cell);
         this.m_LastData = i_Data;
-        this.Moving(cell, i_DropState);
+        this.Moving(cell, dropState);
     }
 
     public void SetToDefaultLayer()
@@ -161,17 +161,17 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
             return;
         }
         this.SetToDefaultLayer();
-        Cell i_Cell = Singleton<GridController>.Instance.WorldPosToCell(this.GetPositionOffset(base.transform.position));
-        DropState dropState = this.GetState(i_Data, i_Cell);
+        Cell cell = Singleton<GridController>.Instance.WorldPosToCell(this.GetPositionOffset(base.transform.position));
+        DropState dropState = this.GetState(i_Data, cell);
         base.transform.localScale = Vector3.one;
-        this.FinishedMoving(i_Cell, dropState);
+        this.FinishedMoving(cell, dropState);
         if (this.m_OnHandleBlocker != null)
         {
             this.m_OnHandleBlocker(false);
         }
         if (dropState == DropState.Able)
         {
-            this.m_OriginalCell = i_Cell;
+            this.m_OriginalCell = cell;
             this.m_WasPlaced = true;
         }
         Singleton<LandscapingGrid>.Instance.ClearCells(true);

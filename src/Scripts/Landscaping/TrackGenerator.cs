@@ -182,11 +182,11 @@ public class TrackGenerator {
         i_Visited.Add(i_Current);
         List<GridCell> neighbours = RealNeighbours(i_Current.x, i_Current.y);
         if (neighbours.Count == 0) {
-            TrackPath pathA = new TrackPath();
-            pathA.AddCell(i_Current);
-            bool isNew = AddNoDuplicate(m_AllPaths, pathA);
+            TrackPath trackPath = new TrackPath();
+            trackPath.AddCell(i_Current);
+            bool isNew = AddNoDuplicate(m_AllPaths, trackPath);
             if (isNew)
-                AddNoDuplicate(m_ToRedraw, pathA);
+                AddNoDuplicate(m_ToRedraw, trackPath);
         }
         else {
             List<GridCell> neighboursToCheck = new List<GridCell>();
@@ -194,8 +194,8 @@ public class TrackGenerator {
                 if (!i_Visited.Contains(neighbour)) {
                     List<GridCell> path = new List<GridCell>() { i_Current };
                     GetPathToNextIntersection(i_Current, neighbour, ref path);
-                    TrackPath pathA = new TrackPath(path);
-                    if (!m_AllPaths.Contains(pathA)) {
+                    TrackPath trackPath = new TrackPath(path);
+                    if (!m_AllPaths.Contains(trackPath)) {
                         for (int i = 0; i < path.Count; i++) {
                             if (i != path.Count -1 && i != 0)
                                 i_Visited.Add(path[i]);
@@ -206,9 +206,9 @@ public class TrackGenerator {
                         if (end != i_Current && !neighboursToCheck.Contains(end)) {
                             neighboursToCheck.Add(end);
                         }
-                        bool isNew = AddNoDuplicate(m_AllPaths, pathA);
+                        bool isNew = AddNoDuplicate(m_AllPaths, trackPath);
                         if (isNew)
-                            AddNoDuplicate(m_ToRedraw, pathA);
+                            AddNoDuplicate(m_ToRedraw, trackPath);
                     }
                 }
             }

@@ -118,19 +118,19 @@ public class HUDNotificationWindow : Window
 
     public IEnumerator HandleTrail(Transform i_BubbleTransform)
     {
-        Animator m_TrailAnimator = m_FxTrail.Instantiate(i_BubbleTransform.position, Quaternion.identity).GetComponent<Animator>();
-        m_TrailAnimator.transform.SetParent(transform);
-        m_TrailAnimator.gameObject.SetActive(true);
-        m_TrailAnimator.SetTrigger("ON");
-        Vector3 initialPos = m_TrailAnimator.transform.position;
+        Animator l_TrailAnimator = m_FxTrail.Instantiate(i_BubbleTransform.position, Quaternion.identity).GetComponent<Animator>();
+        l_TrailAnimator.transform.SetParent(transform);
+        l_TrailAnimator.gameObject.SetActive(true);
+        l_TrailAnimator.SetTrigger("ON");
+        Vector3 initialPos = l_TrailAnimator.transform.position;
         float timer = 0f;
         while(timer <= 1f)
         {
-            m_TrailAnimator.transform.position = Vector3.Lerp(initialPos, m_LandscapingWindow.m_ButtonNurture.transform.position, timer);
+            l_TrailAnimator.transform.position = Vector3.Lerp(initialPos, m_LandscapingWindow.m_ButtonNurture.transform.position, timer);
             timer += Time.deltaTime;
             yield return null;
         }
-        m_TrailAnimator.SetTrigger("OFF");
-        Destroy(m_TrailAnimator.gameObject, 1f);
+        l_TrailAnimator.SetTrigger("OFF");
+        Destroy(l_TrailAnimator.gameObject, 1f);
     }
 }
