@@ -391,7 +391,7 @@ public class LandscapingHorse : MonoBehaviour
 
     #endregion
 
-    #region Wishi
+    #region Wish
 	private void HandleWish()
 	{
 		if (m_WishActivated == false)
@@ -401,7 +401,7 @@ public class LandscapingHorse : MonoBehaviour
 				m_WishTimer = UnityEngine.Random.Range(m_WishBubbleTimerMinimumValueInSeconds, m_WishBubbleTimerMaximumValueInSeconds);
 				m_InitiateRandom = false;
 			}
-			if (LandscapingManager.Instance.m_SpawnWishOnRendererVisible == true && IsInCameraViewFustrum()) {
+			if (LandscapingManager.Instance.m_SpawnWishOnRendererVisible == true && IsInCameraViewFrustum()) {
 				AddWish();
 			}
 			if(m_WishTimer <= 0)
@@ -416,7 +416,7 @@ public class LandscapingHorse : MonoBehaviour
 
 	}
 
-	public bool IsInCameraViewFustrum()
+	public bool IsInCameraViewFrustum()
 	{
         if (LandscapingCamera.Instance.MainCam.WorldToViewportPoint(this.transform.position).x > 0.2f)
         {

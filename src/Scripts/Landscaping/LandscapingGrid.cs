@@ -188,16 +188,16 @@ public class LandscapingGrid : Singleton<LandscapingGrid>
         {
             Mesh mesh = floor.sharedMesh;
             Color[] vertColor = new Color[mesh.vertices.Length];
-            float sqaureSize = bounds.size.x;
+            float squareSize = bounds.size.x;
             
             for (int i = 0; i < mesh.vertices.Length; ++i)
             {
                 Vector3 vert = mesh.vertices[i];
                 vert = Quaternion.AngleAxis(m_Angle, Vector3.up) * vert;
 
-                vert.x += sqaureSize / 2;
-                vert.z += sqaureSize / 2;
-                float val = 1 - Mathf.Abs(vert.x + vert.z) / sqaureSize + .5f;
+                vert.x += squareSize / 2;
+                vert.z += squareSize / 2;
+                float val = 1 - Mathf.Abs(vert.x + vert.z) / squareSize + .5f;
                 
                 vertColor[i] = m_VertexColor.Evaluate(val);
             }

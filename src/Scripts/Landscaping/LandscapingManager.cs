@@ -495,20 +495,20 @@ public class LandscapingManager : Singleton<LandscapingManager>
 		}
 	}
 
-    public bool SpawnInQuadrant(HorseDatas.Data data, int i_Quadrant, bool i_ExcluseTrackCells = true)
+    public bool SpawnInQuadrant(HorseDatas.Data data, int i_Quadrant, bool i_ExcludeTrackCells = true)
 	{
 		int MinimumX = i_Quadrant == 0 || i_Quadrant == 2 || i_Quadrant == -1 ? 0 : GridController.m_GridWidth / 2;
 		int MinimumY = i_Quadrant == 0 || i_Quadrant == 1 || i_Quadrant == -1 ? 0 : GridController.m_GridHeight / 2;
 		int MaximumX = i_Quadrant == 1 || i_Quadrant == 3 || i_Quadrant == -1 ? GridController.m_GridWidth : GridController.m_GridWidth / 2;
 		int MaximumY = i_Quadrant == 2 || i_Quadrant == 3 || i_Quadrant == -1 ? GridController.m_GridHeight : GridController.m_GridHeight / 2;
 
-		int attempsCount = 250;
-		for (int i = 0; i < attempsCount; ++i)
+		int attemptsCount = 250;
+		for (int i = 0; i < attemptsCount; ++i)
 		{
 			Cell randomCell = new Cell(UnityEngine.Random.Range(MinimumX + 1, MaximumX - 1),
 								UnityEngine.Random.Range(MinimumY + 1, MaximumY - 1));
 
-			if (Singleton<GridController>.Instance.IsCellAvailable(randomCell, i_ExcluseTrackCells))
+			if (Singleton<GridController>.Instance.IsCellAvailable(randomCell, i_ExcludeTrackCells))
 			{
 				m_HorseList.Add(data.m_PrefabLandscaping.Instantiate<GameObject>(Singleton<GridController>.Instance.CellToWorldPos(randomCell), Quaternion.identity).GetComponent<LandscapingHorse>());
 				return true;
