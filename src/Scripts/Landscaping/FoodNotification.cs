@@ -18,15 +18,15 @@ public class FoodNotification : HUDNotification, IPointerDownHandler, IEventSyst
     {
         this.m_DecorObject.m_InitiateRandom = true;
         this.m_DecorObject.m_NotificationPending = false;
-        int i_Amount = UnityEngine.Random.Range(this.m_DecorObject.Data.m_FoodMin, this.m_DecorObject.Data.m_FoodMax + 1);
+        int amount = UnityEngine.Random.Range(this.m_DecorObject.Data.m_FoodMin, this.m_DecorObject.Data.m_FoodMax + 1);
         FoodDatas foodDatas = Singleton<GameplayManager>.Instance.FoodDatas;
-        Singleton<GameplayManager>.Instance.ChangeItemCount(foodDatas.GetData(this.m_DecorObject.Data.m_IDFood), i_Amount);
+        Singleton<GameplayManager>.Instance.ChangeItemCount(foodDatas.GetData(this.m_DecorObject.Data.m_IDFood), amount);
         HUDNotificationWindow.Instance.DeleteObject(this.m_DecorObject.transform);
-        AudioID_Global i_AudioSfx = (AudioID_Global)Enum.Parse(typeof(AudioID_Global), ((FoodDatas.Data)foodDatas.GetData(this.m_DecorObject.Data.m_IDFood)).m_SFXCollect);
+        AudioID_Global audioSfx = (AudioID_Global)Enum.Parse(typeof(AudioID_Global), ((FoodDatas.Data)foodDatas.GetData(this.m_DecorObject.Data.m_IDFood)).m_SFXCollect);
         Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_food_pickup, null);
-        if (i_AudioSfx != AudioID_Global.NONE)
+        if (audioSfx != AudioID_Global.NONE)
         {
-            Singleton<AudioManager>.Instance.Play(i_AudioSfx, null);
+            Singleton<AudioManager>.Instance.Play(audioSfx, null);
         }
         this.m_DecorObject.m_CollectFood -= this.CollectFood;
     }
