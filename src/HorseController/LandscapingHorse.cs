@@ -184,9 +184,7 @@ public class LandscapingHorse : MonoBehaviour
 		m_TimerBetweenMoves -= Time.deltaTime;
 		if (m_CurrentPath.Count > 0 || m_TimerBetweenMoves >= 0 || m_RandomingAPosition == true)
 			return;
-		int i_RandomValue;
-		i_RandomValue = UnityEngine.Random.Range(0, m_HorseChanceToMove);
-		if (i_RandomValue == 1)
+		if (UnityEngine.Random.Range(0, m_HorseChanceToMove) == 1)
 		{
 			SetDestination();
 		}
@@ -230,8 +228,7 @@ public class LandscapingHorse : MonoBehaviour
 
 		if (!m_Haling)
 		{
-			float i_AngleData = 0.0f;
-			i_AngleData = Vector3.Angle(this.transform.forward, m_Agent.steeringTarget - this.transform.position);
+			float i_AngleData = Vector3.Angle(this.transform.forward, m_Agent.steeringTarget - this.transform.position);
 			if (Vector3.Cross(this.transform.forward, m_Agent.steeringTarget - this.transform.position).y < 0)
 			{
 				i_AngleData = -i_AngleData;
@@ -394,7 +391,7 @@ public class LandscapingHorse : MonoBehaviour
 
     #endregion
 
-    #region Wishi
+    #region Wish
 	private void HandleWish()
 	{
 		if (m_WishActivated == false)
@@ -404,7 +401,7 @@ public class LandscapingHorse : MonoBehaviour
 				m_WishTimer = UnityEngine.Random.Range(m_WishBubbleTimerMinimumValueInSeconds, m_WishBubbleTimerMaximumValueInSeconds);
 				m_InitiateRandom = false;
 			}
-			if (LandscapingManager.Instance.m_SpawnWishOnRendererVisible == true && IsInCameraViewFustrum()) {
+			if (LandscapingManager.Instance.m_SpawnWishOnRendererVisible == true && IsInCameraViewFrustum()) {
 				AddWish();
 			}
 			if(m_WishTimer <= 0)
@@ -419,7 +416,7 @@ public class LandscapingHorse : MonoBehaviour
 
 	}
 
-	public bool IsInCameraViewFustrum()
+	public bool IsInCameraViewFrustum()
 	{
         if (LandscapingCamera.Instance.MainCam.WorldToViewportPoint(this.transform.position).x > 0.2f)
         {
@@ -588,7 +585,7 @@ public class LandscapingHorse : MonoBehaviour
 		m_EndOfTrack = true;
 		m_InitiateRandom = true;
 		m_Agent.acceleration = 10000;
-		m_Agent.speed = m_Speed * 1;
+		m_Agent.speed = m_Speed;
 
 		if (m_WishActivated == true) {
 			GameplayManager.Instance.GainExperience(m_TrackExpSum + LandscapingManager.Instance.m_AddedExpOnTrackWish);
@@ -993,19 +990,19 @@ public class LandscapingHorse : MonoBehaviour
 	{
 		float i_AngleData;
 		Vector3 i_CrossPoint;
-		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckPrev, 0, m_CurrentPath.Count - 1);
-		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
+		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckPrev, 0, m_CurrentPath.Count - 1);
+		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
 		if (m_CurrentPathIndex + i_CheckNext >= m_CurrentPath.Count - 1) {
-			i_AngleData = Vector3.Angle(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_NextOne]);
-			i_CrossPoint = Vector3.Cross(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_NextOne]);
+			i_AngleData = Vector3.Angle(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_PrevOne]);
+			i_CrossPoint = Vector3.Cross(this.transform.forward, m_RandomedLastPosition - m_CurrentPath[i_PrevOne]);
 		} else {
-			i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_PrevOne] - m_CurrentPath[i_NextOne]);
-			i_CrossPoint = Vector3.Cross(this.transform.forward, m_CurrentPath[i_PrevOne] - m_CurrentPath[i_NextOne]);
+			i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_NextOne] - m_CurrentPath[i_PrevOne]);
+			i_CrossPoint = Vector3.Cross(this.transform.forward, m_CurrentPath[i_NextOne] - m_CurrentPath[i_PrevOne]);
 		}
 
 		if (i_ShortenPath && i_AngleData >= 92 && !m_RotationShortened) {
 			m_RotationShortened = true;
-			m_CurrentPathIndex = i_PrevOne + 2;
+			m_CurrentPathIndex = i_NextOne + 2;
 			m_CurrentPathIndex = Mathf.Clamp(m_CurrentPathIndex, 0, m_CurrentPath.Count - 1);
 		}
 		if (i_CrossPoint.y < 0)
@@ -1017,9 +1014,9 @@ public class LandscapingHorse : MonoBehaviour
 
 	float FindPathTendencyAverage(Vector3 i_CheckPrev, int i_CheckNext)
 	{
-		int i_PrevOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
-		float i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_PrevOne] - i_CheckPrev);
-		if (Vector3.Cross(this.transform.forward, m_CurrentPath[i_PrevOne] - i_CheckPrev).y < 0)
+		int i_NextOne = Mathf.Clamp(m_CurrentPathIndex + i_CheckNext, 0, m_CurrentPath.Count - 1);
+		float i_AngleData = Vector3.Angle(this.transform.forward, m_CurrentPath[i_NextOne] - i_CheckPrev);
+		if (Vector3.Cross(this.transform.forward, m_CurrentPath[i_NextOne] - i_CheckPrev).y < 0)
 		{
 			i_AngleData = -i_AngleData;
 		}

@@ -21,7 +21,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
     public int m_SizeXIfStatic;
     public int m_SizeYIfStatic;
 
-    private string m_CompareString = "None";
+    private string m_NoFoodID = "None";
     private FingerInput m_Input;
     private Vector3 m_ParentPosition;
     private bool m_Subscribed;
@@ -62,7 +62,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     protected override void Update()
     {
-        if (this.m_WasPlaced && !this.m_NotificationPending && this.m_Data.m_IDFood != this.m_CompareString)
+        if (this.m_WasPlaced && !this.m_NotificationPending && this.m_Data.m_IDFood != this.m_NoFoodID)
         {
             if (this.m_InitiateRandom)
             {
@@ -91,7 +91,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     public void CollectReady()
     {
-        if (this.m_Data == null || this.m_Data.m_IDFood == this.m_CompareString)
+        if (this.m_Data == null || this.m_Data.m_IDFood == this.m_NoFoodID)
         {
             return;
         }
@@ -153,8 +153,8 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     protected override Vector3 GetPositionOffset(Vector3 i_Position)
     {
-        return i_Position + Vector3.left * (float)(GridController.m_TileSize / 2f) * (float)(this.m_Data.m_TileSizeX - 1)
-            + Vector3.back * (float)(GridController.m_TileSize / 2f) * (float)(this.m_Data.m_TileSizeY - 1);
+        return i_Position + Vector3.left * (GridController.m_TileSize / 2f) * (this.m_Data.m_TileSizeX - 1)
+            + Vector3.back * (GridController.m_TileSize / 2f) * (this.m_Data.m_TileSizeY - 1);
     }
 
     protected override void StartMoving(bool i_WasPlaced)
@@ -164,7 +164,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
             Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_item_snaptofinger, null);
             Singleton<LandscapingManager>.Instance.RemoveDecor(this.m_OriginalCell, false);
             Singleton<GridController>.Instance.ChangeCellFeedback(true);
-            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+            Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
         }
     }
 
@@ -188,7 +188,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
         {
             case DropState.Able:
                 base.transform.position = this.GetOffsettedWorldPlacement(i_Cell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddDecor(this, this.m_Data, i_Cell);
                 if (this.m_Data.m_SFX != "NONE")
                 {
@@ -198,7 +198,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
                 return;
             case DropState.Replace:
                 base.transform.position = this.GetOffsettedWorldPlacement(this.m_OriginalCell);
-                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDrop, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 Singleton<LandscapingManager>.Instance.AddDecor(this, this.m_Data, this.m_OriginalCell);
                 if (this.m_Data.m_SFX != "NONE")
                 {
@@ -218,7 +218,7 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
                 else
                 {
                     Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_obstacle_invalidplacement, null);
-                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, default(AudioID_Global), null);
+                    Singleton<FxManager>.Instance.SpawnFX(Singleton<LandscapingManager>.Instance.m_FXDragStart, 3f, base.transform.position, Quaternion.identity, 0, 0f, AudioID_Global.NONE, null);
                 }
                 if (this.m_WasPlaced)
                 {
@@ -248,8 +248,8 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
     private Vector3 GetOffsettedWorldPlacement(Cell i_Cell)
     {
         Vector3 vector = Singleton<GridController>.Instance.CellToWorldPos(i_Cell);
-        vector.x += (float)(this.m_Data.m_TileSizeX - 1) * (float)GridController.m_TileSize / 2f;
-        vector.z += (float)(this.m_Data.m_TileSizeY - 1) * (float)GridController.m_TileSize / 2f;
+        vector.x += (this.m_Data.m_TileSizeX - 1) * GridController.m_TileSize / 2f;
+        vector.z += (this.m_Data.m_TileSizeY - 1) * GridController.m_TileSize / 2f;
         return vector;
     }
 
