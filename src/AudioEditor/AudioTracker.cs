@@ -214,12 +214,12 @@ namespace RenneVan
 
         public override bool IsPlaying()
         {
-            return (m_Timer.m_IsActive == true && m_Timer.m_IsPause == false) ? true : false; 
+            return m_Timer.m_IsActive == true && m_Timer.m_IsPause == false;
         }
 
         public override bool IsLooping()
         {
-            return m_IsPlayLoop ? true : false;
+            return m_IsPlayLoop;
         }
 
         bool m_IsPlayLoop;
@@ -412,7 +412,7 @@ namespace RenneVan
 
                     refStartTrack = m_BufferFloat[indexFloat++];
                     ++indexFloat;
-                    isLinkRight = m_BufferInt[indexInt++] == 1 ? true : false;
+                    isLinkRight = m_BufferInt[indexInt++] == 1;
 
                     ++indexInt;
 
@@ -486,7 +486,7 @@ namespace RenneVan
 
                 if (m_Timer.m_Time >= m_TotalLenght)
                 {
-                    m_Timer.m_IsActive = (m_IsPlayLoop) ? true : false;
+                    m_Timer.m_IsActive = m_IsPlayLoop;
                     m_Timer.m_Time = 0;
 
                     if (m_Timer.m_IsPause == true)
