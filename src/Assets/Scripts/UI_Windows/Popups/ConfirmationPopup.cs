@@ -4,16 +4,16 @@ using UnityEngine;
 using UnityEngine.UI;
 public class ConfirmationPopup : Window
 {
-    public delegate void m_CallbackEnd();
+    public delegate void CallbackEnd();
 
     [Header("Confirmation")]
     public Text m_TitleLabel;
     public Text m_MessageLabel;
     public Text m_AcceptLabel;
 
-    public m_CallbackEnd callbackEnd;
-    public m_CallbackEnd callback_Accept;
-    public m_CallbackEnd callback_Cancel;
+    public CallbackEnd callbackEnd;
+    public CallbackEnd callback_Accept;
+    public CallbackEnd callback_Cancel;
 
     private void Start()
     {
