@@ -247,10 +247,10 @@ public class DecorObject : LandscapingObject<DecorationDatas.Data>
 
     private Vector3 GetOffsettedWorldPlacement(Cell i_Cell)
     {
-        Vector3 vector = Singleton<GridController>.Instance.CellToWorldPos(i_Cell);
-        vector.x += (this.m_Data.m_TileSizeX - 1) * GridController.m_TileSize / 2f;
-        vector.z += (this.m_Data.m_TileSizeY - 1) * GridController.m_TileSize / 2f;
-        return vector;
+        Vector3 position = Singleton<GridController>.Instance.CellToWorldPos(i_Cell);
+        position.x += (this.m_Data.m_TileSizeX - 1) * GridController.m_TileSize / 2f;
+        position.z += (this.m_Data.m_TileSizeY - 1) * GridController.m_TileSize / 2f;
+        return position;
     }
 
     private Cell GetOffsettedCellPosition(Vector3 i_Position)

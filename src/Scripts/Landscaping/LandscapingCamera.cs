@@ -350,17 +350,17 @@ public class LandscapingCamera : Singleton<LandscapingCamera>
 
 	private Vector3 ClosestPoint(Vector3 i_Position)
 	{
-		Vector3 vector = i_Position;
-		vector -= this.m_CurrentBounds.center;
-		vector = Quaternion.AngleAxis(45f, Vector3.up) * vector;
-		vector += this.m_CurrentBounds.center;
-		if (!this.m_CurrentBounds.Contains(vector))
+		Vector3 position = i_Position;
+		position -= this.m_CurrentBounds.center;
+		position = Quaternion.AngleAxis(45f, Vector3.up) * position;
+		position += this.m_CurrentBounds.center;
+		if (!this.m_CurrentBounds.Contains(position))
 		{
-			vector = this.m_CurrentBounds.ClosestPoint(vector);
-			vector -= this.m_CurrentBounds.center;
-			vector = Quaternion.AngleAxis(-45f, Vector3.up) * vector;
-			vector += this.m_CurrentBounds.center;
-			return vector;
+			position = this.m_CurrentBounds.ClosestPoint(position);
+			position -= this.m_CurrentBounds.center;
+			position = Quaternion.AngleAxis(-45f, Vector3.up) * position;
+			position += this.m_CurrentBounds.center;
+			return position;
 		}
 		return i_Position;
 	}

@@ -36,10 +36,10 @@ public abstract class LandscapingObject<T> : MonoBehaviour where T : Landscaping
 
     protected virtual void Awake()
     {
-        FingerInput component = base.GetComponent<FingerInput>();
-        component.Down_Evt += this.PointerDown;
-        component.Up_Evt += this.PointerUp;
-        component.Drag_Evt += this.Drag;
+        FingerInput input = base.GetComponent<FingerInput>();
+        input.Down_Evt += this.PointerDown;
+        input.Up_Evt += this.PointerUp;
+        input.Drag_Evt += this.Drag;
         if (LandscapingObject<T>.m_PhysicsRaycaster == null)
         {
             LandscapingObject<T>.m_PhysicsRaycaster = UnityEngine.Object.FindObjectOfType<PhysicsRaycaster>();
