@@ -484,8 +484,7 @@ public class GameplayManager : Singleton < GameplayManager >
 		
 	public void CollectRewardsMaxLevel(int i_Level)
 	{
-		var rewardsIDs = new  List<string>();
-		rewardsIDs = GetMaxLevelFoodIDs(i_Level);
+		var rewardsIDs = GetMaxLevelFoodIDs(i_Level);
 		int count = 5;
 		foreach (var foodID in rewardsIDs)
 		{
